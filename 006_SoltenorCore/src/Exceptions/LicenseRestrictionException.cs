@@ -1,0 +1,14 @@
+using System;
+
+namespace Soltenor.Core.Exceptions
+{
+    /// <summary>
+    /// Carries no message; callers identify it by its type.
+    /// </summary>
+    public class LicenseRestrictionException : Exception
+    {
+        public LicenseRestrictionException()
+        {
+        }
+    }
+}

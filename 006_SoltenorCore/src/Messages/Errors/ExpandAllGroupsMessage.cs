@@ -1,0 +1,7 @@
+namespace Soltenor.Core.Messages.Errors
+{
+    public class ExpandAllGroupsMessage
+    {
+        public string GridName { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Soltenor.Core.Messages.Files
+{
+    /// <summary>
+    /// Signals that the whole file list was cleared.
+    /// </summary>
+    public class FilesClearMessage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Soltenor.Core.Messages.Licensing
+{
+    /// <summary>
+    /// Сообщение об изменении лецензии
+    /// </summary>
+    public  class LicenseChangedMessage
+    {  
+    }
+}

@@ -1,0 +1,12 @@
+using Soltenor.Presentation.TQA.Services;
+
+namespace Soltenor.Presentation.TQA
+{
+    /// <summary>
+    /// Computes a TQA result, which feeds the report builders.
+    /// </summary>
+    public interface ITQACalculationService
+    {
+        TQAResult Calculate();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Soltenor.Consistency.Reports
+{
+    public class InconsistencyExcelErrors
+    {
+        public InconsistencyExcelErrors()
+        {
+            
+        }
+    }
+}

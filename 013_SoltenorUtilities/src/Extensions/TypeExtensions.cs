@@ -1,0 +1,17 @@
+using System;
+using System.Linq;
+
+namespace Soltenor.Utilities.Extensions
+{
+    public static class TypeExtensions
+    {
+        public static TAttribute GetAttribute<TAttribute>(this Type type) where TAttribute : Attribute
+        {
+            // Inherited attributes are included; SingleOrDefault throws when more than one
+            // matches.
+            var attributes = type.GetCustomAttributes(typeof(TAttribute), true);
+
+            return attributes.SingleOrDefault() as TAttribute;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Concurrent;
+using System.Text.RegularExpressions;
+
+namespace Soltenor.Utilities.Regexes
+{
+    /// <summary>
+    /// Process-wide cache of Regex instances shared across threads; entries are never evicted.
+    /// </summary>
+    public static class LazyRegex
+    {
+        private static readonly ConcurrentDictionary<int, Regex> _regexes = new ConcurrentDictionary<int, Regex>();
+
+        public static Regex Get(string pattern, RegexOptions regexOptions = RegexOptions.Compiled)
+        {
+            return GetRegex(pattern, regexOptions);
+        }
+
+        private static Regex GetRegex(string pattern, RegexOptions regexOptions)
+        {
+            // The key is only a hash of pattern and options, so two different patterns with
+            // colliding hashes would share whichever Regex was cached first.
+            var magic = pattern.GetHashCode() ^ regexOptions.GetHashCode() ^ 47;
+
+            // Under a race the factory may run more than once, but only one Regex is stored and
+            // returned.
+            return _regexes.GetOrAdd(magic, x =>
+            {
+                return new Regex(pattern, regexOptions);
+            });
+        }
+    }
+}

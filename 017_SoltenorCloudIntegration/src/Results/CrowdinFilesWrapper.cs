@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace Soltenor.CloudIntegration.Results
+{
+    [DataContract]
+    public class CrowdinFilesWrapper
+    {
+        [DataMember(Name = "data")]
+        public CrowdinFile Data { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Soltenor.Server.Contracts.Contracts.Results
+{
+    [DataContract]
+    public class AcquireFloatingResult
+    {
+        [DataMember]
+        public bool IsSlotAvailable { get; set; }
+        
+        [DataMember]
+        public List<SlotInfo> BusySlots { get; set; }
+
+        [DataMember]
+        public bool NetworkNotAvailable { get; set; }
+
+        public AcquireFloatingResult(bool result)
+        {
+            IsSlotAvailable = result;
+        }
+    }
+}
