@@ -8,10 +8,10 @@ namespace Soltenor.Plugin.ContextMenus
 {
     /// <summary>
     /// Registers the command on the projects context menu; Name and Icon are resource keys, and the
-    /// action runs under the FilesController view.
+    /// action runs under the ProjectsController view.
     /// </summary>
     [Sdl.Desktop.IntegrationApi.Extensions.ActionAttribute("RunProjectContextMenu",
-        typeof(FilesController),
+        typeof(ProjectsController),
         Icon = "Soltenor_Icon",
         Name = "RunActionTitle")]
     [Sdl.Desktop.IntegrationApi.Extensions.ActionLayoutAttribute(typeof(TranslationStudioDefaultContextMenus.ProjectsContextMenuLocation), 0,

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Soltenor.Plugin.Interfaces;
+using Soltenor.Plugin.Services;
 
 namespace Soltenor.Plugin.Services
 {
@@ -24,6 +24,13 @@ namespace Soltenor.Plugin.Services
 		/// </summary>
 		public void RunSoltenor(IEnumerable<string> paths, string profilePath, bool startCheck)
 		{
+			// Nothing to check: the tool is not started.
+			paths = paths.ToList();
+			if (!paths.Any())
+			{
+				return;
+			}
+
 			// Path.Combine throws when no install path is registered, so nothing is started in
 			// that case.
 			var applicationEntryPath = GetApplicationEntryPath();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Soltenor.Plugin.Interfaces;
+using Soltenor.Plugin.Services;
 
 namespace Soltenor.Plugin.Services
 {
@@ -45,17 +45,17 @@ namespace Soltenor.Plugin.Services
 		/// </summary>
 		public void UpdateRecentProfile(string profile)
 		{
-			if (_recentProfiles.Count == LimitProfilesInHistory)
-			{
-				_recentProfiles.RemoveAt(LimitProfilesInHistory - 1);
-			}
-
 			if (_recentProfiles.Contains(profile))
 			{
 				_recentProfiles.Remove(profile);
 			}
 
 			_recentProfiles.Insert(0, profile);
+
+			if (_recentProfiles.Count > LimitProfilesInHistory)
+			{
+				_recentProfiles.RemoveRange(LimitProfilesInHistory, _recentProfiles.Count - LimitProfilesInHistory);
+			}
 
 			// Without a registered data folder, the history is kept in memory only.
 			var pathForRecentProfiles = GetRecentSoltenorProfilesPath();

@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using Soltenor.Plugin.Interfaces;
+using Soltenor.Plugin.Services;
 
 namespace Soltenor.Plugin.Services
 {

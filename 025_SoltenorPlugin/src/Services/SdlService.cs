@@ -70,7 +70,7 @@ namespace Soltenor.Plugin.Services
         /// </summary>
         private void SaveDocuments()
         {
-            foreach (var document in _editorController.GetDocuments())
+            foreach (var document in _editorController.GetDocuments().ToList())
             {
                 _editorController.Save(document);
                 _editorController.Close(document);

@@ -37,9 +37,10 @@ namespace Soltenor.Plugin.Ribbon.Actions.Default
         {
             try
             {
-                // Arguments are evaluated left to right: files first, which closes the documents,
-                // then the profile, which may open a dialog.
-                _processPluginService.RunSoltenor(Rule.Files, Rule.Profile, Rule.StartCheck);
+                // The profile first, which may open a dialog, so that a cancel leaves the documents
+                // open; then the files, which closes them.
+                var profile = Rule.Profile;
+                _processPluginService.RunSoltenor(Rule.Files, profile, Rule.StartCheck);
             }
             catch (ActionCanceledException)
             {

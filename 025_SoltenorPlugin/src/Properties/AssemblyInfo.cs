@@ -1,0 +1,3 @@
+using Sdl.Core.PluginFramework;
+
+[assembly: Plugin("Soltenor.Plugin")]
