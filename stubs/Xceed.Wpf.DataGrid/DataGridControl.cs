@@ -1,0 +1,184 @@
+// Stand-in for the Xceed DataGridControl, its contexts and selection event arguments
+// (Xceed.Wpf.DataGrid): selection, current item, group and detail expansion state, user settings.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Xceed.Wpf.DataGrid.Settings;
+using ViewBase = Xceed.Wpf.DataGrid.Views.ViewBase;
+
+namespace Xceed.Wpf.DataGrid
+{
+    public delegate void DataGridSelectionChangedEventHandler(object sender, DataGridSelectionChangedEventArgs e);
+
+    public class DataGridSelectionChangedEventArgs : EventArgs
+    {
+        public DataGridSelectionChangedEventArgs(IList<SelectionInfo> selectionInfos) { SelectionInfos = selectionInfos; }
+        public IList<SelectionInfo> SelectionInfos { get; }
+    }
+
+    public class SelectionInfo
+    {
+        public SelectionInfo(DataGridContext dataGridContext, IList<object> removedItems, IList<object> addedItems)
+        {
+            DataGridContext = dataGridContext;
+            RemovedItems = removedItems;
+            AddedItems = addedItems;
+        }
+
+        public DataGridContext DataGridContext { get; }
+        public IList<object> RemovedItems { get; }
+        public IList<object> AddedItems { get; }
+    }
+
+    public class DataGridCurrentChangedEventArgs : EventArgs
+    {
+        public DataGridCurrentChangedEventArgs(object oldCurrentItem, object newCurrentItem)
+        {
+            OldCurrentItem = oldCurrentItem;
+            NewCurrentItem = newCurrentItem;
+        }
+
+        public object OldCurrentItem { get; }
+        public object NewCurrentItem { get; }
+    }
+
+    /// <summary>The items of the grid (ParentItem null) or the detail items of one parent item.</summary>
+    public class DataGridContext : DependencyObject
+    {
+        internal DataGridContext(DataGridControl dataGridControl, object parentItem)
+        {
+            DataGridControl = dataGridControl;
+            ParentItem = parentItem;
+        }
+
+        public DataGridControl DataGridControl { get; }
+        public object ParentItem { get; }
+
+        /// <summary>Whether the items of this context have detail items.</summary>
+        public bool HasDetails => ParentItem == null && DataGridControl.HasDetails;
+    }
+
+    public class DataGridControl : ItemsControl
+    {
+        public static readonly DependencyProperty ViewProperty =
+            DependencyProperty.Register(nameof(View), typeof(ViewBase), typeof(DataGridControl));
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(DataGridControl),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataGridControl)d).OnSelectedItemChanged(e.OldValue, e.NewValue)));
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(DataGridControl),
+            new FrameworkPropertyMetadata(-1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataGridControl)d).OnSelectedIndexChanged((int)e.NewValue)));
+        public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(nameof(CurrentItem), typeof(object), typeof(DataGridControl),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataGridControl)d).OnCurrentItemChanged(e.OldValue, e.NewValue)));
+
+        private readonly HashSet<CollectionViewGroup> _expandedGroups = new HashSet<CollectionViewGroup>();
+        private readonly HashSet<object> _expandedDetails = new HashSet<object>();
+        private bool _syncingSelection;
+
+        public DataGridControl() { CurrentContext = new DataGridContext(this, null); }
+
+        public event DataGridSelectionChangedEventHandler SelectionChanged;
+        public event EventHandler<DataGridCurrentChangedEventArgs> CurrentChanged;
+        public event EventHandler ItemsSourceChangeCompleted;
+
+        public ViewBase View { get => (ViewBase)GetValue(ViewProperty); set => SetValue(ViewProperty, value); }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+        public object CurrentItem { get => GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
+        public ColumnCollection Columns { get; } = new ColumnCollection();
+        public DataGridContext CurrentContext { get; private set; }
+
+        /// <summary>Whether the items have details: the source view describes some.</summary>
+        public bool HasDetails => (ItemsSource as DataGridCollectionViewBase)?.DetailDescriptions.Count > 0;
+
+        public bool AreDetailsExpanded(object dataItem) => _expandedDetails.Contains(dataItem);
+        public void ExpandDetails(object dataItem) => _expandedDetails.Add(dataItem);
+        public void CollapseDetails(object dataItem) => _expandedDetails.Remove(dataItem);
+
+        public bool IsGroupExpanded(CollectionViewGroup group) => _expandedGroups.Contains(group);
+        public bool ExpandGroup(CollectionViewGroup group) => _expandedGroups.Add(group ?? throw new ArgumentNullException(nameof(group)));
+        public bool CollapseGroup(CollectionViewGroup group) => _expandedGroups.Remove(group ?? throw new ArgumentNullException(nameof(group)));
+
+        /// <summary>The bottom-level group holding the item, or null when the items are not grouped or the item is not there.</summary>
+        public CollectionViewGroup GetParentGroupFromItem(object item) => FindGroup(Items.Groups, item);
+
+        private static CollectionViewGroup FindGroup(IEnumerable<object> groups, object item)
+        {
+            if (groups == null) return null;
+            foreach (var group in groups.OfType<CollectionViewGroup>())
+            {
+                var found = group.IsBottomLevel ? (group.Items.Contains(item) ? group : null) : FindGroup(group.Items, item);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>Puts the widths, visibility and positions of the columns the settings name into the repository.</summary>
+        public void SaveUserSettings(SettingsRepository settingsRepository, UserSettings settings)
+        {
+            if (settingsRepository == null) throw new ArgumentNullException(nameof(settingsRepository));
+            settingsRepository.Columns.Clear();
+            foreach (var column in Columns.Where(c => c.FieldName != null))
+            {
+                settingsRepository.Columns.Add(new ColumnSettings
+                {
+                    FieldName = column.FieldName,
+                    Width = (settings & UserSettings.SaveColumnWidths) != 0 ? column.Width.Value : (double?)null,
+                    WidthUnitType = column.Width.UnitType,
+                    Visible = (settings & UserSettings.SaveColumnPositions) != 0 ? column.Visible : (bool?)null,
+                    VisiblePosition = (settings & UserSettings.SaveColumnPositions) != 0 ? column.VisiblePosition : (int?)null,
+                });
+            }
+        }
+
+        /// <summary>Gives the columns of the repository the widths, visibility and positions the settings name; no repository leaves them.</summary>
+        public void LoadUserSettings(SettingsRepository settingsRepository, UserSettings settings)
+        {
+            if (settingsRepository == null) return;
+            foreach (var saved in settingsRepository.Columns)
+            {
+                var column = Columns[saved.FieldName];
+                if (column == null) continue;
+                if ((settings & UserSettings.SaveColumnWidths) != 0 && saved.Width.HasValue) column.Width = new ColumnWidth(saved.Width.Value, saved.WidthUnitType);
+                if ((settings & UserSettings.SaveColumnPositions) != 0 && saved.Visible.HasValue) column.Visible = saved.Visible.Value;
+                if ((settings & UserSettings.SaveColumnPositions) != 0 && saved.VisiblePosition.HasValue) column.VisiblePosition = saved.VisiblePosition.Value;
+            }
+        }
+
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            _expandedGroups.Clear();
+            _expandedDetails.Clear();
+            SelectedItem = null;
+            ItemsSourceChangeCompleted?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void OnSelectedItemChanged(object oldItem, object newItem)
+        {
+            if (!_syncingSelection)
+            {
+                _syncingSelection = true;
+                SelectedIndex = newItem == null ? -1 : Items.IndexOf(newItem);
+                _syncingSelection = false;
+            }
+            SelectionChanged?.Invoke(this, new DataGridSelectionChangedEventArgs(new[]
+            {
+                new SelectionInfo(CurrentContext, oldItem == null ? new object[0] : new[] { oldItem }, newItem == null ? new object[0] : new[] { newItem })
+            }));
+        }
+
+        private void OnSelectedIndexChanged(int index)
+        {
+            if (_syncingSelection) return;
+            _syncingSelection = true;
+            SelectedItem = index >= 0 && index < Items.Count ? Items[index] : null;
+            _syncingSelection = false;
+        }
+
+        private void OnCurrentItemChanged(object oldItem, object newItem) =>
+            CurrentChanged?.Invoke(this, new DataGridCurrentChangedEventArgs(oldItem, newItem));
+    }
+}
