@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Word;
+using Soltenor.Com.Client;
 
 namespace Soltenor.Com.Host
 {
@@ -89,6 +90,7 @@ namespace Soltenor.Com.Host
             {
                 var wordRange = _document.Content;
                 wordRange.Text = checkRequest.Word;
+                wordRange.WholeStory();
                 wordRange.LanguageID = (WdLanguageID) checkRequest.LanguageId;
                 var spellingSuggestions = wordRange.GetSpellingSuggestions(_application.CustomDictionaries.Cast<object>().FirstOrDefault());
                 checkResponse.SetCorrect(spellingSuggestions.SpellingErrorType == WdSpellingErrorType.wdSpellingCorrect);
@@ -138,18 +140,6 @@ namespace Soltenor.Com.Host
 
         private void Restart()
         {
-            try
-            {
-                // Stop throws if Word is already gone. In that case the references are dropped
-                // instead of closed.
-                Stop(None.DefaultInstance);
-            }
-            catch (COMException)
-            {
-                _document = null;
-                _application = null;
-                _status = LoadStatus.NotLoaded;
-            }
             // If Start throws, the exception leaves Restart before the count and timestamp change.
             Start(None.DefaultInstance);
             _restartCount++;
@@ -158,9 +148,21 @@ namespace Soltenor.Com.Host
 
         public StartResponse Start(None none)
         {
+            try
+            {
+                // A Word left from an earlier Start is quit first. Stop throws if Word is already
+                // gone. In that case the references are dropped instead of closed.
+                Stop(none);
+            }
+            catch (COMException)
+            {
+                _document = null;
+                _application = null;
+                _status = LoadStatus.NotLoaded;
+            }
             StartResponse.Builder start = StartResponse.CreateBuilder();
-            Type type = Marshal.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046"));
-            var application = (Application) Activator.CreateInstance(type);
+            // The interop coclass creates Word by its CLSID (000209FF-0000-0000-C000-000000000046).
+            var application = new Application();
             // Word is hidden before any document is added.
             application.Visible = false;
             _application = application;
@@ -185,7 +187,7 @@ namespace Soltenor.Com.Host
             if (_document != null)
             {
                 _document.Close(ref saveChanges, Type.Missing, Type.Missing);
-                Marshal.ReleaseComObject(_document);
+                if (Marshal.IsComObject(_document)) Marshal.ReleaseComObject(_document);
                 _document = null;
             }
             if (_application != null)
@@ -195,7 +197,7 @@ namespace Soltenor.Com.Host
                 if (_application.Documents.Count == 0)
                 {
                     _application.Quit(ref saveChanges, Type.Missing, Type.Missing);
-                    Marshal.ReleaseComObject(_application);
+                    if (Marshal.IsComObject(_application)) Marshal.ReleaseComObject(_application);
                 }
                 _application = null;
             }

@@ -17,16 +17,16 @@ namespace Soltenor.Com.Shmeme {
         /// </summary>
         private const int ConnectTotalTimeout = 3000 * 5;
         /// <summary>
-        /// Only IOExceptions carrying this HResult are retried. Any other connect failure
-        /// propagates at once.
+        /// IOExceptions carrying this HResult (pipe busy) and timeouts (pipe not created yet) are
+        /// retried. Any other connect failure propagates at once.
         /// </summary>
         private const int ErrorSemTimeoutHResult = unchecked((int)0x8007_0079);
 
         public ClientDispatcher(int serverId) : base(serverId, client: true) {
-            // The client-alive mutex is held for this object's lifetime. The host's watchdog waits
-            // on it, so releasing or abandoning it shuts the host down. A mutex is thread-affine,
-            // so it must be released on this constructing thread.
-            ClientAlive.WaitOne();
+            // The client-alive mutex, created owned by the base constructor, is held for this
+            // object's lifetime. The host's watchdog waits on it, so releasing or abandoning it
+            // shuts the host down. A mutex is thread-affine, so it must be released on this
+            // constructing thread.
         }
 
         public static ClientDispatcher Create(string hostExec, string type) {
@@ -74,7 +74,7 @@ namespace Soltenor.Com.Shmeme {
                 try {
                     pipe.Connect(ConnectAttemptTimeout);
                     return pipe;
-                } catch (IOException ex) when (ex.HResult == ErrorSemTimeoutHResult && Environment.TickCount - connectStart < ConnectTotalTimeout) {
+                } catch (Exception ex) when ((ex is TimeoutException || ex is IOException && ex.HResult == ErrorSemTimeoutHResult) && Environment.TickCount - connectStart < ConnectTotalTimeout) {
                     pipe.Dispose();
                 } catch {
                     pipe.Dispose();

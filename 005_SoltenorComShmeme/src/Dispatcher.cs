@@ -23,10 +23,10 @@ namespace Soltenor.Com.Shmeme {
             string idstr = id.ToString("G");
             PipeName = "Soltenor_" + idstr;
             string clientAliveMutex = "Soltenor_client_alive_" + idstr;
-            // The client creates the mutex; the server only opens an existing one. A null value
-            // means no client was found.
+            // The client creates the mutex, owned from the start; the server only opens an
+            // existing one. A null value means no client was found.
             ClientAlive = client
-                              ? new Mutex(initiallyOwned: false, clientAliveMutex)
+                              ? new Mutex(initiallyOwned: true, clientAliveMutex)
                               : OpenServerMutex(clientAliveMutex);
         }
 
@@ -103,7 +103,13 @@ namespace Soltenor.Com.Shmeme {
                 }
                 using NamedPipeServerStream pipe = new NamedPipeServerStream(dispatcher.PipeName, PipeDirection.InOut, maxNumberOfServerInstances: 1, PipeTransmissionMode.Message);
                 while (true) {
-                    dispatcher.ProcessIteration(pipe);
+                    try {
+                        dispatcher.ProcessIteration(pipe);
+                    } catch (System.IO.IOException) {
+                        // A client that drops mid-call ends only its own exchange; the pipe is
+                        // freed for the next one.
+                        pipe.Disconnect();
+                    }
                 }
             } catch (ThreadAbortException) {
                 // Cancels the watchdog's abort so Run returns normally and the using declarations

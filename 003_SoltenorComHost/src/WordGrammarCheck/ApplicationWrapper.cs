@@ -14,8 +14,9 @@ namespace Soltenor.Com.Host.WordGrammarCheck
 
         public ApplicationWrapper()
         {
-            _wordApplication =
-                Activator.CreateInstance(Type.GetTypeFromProgID(WordProgId));
+            // Word.Application (WordProgId) through the interop coclass, which creates it by its
+            // CLSID; the calls below stay late-bound.
+            _wordApplication = new Microsoft.Office.Interop.Word.Application();
 
             _wordApplication.GetType().InvokeMember(
                 "Visible",
@@ -35,34 +36,36 @@ namespace Soltenor.Com.Host.WordGrammarCheck
 
 
             // Enables background grammar checking through the Options object, so text put into
-            // documents gets checked.
-            _wordApplication.GetType().InvokeMember(
-                "CheckGrammarAsYouType",
-                System.Reflection.BindingFlags.SetProperty,
-                null,
-                _wordApplication.GetType().InvokeMember(
+            // documents gets checked. Each call binds on its target's own type.
+            var options = _wordApplication.GetType().InvokeMember(
                     "Options",
                     System.Reflection.BindingFlags.GetProperty,
                     null,
                     _wordApplication,
-                    new object[] { }),
+                    new object[] { });
+            options.GetType().InvokeMember(
+                "CheckGrammarAsYouType",
+                System.Reflection.BindingFlags.SetProperty,
+                null,
+                options,
                 new object[] { true });
         }
 
         public object CreateDocument()
         {
             // Passes Visible=false as a named argument; the other Add parameters keep their
-            // defaults, giving a hidden blank document.
-            return _wordApplication.GetType().InvokeMember(
-                "Add",
-                System.Reflection.BindingFlags.InvokeMethod,
-                null,
-                _wordApplication.GetType().InvokeMember(
+            // defaults, giving a hidden blank document. Each call binds on its target's own type.
+            var documents = _wordApplication.GetType().InvokeMember(
                     "Documents",
                     System.Reflection.BindingFlags.GetProperty,
                     null,
                     _wordApplication,
-                    new object[] { }),
+                    new object[] { });
+            return documents.GetType().InvokeMember(
+                "Add",
+                System.Reflection.BindingFlags.InvokeMethod,
+                null,
+                documents,
                 new object[] { false },
                 null,
                 null,

@@ -31,6 +31,22 @@ namespace Soltenor.Com.Host.WordGrammarCheck
             range.LanguageID = languageId;
         }
 
+        /// <summary>
+        /// The ids of the languages Word has a grammar dictionary for.
+        /// </summary>
+        public List<int> GetGrammarLanguageIds()
+        {
+            var languageIds = new List<int>();
+            foreach (var language in _document.Application.Languages)
+            {
+                if (language.ActiveGrammarDictionary != null)
+                {
+                    languageIds.Add((int)language.ID);
+                }
+            }
+            return languageIds;
+        }
+
         public List<ErrorData> CheckContent()
         {
             SetUpGrammarCheck();

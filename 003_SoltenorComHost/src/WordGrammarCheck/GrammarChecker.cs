@@ -23,6 +23,11 @@ namespace Soltenor.Com.Host.WordGrammarCheck
             return _document.CheckContent();
         }
 
+        public List<int> GetLanguageIds()
+        {
+            return _document.GetGrammarLanguageIds();
+        }
+
         public void Dispose()
         {
             _document.Dispose();
