@@ -42,9 +42,9 @@ namespace Soltenor.Licenses.SDK
             var arglicextrainfo = new StringBuilder(10000);
             WinlicenseSDK.WLRegGetLicenseInfoW(arglicregist, arglicuser, arglicextrainfo);
 
-            // Fields are comma-joined, so a comma inside user or company shifts the fields
-            // LicenseInfoService reads.
-            return string.Join(",", arglicregist, arglicuser, arglicextrainfo);
+            // One line each, so a comma inside user or company stays inside its field when
+            // LicenseInfoService reads them.
+            return string.Join("\n", arglicregist, arglicuser, arglicextrainfo);
         }
 
         public void RemoveKey()

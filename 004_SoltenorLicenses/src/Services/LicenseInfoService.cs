@@ -26,12 +26,13 @@ namespace Soltenor.Licenses.Services
         }
 
         /// <summary>
-        /// The protector returns user, company, granted languages, floating flag and an optional
-        /// completeness flag, comma-separated.
+        /// The protector returns user and company on a line each, then granted languages, floating
+        /// flag and an optional completeness flag, comma-separated.
         /// </summary>
         public ILicenseInfo GetInfo()
         {
-            var data = _winlicenseSdk.GetInfo().Split(',').Select(s => s.Trim()).ToArray();
+            var lines = _winlicenseSdk.GetInfo().Split('\n');
+            var data = lines.Take(2).Concat(lines.Skip(2).SelectMany(s => s.Split(','))).Select(s => s.Trim()).ToArray();
             // With fewer than four fields, an unregistered empty licence with no languages is
             // used.
             data = data.Length >= 4 ? data : new[] { string.Empty, string.Empty, "[]", "false", "false" };

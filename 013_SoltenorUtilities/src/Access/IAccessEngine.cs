@@ -5,7 +5,7 @@ namespace Soltenor.Utilities.Access
     /// <summary>
     /// Disposable; dispose the engine to release the opened database.
     /// </summary>
-    public interface IAccessEngine : System.IDisposable
+    public interface IAccessEngine : global::System.IDisposable
     {
         IEnumerable<string> GetAllUserTables();
         /// <summary>
@@ -14,7 +14,7 @@ namespace Soltenor.Utilities.Access
         IReader GetData(string query);
     }
 
-    public interface IReader : System.IDisposable
+    public interface IReader : global::System.IDisposable
     {
         /// <summary>
         /// Index is the column position within the current row, read after Read returns true.

@@ -38,12 +38,13 @@ namespace Soltenor.Utilities.Languages
         
     }
     /// <summary>
-    /// Role of a language in a check: source, target, or neither.
+    /// Role of a language in a check: source, target, neither, or both.
     /// </summary>
     public enum LangKind
     {
         Source,
         Target,
-        Other
+        Other,
+        Both
     }
 }

@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace Soltenor.Utilities.Languages
 {
-    [System.Diagnostics.DebuggerDisplay("{EnglishName} ({Code})")]
+    [global::System.Diagnostics.DebuggerDisplay("{EnglishName} ({Code})")]
     public class Language
     {
         /// <summary>

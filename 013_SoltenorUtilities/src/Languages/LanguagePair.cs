@@ -6,7 +6,7 @@ namespace Soltenor.Utilities.Languages
     /// Equality is per side, so the pair (A, B) differs from (B, A), yet both give the same hash
     /// because XOR is symmetric.
     /// </summary>
-    [System.Diagnostics.DebuggerDisplay("(({Source.Id}) {Source.EnglishName} - ({Target.Id}) {Target.EnglishName}")]
+    [global::System.Diagnostics.DebuggerDisplay("(({Source.Id}) {Source.EnglishName} - ({Target.Id}) {Target.EnglishName}")]
     public class LanguagePair
     {
         public Language Source

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 
 namespace Soltenor.Utilities.Network
 {
-    public interface INetworkManager : System.IDisposable
+    public interface INetworkManager : global::System.IDisposable
     {
         /// <summary>
         /// T is the request type and K is the response type; both must be classes.

@@ -1,7 +1,7 @@
 namespace Soltenor.Utilities.Network
 {
-    using System.Net.Http;
-    using System.Threading.Tasks;
+    using global::System.Net.Http;
+    using global::System.Threading.Tasks;
 
     /// <summary>
     /// HttpClient that also implements IHttpClient through explicit members, so NetworkManager can

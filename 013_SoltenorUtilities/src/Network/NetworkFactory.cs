@@ -1,8 +1,8 @@
 namespace Soltenor.Utilities.Network
 {
-    using System.ComponentModel.Composition;
-    using System.Net;
-    using System.Net.Http;
+    using global::System.ComponentModel.Composition;
+    using global::System.Net;
+    using global::System.Net.Http;
     using Soltenor.Server.Contracts.NetworkExchange.Client;
 
     [Export(typeof(INetworkFactory))]

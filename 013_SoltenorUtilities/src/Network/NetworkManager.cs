@@ -1,11 +1,11 @@
 namespace Soltenor.Utilities.Network
 {
-    using System;
-    using System.IO;
-    using System.Net;
-    using System.Net.Http;
-    using System.Text;
-    using System.Threading.Tasks;
+    using global::System;
+    using global::System.IO;
+    using global::System.Net;
+    using global::System.Net.Http;
+    using global::System.Text;
+    using global::System.Threading.Tasks;
     using Soltenor.Server.Contracts.Messages;
     using Soltenor.Server.Contracts.NetworkExchange.Client;
     using Soltenor.Server.Contracts.Utilities;
@@ -66,7 +66,7 @@ namespace Soltenor.Utilities.Network
         {
             // serialize data
             var body = new ByteArrayContent(JsonUtility.Serialized(data));
-            body.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+            body.Headers.ContentType = new global::System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
             // make the request
             var response = await _httpClient.PostAsync(uri, body).ConfigureAwait(false);
@@ -158,7 +158,7 @@ namespace Soltenor.Utilities.Network
             {
                 // Creates the COM network list manager by CLSID and reads IsConnectedToInternet
                 // through reflection.
-                var networkListManagerType = System.Type.GetTypeFromCLSID(new Guid("DCB00C01-570F-4A9B-8D69-199FDBA5723B"));
+                var networkListManagerType = global::System.Type.GetTypeFromCLSID(new Guid("DCB00C01-570F-4A9B-8D69-199FDBA5723B"));
                 var networkListManager = Activator.CreateInstance(networkListManagerType);
                 var isConnectedToInternetProperty = networkListManagerType.GetProperty("IsConnectedToInternet");
                 return (bool)isConnectedToInternetProperty.GetValue(networkListManager);
@@ -167,7 +167,7 @@ namespace Soltenor.Utilities.Network
             {
                 // Any COM or reflection failure falls back to the .NET check, which only reports
                 // whether some interface is up, not whether the internet is reachable.
-                return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+                return global::System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
             }
         }
 

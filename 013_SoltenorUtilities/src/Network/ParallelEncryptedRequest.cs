@@ -106,7 +106,7 @@ namespace Soltenor.Utilities.Network
                         JsonUtility.Serialized(encryptedClient.CreateRequest(request)));
 
                     body.Headers.ContentType =
-                        new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+                        new global::System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
                     var response = await client.PostAsync(url, body, sharedCts.Token)
                                                .ConfigureAwait(false);

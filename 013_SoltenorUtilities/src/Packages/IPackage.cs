@@ -1,6 +1,6 @@
 namespace Soltenor.Utilities.Packages
 {
-    public interface IPackage : System.IDisposable
+    public interface IPackage : global::System.IDisposable
     {
         /// <summary>
         /// Parts are addressed by URI string; CreatePart also takes a content type.

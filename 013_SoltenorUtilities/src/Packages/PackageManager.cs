@@ -1,9 +1,9 @@
 namespace Soltenor.Utilities.Packages
 {
-    using System;
-    using System.ComponentModel.Composition;
-    using System.IO;
-    using System.IO.Packaging;
+    using global::System;
+    using global::System.ComponentModel.Composition;
+    using global::System.IO;
+    using global::System.IO.Packaging;
     using File = Pri.LongPath.File;
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace Soltenor.Utilities.Regexes
     /// </summary>
     public static class LazyRegex
     {
-        private static readonly ConcurrentDictionary<int, Regex> _regexes = new ConcurrentDictionary<int, Regex>();
+        private static readonly ConcurrentDictionary<string, Regex> _regexes = new ConcurrentDictionary<string, Regex>();
 
         public static Regex Get(string pattern, RegexOptions regexOptions = RegexOptions.Compiled)
         {
@@ -17,9 +17,9 @@ namespace Soltenor.Utilities.Regexes
 
         private static Regex GetRegex(string pattern, RegexOptions regexOptions)
         {
-            // The key is only a hash of pattern and options, so two different patterns with
-            // colliding hashes would share whichever Regex was cached first.
-            var magic = pattern.GetHashCode() ^ regexOptions.GetHashCode() ^ 47;
+            // The key is the options and the pattern themselves, so different patterns never share
+            // an entry.
+            var magic = (int)regexOptions + ":" + pattern;
 
             // Under a race the factory may run more than once, but only one Regex is stored and
             // returned.

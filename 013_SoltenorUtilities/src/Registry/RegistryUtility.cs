@@ -1,8 +1,8 @@
 namespace Soltenor.Utilities.Registry
 {
-    using System;
-    using System.ComponentModel.Composition;
-    using System.Security;
+    using global::System;
+    using global::System.ComponentModel.Composition;
+    using global::System.Security;
     using Microsoft.Win32;
     using Soltenor.Utilities.Logs;
 
@@ -84,7 +84,8 @@ namespace Soltenor.Utilities.Registry
                     // and a missing key or value is a no-op.
                     if (key != null && key.GetValue(null) != null)
                     {
-                        key.DeleteValue(null);
+                        // "" names the default value on every runtime; Mono refuses null.
+                        key.DeleteValue(string.Empty);
                     }
                 }
             }

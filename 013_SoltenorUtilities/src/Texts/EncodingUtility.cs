@@ -137,7 +137,11 @@ namespace Soltenor.Utilities.Texts
 
 		public static Encoding DetectInputEncoding(byte[] data)
 		{
-			return href.Utils.EncodingTools.DetectInputCodepage(data);
+			// Detection by the Ude charset detector; null when it cannot tell.
+			var detector = new Ude.CharsetDetector();
+			detector.Feed(data, 0, data.Length);
+			detector.DataEnd();
+			return detector.Charset == null ? null : Encoding.GetEncoding(detector.Charset);
 		}
 	}
 

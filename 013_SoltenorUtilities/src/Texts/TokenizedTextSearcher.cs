@@ -43,13 +43,13 @@ namespace Soltenor.Utilities.Texts
 			// also remove the last - not valid if closest to end
 			if (fullList.Count - indexes.Last() < sublist.Count)
 			{
-				toRemove.Add(indexes.Last());
+				toRemove.Add(indexes.Count - 1);
 			}
 			toRemove.Reverse();
 
 			foreach (var i in toRemove)
 			{
-				indexes.Remove(i);
+				indexes.RemoveAt(i);
 			}
 
 			if (!indexes.Any())

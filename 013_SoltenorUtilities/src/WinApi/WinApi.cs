@@ -55,7 +55,7 @@ namespace Soltenor.Utilities.WinApi
 		public struct RM_UNIQUE_PROCESS
 		{
 			public int dwProcessId;
-			public System.Runtime.InteropServices.ComTypes.FILETIME ProcessStartTime;
+			public global::System.Runtime.InteropServices.ComTypes.FILETIME ProcessStartTime;
 		}
 
 		[DllImport("user32.dll")]

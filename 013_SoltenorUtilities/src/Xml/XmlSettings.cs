@@ -6,27 +6,27 @@ namespace Soltenor.Utilities.Xml
         /// These settings instances are shared, so a caller must clone them before changing a
         /// property.
         /// </summary>
-        public static readonly System.Xml.XmlReaderSettings Reading = new System.Xml.XmlReaderSettings
+        public static readonly global::System.Xml.XmlReaderSettings Reading = new global::System.Xml.XmlReaderSettings
         {
             CheckCharacters = false,
             XmlResolver = null,
-            DtdProcessing = System.Xml.DtdProcessing.Parse
+            DtdProcessing = global::System.Xml.DtdProcessing.Parse
         };
 
-        public static readonly System.Xml.XmlWriterSettings Writing = new System.Xml.XmlWriterSettings
+        public static readonly global::System.Xml.XmlWriterSettings Writing = new global::System.Xml.XmlWriterSettings
         {
             CheckCharacters = false,
             CloseOutput = false,
             Indent = false,
-            NewLineHandling = System.Xml.NewLineHandling.None
+            NewLineHandling = global::System.Xml.NewLineHandling.None
         };
 
-        public static readonly System.Xml.XmlWriterSettings WritingElementOnly = new System.Xml.XmlWriterSettings
+        public static readonly global::System.Xml.XmlWriterSettings WritingElementOnly = new global::System.Xml.XmlWriterSettings
         {
             CheckCharacters = false,
             CloseOutput = false,
             Indent = false,
-            NewLineHandling = System.Xml.NewLineHandling.None,
+            NewLineHandling = global::System.Xml.NewLineHandling.None,
             OmitXmlDeclaration = true
         };
     }

@@ -114,18 +114,15 @@ namespace Soltenor.API.Licenses
 
         public LicenseApiResult ValidateKey(string key, string hardwareId = null)
         {
-            // Expired counts as deferred here: only NotSet disables the offline allowance in
-            // ValidateLicense.
+            // Only a deferral within its day lets an offline or failed request pass in
+            // ValidateLicense; an expired one does not.
             DefferedValidationStatus status = _defferedValidationService.GetStatus();
-            var expired = status == DefferedValidationStatus.IsExpired;
-            var deferred = status != DefferedValidationStatus.NotSet;
+            var deferred = status == DefferedValidationStatus.Valid;
 
             if (IsLicenseRegistered())
             {
-                // With an expired deferral the registered licence is reported valid without any
-                // network call; otherwise the server is asked and a deferral lets an offline or
-                // failed request still pass.
-                return expired && deferred ? new LicenseApiResult {IsSuccess = true, Message = "License is valid"} : ValidateLicense(key, deferred, hardwareId);
+                // The server is always asked.
+                return ValidateLicense(key, deferred, hardwareId);
             }
 
             // An unregistered SDK state clears both the SDK key and the stored key before
@@ -512,8 +509,7 @@ namespace Soltenor.API.Licenses
 
         /// <summary>
         /// Each status maps to a format string from LicensesStatus; data fills its placeholders.
-        /// Without data an empty array is passed, so a format string that needs arguments would
-        /// throw FormatException.
+        /// Without data one empty argument is passed, so a {0} placeholder reads empty.
         /// </summary>
         private static string GetLicenseValidationMessage(ValidationLicenseStatus validationStatus,
             object[] data = null)
@@ -562,7 +558,7 @@ namespace Soltenor.API.Licenses
                     break;
             }
 
-            return string.Format(message, data ?? new object[] {});
+            return string.Format(message, data ?? new object[] {string.Empty});
         }
 
         /// <summary>
@@ -584,13 +580,13 @@ namespace Soltenor.API.Licenses
         private IDelegatesChain<ValidateKeyResult> CreateActivateKeyChain(INetworkManager manager, KeyInfo keyInfo)
         {
             Func<ChainResult<ValidateKeyResult>> baseFunc = ()
-                => KeyActivation(manager, keyInfo, ServerType.BaseServer, "Base activation");
+                => KeyActivation(manager, keyInfo, ServerType.Original, "Base activation");
             Func<ChainResult<ValidateKeyResult>> mirror1Func = ()
-                => KeyActivation(manager, keyInfo, ServerType.MirrorServer, "Mirror activation");
+                => KeyActivation(manager, keyInfo, ServerType.Mirror, "Mirror activation");
             Func<ChainResult<ValidateKeyResult>> gatewayFunc = ()
-                => KeyActivation(manager, keyInfo, ServerType.GatewayServer, "Gateway activation");
+                => KeyActivation(manager, keyInfo, ServerType.Gateway, "Gateway activation");
             Func<ChainResult<ValidateKeyResult>> mirror2Func = ()
-                => KeyActivation(manager, keyInfo, ServerType.BackupServer, "Backup activation");
+                => KeyActivation(manager, keyInfo, ServerType.UniversalBackupServer, "Backup activation");
 
             var finalResult = new ValidateKeyResult {Status = ValidationLicenseStatus.NetworkError, Message = "Activate key fail"};
 
@@ -634,16 +630,16 @@ namespace Soltenor.API.Licenses
             Func<ServerType, string> url, string operation)
         {
             Func<ChainResult<ValidateKeyResult>> baseFunc = ()
-                => Validation(manager, keyInfo, url, ServerType.BaseServer, "Base " + operation);
+                => Validation(manager, keyInfo, url, ServerType.Original, "Base " + operation);
 
             Func<ChainResult<ValidateKeyResult>> mirror1Func = ()
-                => Validation(manager, keyInfo, url, ServerType.MirrorServer, "Mirror " + operation);
+                => Validation(manager, keyInfo, url, ServerType.Mirror, "Mirror " + operation);
 
             Func<ChainResult<ValidateKeyResult>> gatewayFunc = ()
-                => Validation(manager, keyInfo, url, ServerType.GatewayServer, "Gateway " + operation);
+                => Validation(manager, keyInfo, url, ServerType.Gateway, "Gateway " + operation);
 
             Func<ChainResult<ValidateKeyResult>> mirror2Func = ()
-                => Validation(manager, keyInfo, url, ServerType.BackupServer, "Backup " + operation);
+                => Validation(manager, keyInfo, url, ServerType.UniversalBackupServer, "Backup " + operation);
 
             var finalResult = new ValidateKeyResult
             {
@@ -726,13 +722,13 @@ namespace Soltenor.API.Licenses
             FloatingSlotInfo slotInfo)
         {
             Func<ChainResult<LicenseApiResult>> basefunc = ()
-                => AcquireSlot(manager, slotInfo, ServerType.BaseServer, "Base acquire slot");
+                => AcquireSlot(manager, slotInfo, ServerType.Original, "Base acquire slot");
             Func<ChainResult<LicenseApiResult>> mirror1Func = ()
-                => AcquireSlot(manager, slotInfo, ServerType.MirrorServer, "Mirror acquire slot");
+                => AcquireSlot(manager, slotInfo, ServerType.Mirror, "Mirror acquire slot");
             Func<ChainResult<LicenseApiResult>> gatewayFunc = ()
-                => AcquireSlot(manager, slotInfo, ServerType.GatewayServer, "Gateway acquire slot");
+                => AcquireSlot(manager, slotInfo, ServerType.Gateway, "Gateway acquire slot");
             Func<ChainResult<LicenseApiResult>> mirror2Func = ()
-                => AcquireSlot(manager, slotInfo, ServerType.BackupServer, "Backup acquire slot");
+                => AcquireSlot(manager, slotInfo, ServerType.UniversalBackupServer, "Backup acquire slot");
 
             var finalResult = new LicenseApiResult
             {
@@ -810,13 +806,13 @@ namespace Soltenor.API.Licenses
             FloatingSlotInfo slotInfo)
         {
             Func<ChainResult<LicenseApiResult>> baseFunc = ()
-                => ReleaseSlot(manager, slotInfo, ServerType.BaseServer, "Base release slot");
+                => ReleaseSlot(manager, slotInfo, ServerType.Original, "Base release slot");
             Func<ChainResult<LicenseApiResult>> mirror1Func = ()
-                => ReleaseSlot(manager, slotInfo, ServerType.MirrorServer, "Mirror release slot");
+                => ReleaseSlot(manager, slotInfo, ServerType.Mirror, "Mirror release slot");
             Func<ChainResult<LicenseApiResult>> gatewayFunc = ()
-                => ReleaseSlot(manager, slotInfo, ServerType.GatewayServer, "Gateway release slot");
+                => ReleaseSlot(manager, slotInfo, ServerType.Gateway, "Gateway release slot");
             Func<ChainResult<LicenseApiResult>> mirror2Func = ()
-                => ReleaseSlot(manager, slotInfo, ServerType.BackupServer, "Backup release slot");
+                => ReleaseSlot(manager, slotInfo, ServerType.UniversalBackupServer, "Backup release slot");
 
             var finalResult = new LicenseApiResult {IsSuccess = false, Message = "Release slot fail"};
 
@@ -851,13 +847,13 @@ namespace Soltenor.API.Licenses
             FloatingSlotInfo slotInfo)
         {
             Func<ChainResult<AcquireFloatingResult>> baseFunc = ()
-                => AcquireSlotEx(manager, slotInfo, ServerType.BaseServer, "Base acquire slot");
+                => AcquireSlotEx(manager, slotInfo, ServerType.Original, "Base acquire slot");
             Func<ChainResult<AcquireFloatingResult>> mirror1Func = ()
-                => AcquireSlotEx(manager, slotInfo, ServerType.MirrorServer, "Mirror acquire slot");
+                => AcquireSlotEx(manager, slotInfo, ServerType.Mirror, "Mirror acquire slot");
             Func<ChainResult<AcquireFloatingResult>> gatewayFunc = ()
-                => AcquireSlotEx(manager, slotInfo, ServerType.GatewayServer, "Gateway acquire slot");
+                => AcquireSlotEx(manager, slotInfo, ServerType.Gateway, "Gateway acquire slot");
             Func<ChainResult<AcquireFloatingResult>> mirror2Func = ()
-                => AcquireSlotEx(manager, slotInfo, ServerType.BackupServer, "Backup acquire slot");
+                => AcquireSlotEx(manager, slotInfo, ServerType.UniversalBackupServer, "Backup acquire slot");
 
             var finalResult = new AcquireFloatingResult(false)
             {
@@ -895,13 +891,13 @@ namespace Soltenor.API.Licenses
             FloatingSlotInfo slotInfo)
         {
             Func<ChainResult<FloatingSlotHeartbeatResult>> baseFunc = ()
-                => HeartbeatOnce(manager, slotInfo, ServerType.BaseServer, "Base heartbeat");
+                => HeartbeatOnce(manager, slotInfo, ServerType.Original, "Base heartbeat");
             Func<ChainResult<FloatingSlotHeartbeatResult>> mirror1Func = ()
-                => HeartbeatOnce(manager, slotInfo, ServerType.MirrorServer, "Mirror heartbeat");
+                => HeartbeatOnce(manager, slotInfo, ServerType.Mirror, "Mirror heartbeat");
             Func<ChainResult<FloatingSlotHeartbeatResult>> gatewayFunc = ()
-                => HeartbeatOnce(manager, slotInfo, ServerType.GatewayServer, "Gateway heartbeat");
+                => HeartbeatOnce(manager, slotInfo, ServerType.Gateway, "Gateway heartbeat");
             Func<ChainResult<FloatingSlotHeartbeatResult>> mirror2Func = ()
-                => HeartbeatOnce(manager, slotInfo, ServerType.BackupServer, "Backup heartbeat");
+                => HeartbeatOnce(manager, slotInfo, ServerType.UniversalBackupServer, "Backup heartbeat");
 
             var finalResult = new FloatingSlotHeartbeatResult
             {

@@ -58,7 +58,8 @@ namespace Soltenor.API.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to All license slots are busy. Close other instances of the application and click &quot;Check again&quot;..
+        ///   Looks up a localized string similar to All license slots are busy. Close other instances of the application and click &quot;Check again&quot;.
+        ///{0}.
         /// </summary>
         public static string BusyFloat {
             get {
@@ -203,7 +204,7 @@ namespace Soltenor.API.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Requesting a floating license slot...
+        ///   Looks up a localized string similar to Requesting a floating license slot... ({0} min).
         /// </summary>
         public static string SlotStatusReserved {
             get {
@@ -212,7 +213,7 @@ namespace Soltenor.API.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Classic license (no client-server activation yet).
+        ///   Looks up a localized string similar to Classic license (no client-server activation yet), version {0}.
         /// </summary>
         public static string SlotStatusLegacy {
             get {
@@ -221,7 +222,7 @@ namespace Soltenor.API.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {&quot;1&quot;:&quot;{&quot;message&quot;:&quot;licensingTooManyRequests&quot;}&quot;}.
+        ///   Looks up a localized string similar to {{&quot;1&quot;:&quot;{{&quot;message&quot;:&quot;licensingTooManyRequests&quot;}}&quot;}}.
         /// </summary>
         public static string TooManyTrials {
             get {

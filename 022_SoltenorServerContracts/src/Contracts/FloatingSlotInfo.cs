@@ -10,5 +10,20 @@ namespace Soltenor.Server.Contracts.Contracts
         
         [DataMember]
         public string Version { get; set; }
+
+        [DataMember]
+        public string SessionKey { get; set; }
+
+        [DataMember]
+        public string InstanceId { get; set; }
+
+        [DataMember]
+        public string MachineId { get; set; }
+
+        [DataMember]
+        public string UserSid { get; set; }
+
+        [DataMember]
+        public long UptimeMs { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Runtime.Serialization;
+using Soltenor.Server.Contracts.Contracts.Results;
 
 namespace Soltenor.Server.Contracts.Contracts
 {
@@ -10,5 +12,14 @@ namespace Soltenor.Server.Contracts.Contracts
 
         [DataMember]
         public string UserName { get; set; }
+
+        [DataMember]
+        public BusySlotStatus SlotStatus { get; set; }
+
+        [DataMember]
+        public DateTime? FreeAt { get; set; }
+
+        [DataMember]
+        public string Version { get; set; }
     }
 }

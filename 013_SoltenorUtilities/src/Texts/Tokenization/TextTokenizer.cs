@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Soltenor.Utilities.Regexes.RegexUtils;
+using static Soltenor.Utilities.Regexes.RegexUtils;
 
 namespace Soltenor.Utilities.Texts.Tokenization
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
@@ -14,6 +15,12 @@ namespace Soltenor.Server.Contracts.Contracts.Results
 
         [DataMember]
         public bool NetworkNotAvailable { get; set; }
+
+        [DataMember]
+        public AcquireSlotStatus Status { get; set; }
+
+        [DataMember]
+        public DateTime? ServerTime { get; set; }
 
         public AcquireFloatingResult(bool result)
         {

@@ -1,7 +1,7 @@
 namespace Soltenor.Server.Contracts.Contracts.Results
 {
   /// <summary>
-  /// Values travel by name, so renaming one breaks older peers.
+  /// Values travel as numbers, so reordering them breaks older peers.
   /// </summary>
   public enum AcquireSlotStatus
   {
@@ -10,6 +10,6 @@ namespace Soltenor.Server.Contracts.Contracts.Results
     ReclaimedOwn,
     Busy,
     NotFloating,
-    LicenseInvalid
+    InvalidStart
   }
 }

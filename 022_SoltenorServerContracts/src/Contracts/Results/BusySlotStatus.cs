@@ -6,7 +6,7 @@ namespace Soltenor.Server.Contracts.Contracts.Results
   public enum BusySlotStatus
   {
     Working,
-    Reserved,
-    Legacy
+    ReservedForLegacyClients,
+    UsedByLegacyClient
   }
 }

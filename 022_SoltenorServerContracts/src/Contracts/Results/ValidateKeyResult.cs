@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 // ReSharper disable InconsistentNaming
@@ -10,22 +11,22 @@ namespace Soltenor.Server.Contracts.Contracts.Results
         Valid,
 
         // expired state (or license is not yet started if StartDate is greater than Now)
-        Expired,
+        ExpirationDate,
 
         // key is not found, key is invalid
-        NotFound,
+        LicenseNotFound,
 
-        NotAvailableVersion,
+        VersionNotAvailable,
 
         // license activation restrictions error message
-        ExceededActivations,
+        ActivationExceeded,
 
         // license was revoked and replaced with another generated key
-        Revoked,
+        LicenseRevoked,
 
-        BusyFloatingSlot,
+        BusySlots,
 
-        NoNetworkConnection,
+        NetworkError,
 
         TooManyTrials
     }
@@ -50,5 +51,11 @@ namespace Soltenor.Server.Contracts.Contracts.Results
         // message in server INFO, ERROR or WARNING response
         [DataMember]
         public string Message { get; set; }
+
+        [DataMember]
+        public long? LicenseStamp { get; set; }
+
+        [DataMember]
+        public List<UserMessageInfo> UserMessages { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Soltenor
+{
+    public class App : Application
+    {
+    }
+}
