@@ -28,9 +28,7 @@ namespace Soltenor.Utilities.Compression
                     }
                     else
                     {
-                        // OpenOrCreate does not truncate, so an existing longer file keeps its
-                        // trailing bytes past the new content.
-                        using (var fs = File.Open(newPath, FileMode.OpenOrCreate))
+                        using (var fs = File.Open(newPath, FileMode.Create))
                         {
                             zipItem.Extract(fs);
                         }

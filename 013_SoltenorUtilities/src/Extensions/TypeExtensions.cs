@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 
 namespace Soltenor.Utilities.Extensions
 {
@@ -12,6 +13,11 @@ namespace Soltenor.Utilities.Extensions
             var attributes = type.GetCustomAttributes(typeof(TAttribute), true);
 
             return attributes.SingleOrDefault() as TAttribute;
+        }
+
+        public static TAttribute GetAttribute<TAttribute>(this PropertyInfo property) where TAttribute : Attribute
+        {
+            return property.GetCustomAttributes(typeof(TAttribute), true).SingleOrDefault() as TAttribute;
         }
     }
 }

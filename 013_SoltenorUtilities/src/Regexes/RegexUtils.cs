@@ -289,13 +289,15 @@ namespace Soltenor.Utilities.Regexes
             private const string NoBreak = @"\u00A0\u202F";
 
             /// <summary>
-            /// A character that needs a space before it, written without one.
+            /// A character that needs a space before it, written without one (not one between two
+            /// digits, as in "3:30").
             /// </summary>
             public static Regex GetNoSpaceBefore(string characters)
             {
-                var set = CharClass(characters);
-                return Get(@"(?<=[^\s" + Body(characters) + "])" + set);
+                return Get(@"(?<=[^\s" + Body(characters) + "])" + CharClass(characters) + BetweenDigits);
             }
+
+            private const string BetweenDigits = @"(?<!\d.(?=\d))";
 
             /// <summary>
             /// A character that needs a space after it, written without one (a digit may follow
@@ -332,7 +334,7 @@ namespace Soltenor.Utilities.Regexes
             /// A character that needs a no-break space before it, with the ordinary whitespace before it.
             /// </summary>
             public static Regex GetNoHardSpaceBefore(string characters) =>
-                Get(@"(?<=[^\s" + NoBreak + Body(characters) + @"])[^\S" + NoBreak + "]*" + CharClass(characters));
+                Get(@"(?<=[^\s" + NoBreak + Body(characters) + @"])[^\S" + NoBreak + "]*" + CharClass(characters) + BetweenDigits);
 
             /// <summary>
             /// A character that needs a no-break space after it, with the ordinary whitespace after it.

@@ -7,7 +7,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Soltenor.Core.AppSettings.Interfaces;
 using Soltenor.Core.AppSettings.Models;
-using Soltenor.Core.AppSettings.Services.Definitions;
 using Soltenor.Core.AppSettings.SpecificSettings.Formals;
 using Soltenor.Core.Checking.Checks.Implementations;
 using Soltenor.Core.Checking.Checks.Interfaces;
@@ -15,13 +14,13 @@ using Soltenor.Core.Checking.Criterias;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Checking.Factories.Interfaces;
 using Soltenor.Core.Checking.Services;
-using Soltenor.Core.Localization.Languages;
 using Soltenor.Core.Segments;
 using Soltenor.Core.Segments.Fixers;
 using Soltenor.Core.Segments.Views;
 using Soltenor.Utilities.Extensions;
 using Soltenor.Utilities.Numbers;
-using Soltenor.Utilities.Regexes.RegexUtils;
+using Soltenor.Utilities.Regexes;
+using static Soltenor.Utilities.Regexes.RegexUtils;
 
 namespace Soltenor.Formal.Checks.Numbers
 {
@@ -545,7 +544,9 @@ namespace Soltenor.Formal.Checks.Numbers
                 var replacements = notIgnored.Select(x => x.Replacement).ToList();
 
                 var fixer = new ReplaceTextFixer(unit.Target, ranges, replacements);
-                var error = CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.InvalidNumberFormatting, unit, ranges: ranges, fixer: fixer);
+                var error = unit.Target.IsEditable
+                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.InvalidNumberFormatting, unit, null, ranges, fixer)
+                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.InvalidNumberFormatting, unit, null, ranges);
 
                 if (shouldMarkAsNoError)
                 {
