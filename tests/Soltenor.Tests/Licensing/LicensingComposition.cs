@@ -2,11 +2,11 @@ using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using LicenseServer;
 using Soltenor.API.Licenses;
 using Soltenor.Licenses.Services;
+using Soltenor.Tests.Common;
 using Soltenor.Utilities.Network;
 
 namespace Soltenor.Tests.Licensing
@@ -23,24 +23,12 @@ namespace Soltenor.Tests.Licensing
         public LicensingComposition()
         {
             Urls.Root = Server.Root;
-            var types = new[] { typeof(INetworkFactory), typeof(ILicenseService), typeof(ILicenseApi) }
-                .SelectMany(t => LoadableTypes(t.Assembly)).ToArray();
-            var program = new TypeCatalog(types);
+            var program = ProgramCatalog.Of(typeof(INetworkFactory), typeof(ILicenseService), typeof(ILicenseApi));
             LoopbackNetworkFactory.Real = new CompositionContainer(program).GetExportedValue<INetworkFactory>();
             var networkFactory = AttributedModelServices.GetContractName(typeof(INetworkFactory));
             Container = new CompositionContainer(new AggregateCatalog(
                 program.Filter(p => p.ExportDefinitions.All(e => e.ContractName != networkFactory)),
                 new TypeCatalog(typeof(LoopbackNetworkFactory))));
-        }
-
-        // Types whose members name assemblies Mono lacks (e.g. System.Data.Entity.Design) are left out.
-        private static Type[] LoadableTypes(Assembly assembly)
-        {
-            return assembly.GetTypes().Where(t =>
-            {
-                try { new TypeCatalog(t).Parts.ToList(); return true; }
-                catch (TypeLoadException) { return false; }
-            }).ToArray();
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
-using System;
 using System.ComponentModel.Composition.Hosting;
-using System.Linq;
+using Soltenor.Tests.Common;
 using Soltenor.Utilities.Languages;
 
 namespace Soltenor.Tests.Utilities
@@ -11,13 +10,7 @@ namespace Soltenor.Tests.Utilities
     /// </summary>
     internal static class UtilitiesComposition
     {
-        private static readonly CompositionContainer Container = new CompositionContainer(new TypeCatalog(
-            typeof(ILanguageService).Assembly.GetTypes().Where(t =>
-            {
-                try { new TypeCatalog(t).Parts.ToList(); return true; }
-                catch (TypeLoadException) { return false; }
-                catch (System.IO.FileNotFoundException) { return false; }
-            })));
+        private static readonly CompositionContainer Container = new CompositionContainer(ProgramCatalog.Of(typeof(ILanguageService)));
 
         public static T Get<T>() => Container.GetExportedValue<T>();
     }

@@ -1,0 +1,34 @@
+using System;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace Soltenor.Tests.Common
+{
+    /// <summary>
+    /// The program's MEF catalog over its assemblies, as the start composes it, taking the types that
+    /// load under Mono (those naming assemblies Mono lacks, such as System.Data.Entity.Design, are left out).
+    /// </summary>
+    public static class ProgramCatalog
+    {
+        public static ComposablePartCatalog Of(params Type[] typesOfAssemblies)
+        {
+            return new TypeCatalog(typesOfAssemblies.Select(t => t.Assembly).Distinct().SelectMany(LoadableTypes));
+        }
+
+        public static Type[] LoadableTypes(Assembly assembly)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            return types.Where(t =>
+            {
+                try { new TypeCatalog(t).Parts.ToList(); return true; }
+                catch (TypeLoadException) { return false; }
+                catch (FileNotFoundException) { return false; }
+            }).ToArray();
+        }
+    }
+}
