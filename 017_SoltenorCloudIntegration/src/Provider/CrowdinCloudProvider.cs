@@ -355,7 +355,8 @@ namespace Soltenor.CloudIntegration.Provider
                 var exportRequest = new CrowdinExportTranslationRequest
                 {
                     TargetLanguageId = cloudFile.TargetLang,
-                    Format = "xliff"
+                    Format = "xliff",
+                    FileIds = new[] { long.Parse(cloudFile.Id) }
                 };
 
                 message.Content = new StringContent(

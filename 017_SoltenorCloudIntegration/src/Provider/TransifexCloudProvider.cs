@@ -18,10 +18,11 @@ using Soltenor.Utilities.Logs;
 using Soltenor.Utilities.Serialization;
 using Soltenor.Utilities.Settings.Interfaces;
 using Soltenor.Utilities.Network;
-using Resources = Soltenor.CloudIntegration.Resources.Messages;
 
 namespace Soltenor.CloudIntegration.Provider
 {
+    using Resources = Soltenor.CloudIntegration.Resources.Messages;
+
     [ExportMetadata("CloudType", CloudType.TransifexCloud)]
     [Export(typeof(ICloudProvider))]
     public class TransifexCloudProvider : ICloudProvider
@@ -331,7 +332,7 @@ namespace Soltenor.CloudIntegration.Provider
             var fileId = cloudFile.Id;
             var lang = cloudFile.TargetLang;
 
-            var url = Urls.TransifexCloud.UploadTranslationStrings(projectId, fileId, lang);
+            var url = Urls.TransifexCloud.UploadTranslationFile(projectId, fileId, lang);
             
             // Use file stream to avoid loading entire file into memory
             using (var fileStream = File.OpenRead(filePath))

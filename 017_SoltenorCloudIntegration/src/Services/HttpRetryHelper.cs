@@ -153,8 +153,9 @@ namespace Soltenor.CloudIntegration.Services
             }
         }
 
-        // Compiled regex for extracting HTTP status code from exception messages (pattern: \b([1-5]\d{2})\b).
-        private static readonly Regex StatusCodeRegex = new Regex(@"\b([1-5]\d{2})\b", RegexOptions.Compiled);
+        // Compiled regex for extracting HTTP status code from exception messages: the code is followed by
+        // its reason phrase in parentheses ("404 (Not Found)"), so a port such as ":443" is not read as one.
+        private static readonly Regex StatusCodeRegex = new Regex(@"\b([1-5]\d{2}) \(", RegexOptions.Compiled);
 
         /// <summary>
         /// Extracts HTTP status code from exception message.

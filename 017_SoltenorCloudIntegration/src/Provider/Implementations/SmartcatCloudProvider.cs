@@ -158,7 +158,7 @@ namespace Soltenor.CloudIntegration.Provider.Implementations
             var bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             var result = _jsonSerializationService.Deserialized<SmartcatProject>(bytes);
 
-            return result.Documents.Select(y => new CloudFile(y.Name, y.Id, CreateLanguage(y.SourceLanguage), CreateLanguage(y.TargetLanguage), ExtractFolderPath(y.FullPath, y.Name)));
+            return result.Documents.Select(y => new CloudFile(y.Name, y.Id, CreateLanguage(y.SourceLanguage), CreateLanguage(y.TargetLanguage), ExtractFolderPath(y.FullPath, y.Name)) { ProjectIdentifier = cloudProject.ProjectIdentifier });
         }
 
         public async Task<string> DownloadFileAsync(CloudFile cloudFile, CancellationToken ct = default)
@@ -268,8 +268,8 @@ namespace Soltenor.CloudIntegration.Provider.Implementations
 
         /// <summary>
         /// Polls up to 30 times: the first check is immediate and the rest are one second apart, so
-        /// at most about 29 seconds of waiting. If the task never reports completed or failed, the
-        /// method returns normally after the last attempt.
+        /// at most about 29 seconds of waiting. A failed status check, or a task that never reports
+        /// completed, throws, so no download follows.
         /// </summary>
         private async Task WaitForExportTaskCompletionAsync(string taskId, CancellationToken ct = default)
         {
@@ -309,9 +309,10 @@ namespace Soltenor.CloudIntegration.Provider.Implementations
                 catch (Exception ex) when (!ex.Message.Contains("Export task failed"))
                 {
                     _logger.Info($"Smartcat export task status check failed (taskId: {taskId}, attempt: {attempt + 1}): {ex.Message}");
-                    break;  
+                    throw;
                 }
             }
+            throw new TimeoutException("Export task did not complete on Smartcat server");
         }
 
         /// <summary>

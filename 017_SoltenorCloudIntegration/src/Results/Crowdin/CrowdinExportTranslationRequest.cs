@@ -13,5 +13,8 @@ namespace Soltenor.CloudIntegration.Results.Crowdin
 
         [DataMember(Name = "format")]
         public string Format { get; set; }
+
+        [DataMember(Name = "fileIds")]
+        public long[] FileIds { get; set; }
     }
 }
