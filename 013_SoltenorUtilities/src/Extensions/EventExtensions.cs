@@ -17,6 +17,16 @@ namespace Soltenor.Utilities.Extensions
             handler?.Invoke(sender, args);
         }
 
+        public static void Raise(this global::System.ComponentModel.CancelEventHandler handler, object sender = null)
+        {
+            handler?.Invoke(sender, new global::System.ComponentModel.CancelEventArgs());
+        }
+
+        public static void Raise(this Action handler)
+        {
+            handler?.Invoke();
+        }
+
         public static void Raise<T>(this Action<T> handler, T arg)
         {
             handler?.Invoke(arg);

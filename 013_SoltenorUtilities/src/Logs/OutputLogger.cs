@@ -6,6 +6,7 @@ namespace Soltenor.Utilities.Logs
     /// Error writes the exception to the crash file directly rather than through
     /// CrashFileLogger.Log, so it does not also go to the server logger.
     /// </summary>
+    [global::System.ComponentModel.Composition.Export(typeof(ILogger))]
     internal class OutputLogger : ILogger
     {
         internal const string InfoCategory = "Info";
