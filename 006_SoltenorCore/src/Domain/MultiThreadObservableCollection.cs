@@ -7,17 +7,21 @@ using System.Windows;
 namespace Soltenor.Core.Domain
 {
     /// <summary>
-    /// Collection change notifications raised off the dispatcher thread, or with no application,
-    /// are not delivered at all.
+    /// Collection change notifications raised off the dispatcher thread are raised on it; with no
+    /// application they are raised on the calling thread.
     /// </summary>
     public class MultiThreadObservableCollection<T> : ObservableCollection<T>
     {
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
             var dispatcher = Application.Current?.Dispatcher;
-            if (dispatcher != null && System.Threading.Thread.CurrentThread == dispatcher.Thread)
+            if (dispatcher == null || dispatcher.CheckAccess())
             {
                 base.OnCollectionChanged(e);
+            }
+            else
+            {
+                dispatcher.Invoke(() => base.OnCollectionChanged(e));
             }
         }
     }
@@ -57,9 +61,12 @@ namespace Soltenor.Core.Domain
         }
 
 
+        /// <summary>
+        /// Built from the long-form texts, so lists that Equals finds equal hash alike.
+        /// </summary>
         public int GetHashCode(List<Segments.SegmentElement> obj)
         {
-            return obj.GetHashCode();
+            return obj.Aggregate(obj.Count, (h, e) => h * 31 + (e.GetText(Enums.TagMode.Long)?.GetHashCode() ?? 0));
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Domain;
 using Soltenor.Core.Messages.Segments;
 using Soltenor.Core.Messaging;
@@ -37,7 +37,7 @@ namespace Soltenor.Core.Segments
             _originalElements = _elements.ToList();
             _languageService = languageService;
             IsEditable = isEditable;
-            Views = new SegmentViewFactory(_elements, languageService);
+            Views = new SegmentViewFactory(_elements, languageService) { Segment = this };
         }
 
         public Segment(SegmentElement element, bool isEditable, ILanguageService languageService)
@@ -100,7 +100,7 @@ namespace Soltenor.Core.Segments
                 ContentVersion++;
                 // The old views are disposed before new ones are built over the new element list.
                 Views?.Dispose();
-                Views = new SegmentViewFactory(_elements, _languageService);
+                Views = new SegmentViewFactory(_elements, _languageService) { Segment = this };
                 _wordCount = null;
                 // The event carries the owning unit, so Tu should be set before the first real
                 // update.
@@ -127,9 +127,8 @@ namespace Soltenor.Core.Segments
 
         public override int GetHashCode()
         {
-            // The hash uses list identity while Equals compares contents, so equal segments can
-            // hash differently.
-            return _elements.GetHashCode();
+            // The hash is built from the contents, as Equals compares them.
+            return _comparer.GetHashCode(_elements);
         }
         private static readonly SegmentEqualityComparer _comparer = new SegmentEqualityComparer();
     }

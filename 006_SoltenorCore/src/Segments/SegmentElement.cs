@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using Soltenor.Core.Bindings;
 using Soltenor.Core.Domain.Enums;
 using Soltenor.Server.Contracts.Utilities;
 

@@ -21,7 +21,7 @@ namespace Soltenor.Core.Segments
             }
 
             //helps to unify output of segment views
-            segmentText = segmentText.Replace("\n", Environment.NewLine);
+            segmentText = segmentText.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
 
             // Sorted by position so the text between tags can be cut out in one forward pass.
             var matches = RegexUtils.Tags.AllTagsRegex.Matches(segmentText).OfType<Match>()

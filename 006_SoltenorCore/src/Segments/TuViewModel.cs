@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Data.Files.BlFiles.Interfaces;
 using Soltenor.Core.Mvvm;
 using Soltenor.Core.Protection.Services.Interfaces;
@@ -40,6 +40,10 @@ namespace Soltenor.Core.Segments
         public string TargetLanguage { get { return Tu.Languages.Target.LocalizedName; } }
         public bool IsEditable { get { return ProtectionService.IsEditingEnabled(Tu); } }
         public string ResourceName { get { return Tu.ResourceName; } }
+
+        public TuViewModel(ITranslationUnit tu) : this(tu, null, null)
+        {
+        }
 
         public TuViewModel(ITranslationUnit tu,  List<SegmentRange> sourceHighlights,  List<SegmentRange> targetHighlights)
         {

@@ -1,5 +1,3 @@
-using Soltenor.Utilities.Ranges;
-using Soltenor.Utilities.Text.Characters.Data;
 
 
 namespace Soltenor.Core.AppSettings.Models

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Soltenor.Core.AppSettings;
-using Soltenor.Core.AppSettings.Services;
-using Soltenor.Core.AppSettings.Services.Storages;
 using Soltenor.Core.Messages.Settings;
 using Soltenor.Core.Messaging;
 using Soltenor.Utilities.Cryptography;

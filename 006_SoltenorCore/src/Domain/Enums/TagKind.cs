@@ -8,6 +8,7 @@ namespace Soltenor.Core.Domain.Enums
 		Start,
 		End,
 		Standalone,
-		Undefined
+		Undefined,
+		TranslatorNote
 	}
 }

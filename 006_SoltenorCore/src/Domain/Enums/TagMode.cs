@@ -9,6 +9,10 @@ namespace Soltenor.Core.Domain.Enums
 		Medium,
 		Long,
 		Special,
-		ID
+		ID,
+		/// <summary>
+		/// Reports: tags as their short text, without the display mode chosen on screen.
+		/// </summary>
+		Hidden
 	}
 }

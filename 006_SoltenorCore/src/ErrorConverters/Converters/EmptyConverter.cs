@@ -1,5 +1,4 @@
 using Soltenor.Core.Checking.Errors;
-using Soltenor.Core.Checking.TagErrors;
 
 namespace Soltenor.Core.ErrorConverters.Converters
 {

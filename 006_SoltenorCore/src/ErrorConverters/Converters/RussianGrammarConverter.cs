@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Soltenor.Core.Checking.Errors;
-using Soltenor.Core.Checking.TagErrors;
 
 namespace Soltenor.Core.ErrorConverters.Converters
 {

@@ -21,7 +21,7 @@ namespace Soltenor.Core.Infrastructure.Services
         {
             // The resource lives in the Core assembly, unlike the startup profile, which is in
             // Presentation.
-            var resource = Application.GetResourceStream(new Uri("/Core;Component/AppSettings/CultureSettings.vprofile", UriKind.Relative));
+            var resource = Application.GetResourceStream(new Uri("/Soltenor.Core;Component/AppSettings/CultureSettings.vprofile", UriKind.Relative));
 
             return resource?.Stream;
         }

@@ -1,4 +1,3 @@
-using Soltenor.Core.Settings.Profile;
 
 namespace Soltenor.Core.Messages.Settings
 {

@@ -23,7 +23,7 @@ namespace Soltenor.Core.Prism.Commands
         {
             // The atomic swap from 0 to 1 makes two near-simultaneous calls race safely, so
             // exactly one of them proceeds.
-            int previousValue = Interlocked.CompareExchange(ref LongOperationIsRunning, newValue: 1, comparand: 0);
+            int previousValue = Interlocked.CompareExchange(ref LongOperationIsRunning, value: 1, comparand: 0);
 
             // Another long operation holds the flag, so this call is ignored rather than queued.
             if (previousValue == 1)
@@ -80,7 +80,7 @@ namespace Soltenor.Core.Prism.Commands
 
         public override void Execute(object parameter)
         {
-            int previousValue = Interlocked.CompareExchange(ref LongOperationIsRunning, newValue: 1, comparand: 0);
+            int previousValue = Interlocked.CompareExchange(ref LongOperationIsRunning, value: 1, comparand: 0);
 
             if (previousValue == 1)
             {

@@ -14,10 +14,10 @@ namespace Soltenor.Core.Segments.Differs
         }
 
         /// <summary>
-        /// Hash is taken from the match object, not its value, while equality uses the value.
+        /// Hash and equality both use the match value.
         /// </summary>
         public StringDiffer() : this(new EqualGroupComparer<SegmentRangeMatch, string>(((x, y) => x.Value == y.Value),
-                (x => x.GetHashCode()),
+                (x => x.Value?.GetHashCode() ?? 0),
                 (x => x.Value)))
         {
         }

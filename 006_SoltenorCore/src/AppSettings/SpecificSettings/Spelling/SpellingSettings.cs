@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.AppSettings.Implementations;
 using Soltenor.Utilities.Enviroments;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Soltenor.Core.ActiveConfig;
 using Soltenor.Core.AppSettings.Models;
 using Soltenor.Core.Segments;
 using Soltenor.Core.Segments.Views;

@@ -8,8 +8,8 @@ using Soltenor.Utilities.System;
 namespace Soltenor.Core.Infrastructure.Parsers.Implementations
 {
     /// <summary>
-    /// Splits delimited text into cell rows. Only the first character of the first delimiter is
-    /// ever used, so a ".csv" file is split on ';' and never on ','.
+    /// Splits delimited text into cell rows, on the first of the given delimiters that the first
+    /// line holds (the first delimiter when it holds none).
     /// </summary>
     internal class CsvParser : Parser
     {
@@ -17,6 +17,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
 
         private readonly ISystemUtils _systemUtils;
         private readonly string[] _delimeters;
+        private char _delimeter;
 
         public override bool IsAutoMappingEnabled
         {
@@ -33,6 +34,9 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
         public override IEnumerable<string[]> Parse()
         {
             var data = _systemUtils.File.ReadAllText(_importPath);
+            var firstLine = data.Split('\r', '\n')[0];
+            _delimeter = _delimeters.Select(d => d[0]).FirstOrDefault(d => firstLine.IndexOf(d) >= 0);
+            if (_delimeter == default(char)) _delimeter = _delimeters.First()[0];
 
             var predefinedRows = this.DevideIntoPreliminaryRows(data);
 
@@ -92,7 +96,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
 
             // The row is complete only when the count of '"' is even and the delimiter appears. A
             // single-column line with no delimiter is therefore merged with the next line.
-            return !quotesUnclosed && row.Contains(_delimeters.First()[0]);
+            return !quotesUnclosed && row.Contains(_delimeter);
         }
 
         private string[] ProcessRow(string row)
@@ -136,7 +140,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
                     quotesUnclosed = !quotesUnclosed;
                 }
 
-                if (character == _delimeters.First()[0] && !quotesUnclosed)
+                if (character == _delimeter && !quotesUnclosed)
                 {
                     splitIndexes.Add(i);
                 }

@@ -38,7 +38,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
                 case ".xlsm":
                     return new XlsParser(importPath, _languageService, _xlsRowReader);
                 case ".csv":
-                    // Both delimiters are passed, but CsvParser only splits on the first, ';'.
+                    // Both delimiters are passed; CsvParser splits on the one the first line holds.
                     return new CsvParser(importPath, _languageService, _systemUtils, new[] { ";", "," });
                 case ".txt":
                 case ".rgx":

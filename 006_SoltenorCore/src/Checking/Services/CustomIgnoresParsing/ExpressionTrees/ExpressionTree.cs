@@ -115,12 +115,22 @@ namespace Soltenor.Core.Checking.Services.CustomIgnoresParsing.ExpressionTrees
             var newTypePriority = _operatorPriorities[newNode.Type];
             var currentTypePriority = _operatorPriorities[currentNode.Type];
 
-            // A looser operator (OR after AND) takes the current subtree as its right child: "A
-            // AND B OR C" becomes OR(null, AND(A,B)), and C then fills the empty left slot.
+            // A looser operator (OR after AND) takes the whole subtree built so far, up to the
+            // first ancestor that binds as loosely, as its left child: "A AND B OR C" becomes
+            // OR(AND(A,B), null), and C then fills the right slot.
             if (newTypePriority > currentTypePriority)
             {
-                newNode.RightNode = currentNode;
+                while (currentNode.ParentNode is Nodes.OperatorNode parent && _operatorPriorities[parent.Type] <= newTypePriority)
+                {
+                    currentNode = parent;
+                }
+
+                newNode.LeftNode = currentNode;
                 newNode.ParentNode = currentNode.ParentNode;
+                if (currentNode.ParentNode is Nodes.OperatorNode oldParent)
+                {
+                    oldParent.RightNode = newNode;
+                }
                 currentNode.ParentNode = newNode;
 
                 if (RootNode == currentNode)
@@ -143,9 +153,9 @@ namespace Soltenor.Core.Checking.Services.CustomIgnoresParsing.ExpressionTrees
         private static Nodes.OperatorNode AddExpression(Nodes.OperatorNode currentNode, Tokens.ExpressionToken expressionToken, System.Collections.Generic.Dictionary<string, bool> variables)
         {
             // A bracketed group is built as its own tree and attached as one operand; a group with
-            // no operator keeps its placeholder root.
+            // no operator, such as "(A)", is attached as its single operand.
             var tree = new ExpressionTree(expressionToken, variables);
-            var expressionNode = tree.RootNode;
+            var expressionNode = tree.RootNode is Nodes.DummyOperatorNode ? tree.RootNode.LeftNode : tree.RootNode;
 
             if (currentNode.LeftNode == null)
             {

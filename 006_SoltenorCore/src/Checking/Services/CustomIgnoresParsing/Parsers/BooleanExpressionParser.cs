@@ -48,29 +48,15 @@ namespace Soltenor.Core.Checking.Services.CustomIgnoresParsing.Parsers
                 else if (primitive.StartsWith(OpenBracket.ToString()))
                 {
                     var startBracketIndex = i;
-                    var endBracketIndex = i + 1;
-                    var numberOfNotClosedBrackets = 1;
+                    var endBracketIndex = i;
+                    // Every bracket at a word's start or end counts, so a single word that both
+                    // opens and closes, such as "(A)", is a whole group, and "B))" closes two.
+                    var numberOfNotClosedBrackets = CountBrackets(primitive);
 
-                    // A single word that both opens and closes, such as "(A)", is not examined
-                    // here, so the counter stays at 1 and the search moves on to later words.
-                    for (int k = i + 1; k < primitives.Count; k++)
+                    for (int k = i + 1; k < primitives.Count && numberOfNotClosedBrackets > 0; k++)
                     {
-                        if (primitives[k].StartsWith(OpenBracket.ToString()))
-                        {
-                            numberOfNotClosedBrackets++;
-                        }
-                        // Only one bracket per word end is counted, so "B))" lowers the depth by
-                        // one.
-                        if (primitives[k].EndsWith(CloseBracket.ToString()))
-                        {
-                            numberOfNotClosedBrackets--;
-                        }
-
-                        if (numberOfNotClosedBrackets == 0)
-                        {
-                            endBracketIndex = k;
-                            break;
-                        }
+                        numberOfNotClosedBrackets += CountBrackets(primitives[k]);
+                        endBracketIndex = k;
                     }
 
                     var expressionPrimitives = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(primitives, startBracketIndex), endBracketIndex - startBracketIndex + 1));
@@ -103,19 +89,24 @@ namespace Soltenor.Core.Checking.Services.CustomIgnoresParsing.Parsers
             }
         }
 
+        private static int CountBrackets(string primitive)
+        {
+            return primitive.Length - primitive.TrimStart(OpenBracket).Length - (primitive.Length - primitive.TrimEnd(CloseBracket).Length);
+        }
+
         /// <summary>
-        /// Strips every leading '(' from the first word and every trailing ')' from the last one,
-        /// so "((A" becomes "A".
+        /// Strips the group's own '(' from the first word and its ')' from the last one, so
+        /// "((A" becomes "(A" and a nested group stays a group.
         /// </summary>
         private static System.Collections.Generic.List<string> TrimBrackets(System.Collections.Generic.List<string> primitives)
         {
-            var firstElement = primitives[0];
-            firstElement = firstElement.TrimStart(OpenBracket, ' ');
-            primitives[0] = firstElement;
+            primitives[0] = primitives[0].Substring(1);
 
             var lastElement = primitives[primitives.Count - 1];
-            lastElement = lastElement.TrimEnd(CloseBracket, ' ');
-            primitives[primitives.Count - 1] = lastElement;
+            if (lastElement.EndsWith(CloseBracket.ToString()))
+            {
+                primitives[primitives.Count - 1] = lastElement.Substring(0, lastElement.Length - 1);
+            }
 
             return primitives;
         }

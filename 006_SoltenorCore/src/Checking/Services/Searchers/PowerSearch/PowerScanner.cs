@@ -175,19 +175,6 @@ namespace Soltenor.Core.Checking.Services.Searchers.PowerSearch
 		}
 	}
 
-	internal enum PowerLexemeType
-	{
-		Unknown,
-		Plain,
-
-		Not,
-		And,
-		Or,
-
-		Open,
-		Close,
-	}
-
 	internal struct PowerLexeme
 	{
 		public static readonly PowerLexeme And = new PowerLexeme(PowerLexemeType.And, "&&");

@@ -32,7 +32,7 @@ namespace Soltenor.Core.Data.Files.Services.Implementations
                 var provider = _cloudProviderFactory.Create(cloudBlFile.CloudType);
                 // For TCloud, each unit's original target text is uploaded as a separate string,
                 // one request after another; other cloud types upload the whole file.
-                if (cloudBlFile.CloudType == CloudType.TCloud)
+                if (cloudBlFile.CloudType == CloudType.TransifexCloud)
                 {
                     foreach (var unit in cloudBlFile.TranslationUnits)
                     {

@@ -42,8 +42,7 @@ namespace Soltenor.Core.Data.Files.Services.Implementations
             // BackupCopiesCount.
             RemoveTheOldestBackup(backupDirectory, fileName, extension);
 
-            // Copy does not overwrite, so a second backup of the same file within one second has
-            // the same name as the first and fails.
+            // The name carries milliseconds, so two backups of the same file get different names.
             _systemUtils.File.Copy(path, _systemUtils.Path.Combine(backupDirectory, GetBackupFileName(fileName, extension)));
         }
 
@@ -81,8 +80,8 @@ namespace Soltenor.Core.Data.Files.Services.Implementations
 
         private static string GetBackupFileName(string fileName, string extension)
         {
-            var dateTimeNow = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss}";
-            // Example: for report.xlsx the backup is named "report.xlsx_2024-05-01 13-45-10.bak".
+            var dateTimeNow = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss-fff}";
+            // Example: for report.xlsx the backup is named "report.xlsx_2024-05-01 13-45-10-123.bak".
             return $"{fileName}{extension}_{dateTimeNow}.bak";
         }
     }

@@ -25,9 +25,8 @@ namespace Soltenor.Core.Data.Files.Services.Implementations
 
         public void Lock(string path)
         {
-            // If the path is already locked, TryAdd fails and the new stream is never stored or
-            // disposed, so it stays open.
-            _lockedFiles.TryAdd(path, LockFile(path));
+            // A path that is already locked keeps its stream; no second stream is opened.
+            _lockedFiles.GetOrAdd(path, LockFile);
         }
 
         public void Unlock(string path)

@@ -114,8 +114,8 @@ namespace Soltenor.Core.Data.Files.Storages.Implementations
 				// Fallback
 				CrashFileLogger.LogToFile(e, $"{nameof(BlFileStorage<TStreamer>)}.{nameof(Save)}.Replace, falling back to copy");
 
-				// If Replace throws, Copy is tried instead, without overwrite.
-				_systemUtils.File.Copy(tempFilePath, targetPath);
+				// If Replace throws, the temp file is copied over the target instead.
+				_systemUtils.File.Copy(tempFilePath, targetPath, true);
 			}
 		}
 	}

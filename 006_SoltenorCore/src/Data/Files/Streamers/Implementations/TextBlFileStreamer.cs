@@ -8,12 +8,10 @@ using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Data.Files.BlFiles.Interfaces;
 using Soltenor.Core.Data.Files.Streamers.Interfaces;
 using Soltenor.Core.Segments;
-using Soltenor.Utilities.Files;
 using Soltenor.Utilities.Logs;
 using Soltenor.Utilities.Xml;
-using Soltenor.Core.Settings;
 using Soltenor.Utilities.Languages;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Utilities.Texts;
 
 namespace Soltenor.Core.Data.Files.Streamers.Implementations
@@ -35,10 +33,7 @@ namespace Soltenor.Core.Data.Files.Streamers.Implementations
 
         IBlFile IBlFileStreamer.LoadBlFile(Stream fileStream, string fileName)
         {
-            // Files ending in .txt fall back to Windows-1252; all others to UTF-8 when detection
-            // finds nothing.
-            var fallback = fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) ? Encoding.GetEncoding(1252) : Encoding.UTF8;
-            var encoding = DetectXmlEncoding(fileStream, fallback);
+            var encoding = DetectXmlEncoding(fileStream, GetFallbackEncoding(fileName));
             var textReader = CreateTextReader(fileStream, encoding);
             return LoadTextBlFile(textReader, fileName);
         }
@@ -46,6 +41,15 @@ namespace Soltenor.Core.Data.Files.Streamers.Implementations
         protected virtual TextReader CreateTextReader(Stream fileStream, Encoding encoding)
         {
             return new StreamReader(fileStream, encoding);
+        }
+
+        /// <summary>
+        /// Files ending in .txt fall back to Windows-1252; all others to UTF-8 when detection finds
+        /// nothing. Load and save use the same fallback, so a file is written as it was read.
+        /// </summary>
+        private static Encoding GetFallbackEncoding(string fileName)
+        {
+            return fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) ? Encoding.GetEncoding(1252) : Encoding.UTF8;
         }
 
         private static Encoding DetectXmlEncoding(Stream fileStream, Encoding fallbackEncoding = null)
@@ -58,7 +62,7 @@ namespace Soltenor.Core.Data.Files.Streamers.Implementations
         {
             // Saving reuses the encoding detected in the original file so the rewritten file keeps
             // it.
-            var encoding = DetectXmlEncoding(originFileStream);
+            var encoding = DetectXmlEncoding(originFileStream, GetFallbackEncoding(loadedFile.FullName));
             // Disposing the reader and writer also closes both underlying streams.
             using (var originFileReader = CreateTextReader(originFileStream, encoding))
             using (var modifiedFileWriter = new StreamWriter(modifedFileStream, encoding))

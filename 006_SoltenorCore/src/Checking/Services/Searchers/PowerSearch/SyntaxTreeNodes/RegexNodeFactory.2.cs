@@ -3,33 +3,17 @@ namespace Soltenor.Core.Checking.Services.Searchers.PowerSearch.SyntaxTreeNodes
     /// <summary>
     /// Builds regex nodes from the shared search options, changing only the pattern for each call.
     /// </summary>
-    internal class RegexNodeFactory
+    internal partial class RegexNodeFactory
     {
-        #region Fields
-
-        private readonly SearchOptions _options;
-
-        #endregion
-
-        #region Ctor
-
-        public RegexNodeFactory(SearchOptions options)
-        {
-            _options = options;
-        }
-
-        #endregion
-
         #region Methods
 
         public RegexNode Create(string nodePattern)
         {
             try
             {
-                // Mutates the shared options instance, so later calls leave the last pattern in
-                // it.
-                _options.Pattern = nodePattern;
-                var pattern = SearcherFactory.GetRegex(_options);
+                // Each term gets a fresh options clone with its own pattern, so terms never share
+                // state.
+                var pattern = SearcherFactory.GetRegex(_searchOptions.Clone(nodePattern));
                 return new RegexNode(pattern);
             }
             catch (System.Exception ex)
