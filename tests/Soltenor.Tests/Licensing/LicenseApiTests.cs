@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Soltenor.API.Licenses;
+using Soltenor.Core.Licensing;
 using Soltenor.API.Licenses.Results;
 using Soltenor.API.Resources;
 using Soltenor.Licenses;
@@ -73,6 +74,15 @@ namespace Soltenor.Tests.Licensing
 
             Assert.False(result.IsSlotAvailable);
             Assert.True(result.NetworkNotAvailable);
+        }
+
+        [Fact]
+        public void SeatGateLetsNoCheckStartWithoutTheProtector()
+        {
+            var session = _composition.Container.GetExportedValue<ILicenseSessionService>();
+
+            Assert.Throws<DllNotFoundException>(() => session.TryEnsureSlot(new[] { "a.xlf" }, out _));
+            Assert.False(session.IsSlotHeld);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using LicenseServer;
 using Soltenor.API.Licenses;
+using Soltenor.Core.Licensing;
 using Soltenor.Licenses.Services;
 using Soltenor.Tests.Common;
 using Soltenor.Utilities.Network;
@@ -23,7 +24,7 @@ namespace Soltenor.Tests.Licensing
         public LicensingComposition()
         {
             Urls.Root = Server.Root;
-            var program = ProgramCatalog.Of(typeof(INetworkFactory), typeof(ILicenseService), typeof(ILicenseApi));
+            var program = ProgramCatalog.Of(typeof(INetworkFactory), typeof(ILicenseService), typeof(ILicenseApi), typeof(ILicenseSessionService));
             LoopbackNetworkFactory.Real = new CompositionContainer(program).GetExportedValue<INetworkFactory>();
             var networkFactory = AttributedModelServices.GetContractName(typeof(INetworkFactory));
             Container = new CompositionContainer(new AggregateCatalog(
