@@ -5,8 +5,6 @@ using Soltenor.Core.Segments;
 using Soltenor.Utilities.Languages;
 using Soltenor.Data.Resources;
 using System.ComponentModel.Composition;
-using Soltenor.Core.Protection.Rules.Data;
-using Soltenor.Core.Data.Settings;
 
 namespace Soltenor.Data.Formats.Txml
 {

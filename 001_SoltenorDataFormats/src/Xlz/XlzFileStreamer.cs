@@ -29,7 +29,7 @@ namespace Soltenor.Data.Formats.Xlz
             // does not hold keep their original XML.
             var zip = ZipFile.Read(originFileStream);
             ZipEntry xliffEntry = GetXliffZipEntry(zip);
-            var xliffDocument = GetXDocument(xliffEntry);
+            var xliffDocument = GetXDocument(xliffEntry, true);
             var parser = XliffParser.Create(xliffDocument.Root, loadedFile.FullName);
             parser.UpdateTranslationUnits(loadedFile.TranslationUnits);
 
@@ -37,7 +37,8 @@ namespace Soltenor.Data.Formats.Xlz
 
             using (var writer = XmlWriter.Create(xliffStream, XmlSettings.Writing))
             {
-                xliffDocument.Save(writer);
+                // Written with the prefixes the entry had, as the XLIFF streamer writes .xlf files.
+                XmlPrefixes.Save(xliffDocument, writer);
             }
 
             // The stream must be rewound before UpdateEntry, or the entry would be written from
@@ -54,7 +55,7 @@ namespace Soltenor.Data.Formats.Xlz
             xliffStream.Close();
         }
 
-        internal static XDocument GetXDocument(ZipEntry entry)
+        internal static XDocument GetXDocument(ZipEntry entry, bool rememberPrefixes = false)
         {
             var stream = new MemoryStream();
             entry.Extract(stream);
@@ -67,6 +68,10 @@ namespace Soltenor.Data.Formats.Xlz
                 document = XDocument.Load(reader, LoadOptions.PreserveWhitespace);
             }
             stream.Close();
+            if (rememberPrefixes)
+            {
+                XmlPrefixes.Remember(document, new StreamReader(new MemoryStream(stream.ToArray())));
+            }
             return document;
         }
 

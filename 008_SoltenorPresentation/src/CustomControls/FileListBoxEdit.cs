@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 
 namespace Soltenor.Presentation.CustomControls

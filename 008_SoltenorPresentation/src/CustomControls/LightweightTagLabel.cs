@@ -143,11 +143,11 @@ namespace Soltenor.Presentation.CustomControls
 
             // Calculate arrow space needed
             bool needsLeftArrow = _isRightToLeft
-                ? _kind == TagKind.Closing
-                : _kind == TagKind.Opening;
+                ? _kind == TagKind.End
+                : _kind == TagKind.Start;
             bool needsRightArrow = _isRightToLeft
-                ? _kind == TagKind.Opening
-                : _kind == TagKind.Closing;
+                ? _kind == TagKind.Start
+                : _kind == TagKind.End;
 
             // Empty isolated tag (fluid tag) - fixed arrow width, no text padding
             double totalWidth;
@@ -155,7 +155,7 @@ namespace Soltenor.Presentation.CustomControls
             {
                 // An empty opening or closing tag is just its arrow, 7 wide.
                 totalWidth = (needsLeftArrow ? ArrowWidth : 0) + (needsRightArrow ? ArrowWidth : 0);
-                if (_kind == TagKind.Isolated)
+                if (_kind == TagKind.Standalone)
                 {
                     // An empty isolated tag should at least be as wide as a single arrow.
                     totalWidth = Math.Max(totalWidth, ArrowWidth);
@@ -183,11 +183,11 @@ namespace Soltenor.Presentation.CustomControls
             double height = renderSize.Height;
 
             bool needsLeftArrow = _isRightToLeft
-                ? _kind == TagKind.Closing
-                : _kind == TagKind.Opening;
+                ? _kind == TagKind.End
+                : _kind == TagKind.Start;
             bool needsRightArrow = _isRightToLeft
-                ? _kind == TagKind.Opening
-                : _kind == TagKind.Closing;
+                ? _kind == TagKind.Start
+                : _kind == TagKind.End;
 
             double leftArrowSpace = needsLeftArrow ? ArrowWidth : 0;
             double rightArrowSpace = needsRightArrow ? ArrowWidth : 0;
@@ -195,7 +195,7 @@ namespace Soltenor.Presentation.CustomControls
             double centerWidth = renderSize.Width - leftArrowSpace - rightArrowSpace;
 
             // Draw center rectangle - also for empty isolated tags
-            bool isEmptyIsolated = _kind == TagKind.Isolated && string.IsNullOrEmpty(_displayText);
+            bool isEmptyIsolated = _kind == TagKind.Standalone && string.IsNullOrEmpty(_displayText);
             // Empty opening or closing tags draw only the arrow, without the rectangle.
             if (centerWidth > 0 && (!string.IsNullOrEmpty(_displayText) || isEmptyIsolated))
             {

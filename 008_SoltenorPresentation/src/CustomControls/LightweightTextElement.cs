@@ -102,7 +102,7 @@ namespace Soltenor.Presentation.CustomControls
             // configured before any element is created.
             if (_settings == null)
             {
-                _settings = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IOptionsSettings>();
+                _settings = CommonServiceLocator.ServiceLocator.Current.GetInstance<IOptionsSettings>();
             }
 
             if (_typeface == null)

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.UI.Services.Interfaces;
 using Soltenor.Utilities.Extensions;
 using Soltenor.Utilities.Logs;

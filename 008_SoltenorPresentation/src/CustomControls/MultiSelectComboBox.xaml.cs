@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using Soltenor.Utilities.Extensions;
 using Soltenor.Utilities.Languages;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Mvvm;
 
 namespace Soltenor.Presentation.CustomControls
@@ -62,7 +62,7 @@ namespace Soltenor.Presentation.CustomControls
             // duplicate key.
             var languages = _languageService
                            .GetAll(true)
-                           .Where(l => !l.Equals(Language.Root))
+                           .Where(l => !l.Equals(Soltenor.Utilities.Languages.Language.Root))
                            .DistinctBy(l => l.LocalizedName)
                            .OrderBy(l => l.LocalizedName)
                            .ToList();

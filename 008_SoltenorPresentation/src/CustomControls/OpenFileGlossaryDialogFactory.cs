@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.UI.Services.Interfaces;
 
 namespace Soltenor.Presentation.CustomControls

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.Languages.Interfaces;
 
 namespace Soltenor.Presentation.CustomControls

@@ -6,13 +6,13 @@ namespace Soltenor.Presentation.CustomControls
 {
     public class SearchModeSelector : ComboBox
     {
-        private static readonly SearchMode[] _enums;
+        private static readonly SearchMode[] _enums = (SearchMode[])System.Enum.GetValues(typeof(SearchMode));
 
         public SearchModeSelector()
         {
             // Builds one item per entry in _enums, in that order, paired with its localized
             // description.
-            var items =  _enums.Select(mode => new w<string, SearchMode>(GetDescription(mode), mode));
+            var items =  _enums.Select(mode => new System.Collections.Generic.KeyValuePair<string, SearchMode>(GetDescription(mode), mode));
             ItemsSource = items.ToList();
             SelectedValuePath = "Value";
         }
@@ -31,7 +31,7 @@ namespace Soltenor.Presentation.CustomControls
                     return Core.Resources.Search.SourceNotTarget;
                 case SearchMode.TargetNotSource:
                     return Core.Resources.Search.TargetNotSource;
-                case SearchMode.DifferentAmountSourceAndTarget:
+                case SearchMode.DifferentAmountInSourceAndTarget:
                     return Core.Resources.Search.DifferentAmountSourceAndTarget;
                 default:
                     throw new System.NotSupportedException("Unknown search mode");

@@ -42,8 +42,8 @@ namespace Soltenor.Presentation.CustomControls
                 {
                     t,
                     tag = (t.Tag ?? (t.Parent as InlineUIContainer).Tag) as TagCopyingObject
-                }).Where(a => a.tag.Kind == TagKind.Opening || a.tag.Kind == TagKind.Closing)
-                .Select(a => new { a.t, view = new OrderView(a.tag.ShortText, a.tag.Kind == TagKind.Opening, a.tag.Kind == TagKind.Closing) }).Select(x => new Tuple<Label, OrderView>(x.t, x.view)).ToList();
+                }).Where(a => a.tag.Kind == TagKind.Start || a.tag.Kind == TagKind.End)
+                .Select(a => new { a.t, view = new OrderView(a.tag.ShortText, a.tag.Kind == TagKind.Start, a.tag.Kind == TagKind.End) }).Select(x => new Tuple<Label, OrderView>(x.t, x.view)).ToList();
             // The returned indices refer to positions in the filtered labels list, so labels[i]
             // and index i must stay aligned.
             List<int> invalidIndices = _orderHelper.GetInvalidOrder(labels.Select(x => x.Item2).ToList());

@@ -372,7 +372,7 @@ namespace Soltenor.Presentation.CustomControls
                     string tooltip = (string.IsNullOrEmpty(tagElement.Id) ? "" : "(" + tagElement.Id + ") ") + tagElement.LongText;
 
                     bool isInvalid = false;
-                    if (tagElement.Kind == TagKind.Begin || tagElement.Kind == TagKind.End)
+                    if (tagElement.Kind == TagKind.Start || tagElement.Kind == TagKind.End)
                     {
                         isInvalid = invalidTagIndexes.Contains(tagDisplayIndex);
                         tagDisplayIndex++;
@@ -423,8 +423,8 @@ namespace Soltenor.Presentation.CustomControls
             // The hyperlink is forced left-to-right below, so its left and right pieces stay on
             // those physical sides. In right-to-left text the direction each arrow points has to
             // be swapped here.
-            bool isPointRight = isRightToLeft ? kind == TagKind.End : kind == TagKind.Begin;
-            bool isPointLeft = isRightToLeft ? kind == TagKind.Begin : kind == TagKind.End;
+            bool isPointRight = isRightToLeft ? kind == TagKind.End : kind == TagKind.Start;
+            bool isPointLeft = isRightToLeft ? kind == TagKind.Start : kind == TagKind.End;
 
             // Middle Run: optical padding (narrow NBSP on each side of text).
             var sb = new StringBuilder();
@@ -436,7 +436,7 @@ namespace Soltenor.Presentation.CustomControls
                 sb.Append(MakeNonBreaking(displayText));
                 sb.Append(NarrowNbsp);
             }
-            else if (kind == TagKind.InlineEmpty)
+            else if (kind == TagKind.Standalone)
             {
                 sb.Append(EnSpace);
             }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Soltenor.Core.Domain.Enums;
 using Soltenor.Core.Segments;
-using Soltenor.Presentation.QA;
 using Soltenor.Server.Contracts.Utilities;
 
 namespace Soltenor.Presentation.CustomControls

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Messages.Segments;
 using Soltenor.Core.Messaging;
 using Soltenor.Core.Segments;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Mvvm;
-using Soltenor.Utilities.Guard;
 using Soltenor.Utilities.Logs;
 using Soltenor.Presentation.UI.Services.Interfaces;
 using Soltenor.Resources.Presentation;

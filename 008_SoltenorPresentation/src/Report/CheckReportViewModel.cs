@@ -21,7 +21,6 @@ using System.ComponentModel.Composition;
 using Soltenor.Presentation.Resources;
 using Soltenor.Presentation.Problems.Services.Interfaces;
 using Soltenor.Resources.Presentation;
-using Soltenor.Utilities.Guard;
 using Soltenor.Core.Licensing;
 using Soltenor.Core.Messaging;
 using Soltenor.Core.Messages.Report;
@@ -111,7 +110,7 @@ namespace Soltenor.Presentation.Report
                 // TryEnsureSlot runs on a worker thread so the UI stays responsive; slotMessage is
                 // the error text shown when no seat is granted, and nothing after this point runs
                 // without one.
-                if (!await Task.Run(() => _licenseSession.TryEnsureSlot(files, ref slotMessage)))
+                if (!await Task.Run(() => _licenseSession.TryEnsureSlot(files, out slotMessage)))
                 {
                     _messageService.ShowErrorMessage(slotMessage);
                     return;

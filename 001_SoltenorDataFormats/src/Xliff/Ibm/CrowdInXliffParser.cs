@@ -2,13 +2,7 @@ using Soltenor.Data.Formats.Xliff.Default;
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using Soltenor.Core.Tus;
 using System.IO;
-using Soltenor.Core.Locations.Segments;
-using Soltenor.Core.Segments.Parts.Tag;
-using Soltenor.Core.Segments.Parts;
-using Soltenor.Utilities.Shell;
-using Soltenor.Data.Formats.Xliff.Default.Data;
 
 namespace Soltenor.Data.Formats.Xliff.Ibm
 {

@@ -82,8 +82,8 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
                     if (sourceXml != null)
                     {
                         var elements = ParseNodes(sourceXml.Nodes(), originalFileName).ToList();
-                        var shortText = GetLockedContentText(elements, TagMode.ShortText);
-                        var longText = GetLockedContentText(elements, TagMode.WholeTag);
+                        var shortText = GetLockedContentText(elements, TagMode.Medium);
+                        var longText = GetLockedContentText(elements, TagMode.Long);
                         var tuId = id;
                         _lockedTuTags.Add(tuId, new TagSegmentElement(id, shortText, longText, string.Empty, TagKind.TranslatorNote));
                     }
@@ -162,12 +162,12 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
 
         protected override TagSegmentElement CreateOpenGTagElement(XElement gTag, string originalFileName, string id) {
             var k = new MetaDataKey(originalFileName, XliffNames.SdlBpt, id);
-            return LookupMedata(gTag, k, TagKind.Open) ?? base.CreateOpenGTagElement(gTag, originalFileName, id);
+            return LookupMedata(gTag, k, TagKind.Start) ?? base.CreateOpenGTagElement(gTag, originalFileName, id);
         }
 
         protected override TagSegmentElement CreateCloseGTagElement(XElement gTag, string originalFileName, string id) {
             var k = new MetaDataKey(originalFileName, XliffNames.SdlEpt, id);
-            return LookupMedata(gTag, k, TagKind.Close) ?? base.CreateCloseGTagElement(gTag, originalFileName, id);
+            return LookupMedata(gTag, k, TagKind.End) ?? base.CreateCloseGTagElement(gTag, originalFileName, id);
         }
 
         protected override bool AreTagsMatched(TagSegmentElement opening, TagSegmentElement closing) {
@@ -414,7 +414,7 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
 
             private void CreateComment(XElement commentTag) {
                 var commentXml = commentTag.ToString();
-                var commentId = commentTag.GetAttributeValue("cid");
+                var commentId = commentTag.GetAttributeValue(XliffNames.SdlNs + "cid");
                 var startTagEnd = commentXml.IndexOf('<');
                 var commentTagCopy = new XElement(commentTag);
                 commentTagCopy.RemoveNodes();
@@ -436,9 +436,9 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
                 }
 
                 var startTag = new CommentTagSegmentElement(commentId, string.Empty, string.Empty,
-                    foundText, TagKind.Open);
+                    foundText, TagKind.Start);
                 var endTag = new CommentTagSegmentElement(commentId, string.Empty, string.Empty,
-                    foundText, TagKind.Close);
+                    foundText, TagKind.End);
                 AddElement(startTag);
                 Parse(commentTag.Nodes());
                 AddElement(endTag);
@@ -510,12 +510,12 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
                 foreach(var el in _elements) {
                     if (!(el is TagSegmentElement tag)) {
                         // Non-tag elements are written as text in their whole-tag form.
-                        AppendNode(new XText(el.GetText(TagMode.WholeTag)));
+                        AppendNode(new XText(el.GetText(TagMode.Long)));
                         continue;
                     }
                     // g and mrk tags are nested as containers. Any other tag is inserted as a
                     // parsed element.
-                    var n = tag.RawText.ParseTagRawText();
+                    var n = SegmentNodes.Parse(tag.RawText);
                     if (n.Name == _gName || n.Name == _mrkName) {
                         ProcessContainer(tag, n);
                     } else {
@@ -528,7 +528,7 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
                 // A close or standalone g/mrk pops the current container into its parent. If only
                 // the root is open, nothing can be closed and NodeBuildingException is thrown.
                 // BuildTargetNodes catches it and falls back to the base writer.
-                if (tag.Kind == TagKind.Close || tag.Kind == TagKind.Standalone) {
+                if (tag.Kind == TagKind.End || tag.Kind == TagKind.Standalone) {
                     var containerName = _containers.Peek().Name;
                     if (containerName != _gName && containerName != _mrkName) {
                         throw NodeBuildingException.WrongCommentAndGOrder();

@@ -11,7 +11,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DevExpress.Mvvm.Native;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.CloudIntegration;
 using Soltenor.CloudIntegration.Provider;
 using Soltenor.CloudIntegration.Services;
@@ -29,6 +29,8 @@ using Soltenor.Utilities.Regexes;
 
 namespace Soltenor.Presentation.CloudIntegration.ViewModels
 {
+    using CloudIntegration = Soltenor.Presentation.Resources.CloudIntegration;
+
     /// <summary>
     /// View model for the cloud window. It signs in to the chosen platform, lists its projects and
     /// files, and downloads the selected files into the workspace. All state changes are expected
@@ -82,7 +84,7 @@ namespace Soltenor.Presentation.CloudIntegration.ViewModels
             }
         }
 
-        public bool IsMemsourceCloud => _cloudType == CloudType.Memsource;
+        public bool IsMemsourceCloud => _cloudType == CloudType.MemsourceCloud;
 
         public string CloudTypeName { get; private set; }
 
@@ -584,13 +586,13 @@ namespace Soltenor.Presentation.CloudIntegration.ViewModels
         {
             switch ( cloudType )
             {
-                case CloudType.Memsource:
+                case CloudType.MemsourceCloud:
                     return new[]
                            {
                                new CloudServer { Name = CloudIntegration.Europe, Value = "" },
                                new CloudServer { Name = CloudIntegration.US,     Value = "us" }
                            };
-                case CloudType.Smartcat:
+                case CloudType.SmartcatCloud:
                     return new[]
                            {
                                new CloudServer { Name = CloudIntegration.Europe, Value = "" },
@@ -719,7 +721,7 @@ namespace Soltenor.Presentation.CloudIntegration.ViewModels
                 IsState          = false;
                 SelectedTabIndex = 1;
 
-                if ( CloudType != CloudType.Memsource && CloudType != CloudType.Weblate && CloudType != CloudType.Smartcat )
+                if ( CloudType != CloudType.MemsourceCloud && CloudType != CloudType.CrowdinCloud && CloudType != CloudType.SmartcatCloud )
                 {
                     IsProgressVisible = false;
                     IsLoading         = true;
@@ -850,7 +852,7 @@ namespace Soltenor.Presentation.CloudIntegration.ViewModels
                 {
                     var files = ( await _cloudProvider.GetFilesAsync( project, ct ) ).ToList();
 
-                    if ( CloudType == CloudType.Smartcat )
+                    if ( CloudType == CloudType.SmartcatCloud )
                     {
                         OrganizeSmartcatFilesIntoFolders( project, files );
                     }
@@ -1183,22 +1185,22 @@ namespace Soltenor.Presentation.CloudIntegration.ViewModels
             IsOrganizationVisible          = false;
             switch ( cloudType )
             {
-                case CloudType.Memsource:
+                case CloudType.MemsourceCloud:
                     IsUserNameVisible    = true;
                     IsPasswordVisible    = true;
                     IsApiTokenVisible    = true;
                     IsServerVisible      = true;
                     break;
-                case CloudType.Transifex:
+                case CloudType.TransifexCloud:
                     IsUserNameVisible              = true;
                     IsPasswordVisible              = true;
                     IsTransifexProjectUrlVisible = true;
                     break;
-                case CloudType.Weblate:
+                case CloudType.CrowdinCloud:
                     IsAccountKeyVisible   = true;
                     IsOrganizationVisible = true;
                     break;
-                case CloudType.Smartcat:
+                case CloudType.SmartcatCloud:
                     IsAccountIDVisible = true;
                     IsAPIKeyVisible    = true;
                     IsServerVisible    = true;

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.ConfigurationSettings.Interfaces;
 
 namespace Soltenor.Presentation.ConfigurationSettings.Implementations

@@ -2,7 +2,6 @@ using Soltenor.Presentation.CustomControls.UiBuilders;
 using System.ComponentModel.Composition;
 using JetBrains.Annotations;
 using Soltenor.Core.Segments;
-using Soltenor.Presentation.UI.InlineMouseEditing;
 
 namespace Soltenor.Presentation.CustomControls.UiBuilders
 {

@@ -1,7 +1,6 @@
 using Soltenor.Presentation.CustomControls.UiBuilders;
 using System;
 using JetBrains.Annotations;
-using Soltenor.Server.Interfaces;
 
 namespace Soltenor.Presentation.CustomControls.UiBuilders
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.ConfigurationSettings.Interfaces;
 using Soltenor.Presentation.UI.AttachedProperties;
 using Soltenor.Utilities.Texts;

@@ -8,7 +8,6 @@ using JetBrains.Annotations;
 using Soltenor.Core.Domain.Enums;
 using Soltenor.Core.Segments;
 using Soltenor.Presentation.UI.AttachedProperties;
-using Soltenor.Presentation.UI.InlineMouseEditing;
 
 namespace Soltenor.Presentation.CustomControls.UiBuilders
 {
@@ -166,7 +165,7 @@ namespace Soltenor.Presentation.CustomControls.UiBuilders
             // space gives the tag visible size, with padding removed to keep it compact.
             if (textPart.Child is System.Windows.Controls.Panel innerPanel && innerPanel.Children.Count == 0)
             {
-                var symbol = kind == TagKind.Bookmark ? "\u2004" : "\u202F";
+                var symbol = kind == TagKind.Standalone ? "\u2004" : "\u202F";
                 innerPanel.Children.Add(new System.Windows.Controls.TextBlock
                 {
                     Text = symbol,

@@ -2,9 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.Files.ViewModels;
-using Soltenor.Presentation.Files.ViewModels.Row;
 using Soltenor.Utilities.Logs;
 
 namespace Soltenor.Presentation.Files.Views

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Linq;
-using Soltenor.Core.Checking.Report.Components;
 using Soltenor.Core.Checking.Services;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Prism.Commands;

@@ -10,6 +10,7 @@ using Soltenor.Core.AppSettings.Interfaces;
 using Soltenor.Core.AppSettings.Models;
 using Soltenor.Core.AppSettings.SpecificSettings.Custom;
 using Soltenor.Core.Checking.Services.Searchers;
+using SearchOptions = Soltenor.Core.Checking.Services.Searchers.SearchOptions;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Extensions;
 using Soltenor.Core.Licensing;
@@ -369,7 +370,7 @@ namespace Soltenor.Presentation.Search.ViewModels
                     return Core.Resources.Search.TargetNotSource;
                 case SearchMode.SourceNotTarget:
                     return Core.Resources.Search.SourceNotTarget;
-                case SearchMode.DifferentAmountSourceAndTarget:
+                case SearchMode.DifferentAmountInSourceAndTarget:
                     return Core.Resources.Search.DifferentAmountSourceAndTarget;
                 default:
                     // A mode without a label here stops the report with an exception.

@@ -34,7 +34,7 @@ namespace Soltenor.Presentation.UI.Converters
                 case BlFileLoadStatus.Unsupported:
                     return BlFileLoadStatusMessages.Unsupported;
 
-                case BlFileLoadStatus.UnlicensedLanguages:
+                case BlFileLoadStatus.Unlicensed:
                     return BlFileLoadStatusMessages.UnlicensedLanguages;
 
                 case BlFileLoadStatus.AccessDenied:

@@ -31,9 +31,9 @@ namespace Soltenor.Presentation.UI.Converters
         {
             switch (mode)
             {
-                case CustomIgnoreMode.Remove:
+                case CustomIgnoreMode.RemoveFromReport:
                     return CheckIgnoresRes.IgnoreModeRemove;
-                case CustomIgnoreMode.IgnoreError:
+                case CustomIgnoreMode.MarkAsNoError:
                     return CheckIgnoresRes.IgnoreModeMarkAsNoError;
                 default:
                     // Unlisted modes show as empty text.

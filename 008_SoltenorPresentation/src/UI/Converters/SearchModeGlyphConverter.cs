@@ -28,7 +28,7 @@ namespace Soltenor.Presentation.UI.Converters
 
             switch (mode)
             {
-                case SearchMode.SourceTarget:
+                case SearchMode.SourceAndTarget:
                     glyph = "source-target";
                     break;
                 case SearchMode.SourceNotTarget:
@@ -37,7 +37,7 @@ namespace Soltenor.Presentation.UI.Converters
                 case SearchMode.TargetNotSource:
                     glyph = "target-not-source";
                     break;
-                case SearchMode.DifferentAmount:
+                case SearchMode.DifferentAmountInSourceAndTarget:
                     glyph = "different-amount-search-target";
                     break;
                 default:

@@ -7,6 +7,8 @@ using Soltenor.Core.Resources;
 
 namespace Soltenor.Presentation.UI.ValidationRules;
 
+using Search = Soltenor.Core.Resources.Search;
+
 /// <summary>
 /// Checks text as power search syntax, only while IsActive is set; inactive rules always pass.
 /// </summary>
@@ -31,7 +33,7 @@ public class PowerSyntaxValidationRule : ToggleValidationRule
     {
         try
         {
-            _ = PowerParser.Parse(searchOptions: new SearchOptions { Pattern = pattern });
+            _ = PowerParser.Parse(options: new SearchOptions { Pattern = pattern });
             return null;
         }
         catch (PowerParseRegexException re)

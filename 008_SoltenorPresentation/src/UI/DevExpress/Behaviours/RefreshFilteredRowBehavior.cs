@@ -1,5 +1,5 @@
 using DevExpress.Xpf.Grid;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Messages.Errors;
 using Soltenor.Core.Messaging;
 

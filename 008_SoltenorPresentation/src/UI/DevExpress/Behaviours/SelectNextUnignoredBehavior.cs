@@ -1,5 +1,5 @@
 using DevExpress.Xpf.Grid;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Messages.Errors;

@@ -1,5 +1,5 @@
 using DevExpress.Xpf.Grid;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using System;
 using System.Collections.Specialized;
@@ -12,6 +12,8 @@ using Soltenor.Presentation.Resources;
 using Soltenor.Utilities.Logs;
 
 namespace Soltenor.Presentation.UI.DevExpress.Behaviours;
+
+using Search = Soltenor.Presentation.Resources.Search;
 
 public class SerializableGridLayoutBehavior : Behavior<GridControl>
 {

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
-using Soltenor.Core.Remoting.Tasks;
 using Soltenor.Core.Segments;
 using Soltenor.Presentation.CustomControls.UiBuilders;
 using Soltenor.Presentation.Extensions;

@@ -5,7 +5,7 @@ using Soltenor.Presentation.UI.Services.Interfaces;
 namespace Soltenor.Presentation.UI.Services.Implementations
 {
     using System;
-    using DevExpress.Xpf.Core;
+    using global::DevExpress.Xpf.Core;
     using System.ComponentModel.Composition;
     using Soltenor.Resources.Presentation;
     using Soltenor.Utilities.App;

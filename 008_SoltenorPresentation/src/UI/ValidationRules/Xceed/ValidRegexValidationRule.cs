@@ -11,6 +11,8 @@ using Xceed.Wpf.DataGrid.ValidationRules;
 
 namespace Soltenor.Presentation.UI.ValidationRules.Xceed;
 
+using Search = Soltenor.Core.Resources.Search;
+
 public class ValidRegexValidationRule : CellValidationRule
 {
     public override ValidationResult Validate(object value, CultureInfo culture, CellValidationContext context)
@@ -61,7 +63,7 @@ public class ValidRegexValidationRule : CellValidationRule
     {
         try
         {
-            _ = PowerParser.Parse(searchOptions: new SearchOptions { Pattern = pattern });
+            _ = PowerParser.Parse(options: new SearchOptions { Pattern = pattern });
             return null;
         }
         catch (PowerParseRegexException re)

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Data;
 using Microsoft.Xaml.Behaviors;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Messages.Errors;
-using Soltenor.Core.Messages.Rules;
 using Soltenor.Core.Messaging;
 using Xceed.Wpf.DataGrid;
 

@@ -1,10 +1,9 @@
 using System.Linq;
 using System.Windows.Data;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Messages.Errors;
-using Soltenor.Core.Messages.Rules;
 using Soltenor.Core.Messaging;
 using Xceed.Wpf.DataGrid;
 

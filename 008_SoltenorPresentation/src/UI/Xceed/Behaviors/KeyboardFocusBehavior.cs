@@ -1,5 +1,5 @@
 using Microsoft.Xaml.Behaviors;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Messages.Segments;
 using Soltenor.Core.Messaging;
 using Xceed.Wpf.DataGrid;

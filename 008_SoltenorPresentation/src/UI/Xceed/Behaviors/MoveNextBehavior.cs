@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Messages.Errors;

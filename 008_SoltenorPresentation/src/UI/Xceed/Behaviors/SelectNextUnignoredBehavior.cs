@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Messages.Errors;

@@ -1,5 +1,5 @@
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using Soltenor.Presentation.ConfigurationSettings.Interfaces;
 using Xceed.Wpf.DataGrid;

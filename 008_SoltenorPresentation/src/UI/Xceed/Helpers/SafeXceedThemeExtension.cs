@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Markup;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.ConfigurationSettings.Interfaces;
 
 namespace Soltenor.Presentation.UI.Xceed.Helpers

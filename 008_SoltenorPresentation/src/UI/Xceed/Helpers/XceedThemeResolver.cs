@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows.Markup;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Presentation.ConfigurationSettings.Interfaces;
 using Soltenor.Utilities.Logs;
 using Xceed.Wpf.DataGrid.ThemePack;

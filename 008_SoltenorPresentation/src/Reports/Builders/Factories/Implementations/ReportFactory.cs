@@ -23,12 +23,12 @@ namespace Soltenor.Presentation.Reports.Builders.Factories.Implementations
         /// </summary>
         public IReport Create(ReportType type, string template)
         {
-            return new Report(type, template, _systemUtils);
+            return new Domain.Reports.Report(type, template, _systemUtils);
         }
 
         public IReport Create(ReportType type)
         {
-            return new Report(type, _systemUtils);
+            return new Domain.Reports.Report(type, _systemUtils);
         }
     }
 }

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using FlexCel.Core;
 using FlexCel.Report;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Exceptions;
 using Soltenor.Core.Segments;

@@ -10,7 +10,6 @@ using Soltenor.Presentation.Reports.Builders.ReportBuilders.Interfaces;
 using Soltenor.Presentation.TQA.Services;
 using Soltenor.Utilities.Extensions;
 using Soltenor.Utilities.System;
-using Soltenor.Utilities.System.Extensions.CollectionExtensions;
 
 namespace Soltenor.Presentation.Reports.Builders.ReportBuilders.Implementations
 {

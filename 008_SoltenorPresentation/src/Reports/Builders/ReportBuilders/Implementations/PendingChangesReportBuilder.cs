@@ -11,7 +11,6 @@ using Soltenor.Presentation.Reports.Builders.Factories.Interfaces;
 using Soltenor.Presentation.Reports.Data.PendingChanges;
 using Soltenor.Utilities.Extensions;
 using Soltenor.Utilities.System;
-using Soltenor.Utilities.System.Extensions.CollectionExtensions;
 
 namespace Soltenor.Presentation.Reports.Builders.ReportBuilders.Implementations
 {

@@ -9,7 +9,6 @@ using Soltenor.Presentation.Reports.Builders.Factories.Interfaces;
 using Soltenor.Presentation.Reports.Data.ExcelSearchResults;
 using Soltenor.Utilities.Extensions;
 using Soltenor.Utilities.System;
-using Soltenor.Utilities.System.Extensions.CollectionExtensions;
 
 namespace Soltenor.Presentation.Reports.Builders.ReportBuilders.Implementations
 {
