@@ -1,13 +1,12 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
-using System.Reflection;
 using CommonServiceLocator;
+using Microsoft.Practices.Prism.MefExtensions;
 using Soltenor.Core.Data.Files.BlFiles.Implementations;
 using Soltenor.Core.Messaging;
 using Soltenor.Core.Segments;
+using Soltenor.Tests.Common;
 using Soltenor.Utilities.Languages;
 
 namespace Soltenor.Tests.Core
@@ -28,9 +27,8 @@ namespace Soltenor.Tests.Core
 
         private CoreComposition()
         {
-            var types = new[] { typeof(IEventBus), typeof(ILanguageService) }.SelectMany(t => LoadableTypes(t.Assembly)).ToArray();
-            Container = new CompositionContainer(new TypeCatalog(types));
-            var locator = new Locator(Container);
+            Container = new CompositionContainer(ProgramCatalog.Of(typeof(IEventBus), typeof(ILanguageService)));
+            var locator = new MefServiceLocatorAdapter(Container);
             ServiceLocator.SetLocatorProvider(() => locator);
         }
 
@@ -54,30 +52,6 @@ namespace Soltenor.Tests.Core
                 new Segment(TagElementFactory.CreateElements(t.Source), true, languages),
                 new Segment(TagElementFactory.CreateElements(t.Target), true, languages))).ToList();
             return new BlFile(name, units, Languages);
-        }
-
-        // Types whose members name assemblies Mono lacks are left out.
-        private static Type[] LoadableTypes(Assembly assembly)
-        {
-            return assembly.GetTypes().Where(t =>
-            {
-                try { new TypeCatalog(t).Parts.ToList(); return true; }
-                catch (TypeLoadException) { return false; }
-                catch (System.IO.FileNotFoundException) { return false; }
-            }).ToArray();
-        }
-
-        private sealed class Locator : ServiceLocatorImplBase
-        {
-            private readonly CompositionContainer _container;
-
-            public Locator(CompositionContainer container) { _container = container; }
-
-            protected override object DoGetInstance(Type serviceType, string key) =>
-                _container.GetExports(serviceType, null, key ?? AttributedModelServices.GetContractName(serviceType)).First().Value;
-
-            protected override IEnumerable<object> DoGetAllInstances(Type serviceType) =>
-                _container.GetExports(serviceType, null, AttributedModelServices.GetContractName(serviceType)).Select(e => e.Value);
         }
     }
 }
