@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
@@ -17,30 +16,30 @@ namespace Soltenor.Presentation.Report
     [Export(typeof(ICheckReportService))]
     internal class CheckReportService : ICheckReportService
     {
-        private readonly IEnumerable<ICheckPart> _parts;
+        private readonly ICheckPartCreator _partCreator;
         private readonly IBlFileService _blFileService;
         private readonly IErrorStorage _errorStorage;
         private readonly IProgressService _progressService;
         private readonly IEventBus _eventBus;
 
         [ImportingConstructor]
-        public CheckReportService([ImportMany] IEnumerable<ICheckPart> parts, IBlFileService blFileService, IErrorStorage errorStorage,
+        public CheckReportService(ICheckPartCreator partCreator, IBlFileService blFileService, IErrorStorage errorStorage,
             IProgressService progressService, IEventBus eventBus)
         {
-            _parts = parts;
+            _partCreator = partCreator;
             _blFileService = blFileService;
             _errorStorage = errorStorage;
             _progressService = progressService;
             _eventBus = eventBus;
         }
 
-        public bool AreChecksActive => _parts.Any(x => x.IsActive);
+        public bool AreChecksActive => _partCreator.GetParts().Any(x => x.IsActive);
 
         public bool AreErrorsFounded { get; private set; }
 
         public async Task<bool> RunChecks(Func<Task> onChecked)
         {
-            var parts = _parts.Where(x => x.IsActive).ToList();
+            var parts = _partCreator.GetParts().Where(x => x.IsActive).ToList();
             var units = _blFileService.GetLoadedFiles().SelectMany(x => x.TranslationUnits).ToList();
             var criteria = new TaskCriteria
             {
