@@ -2,7 +2,6 @@ using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
-using Soltenor.Spelling.SpellCheck;
 using System.Windows;
 using Soltenor.Com.Client;
 

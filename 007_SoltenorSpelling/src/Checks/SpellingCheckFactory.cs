@@ -77,7 +77,7 @@ namespace Soltenor.Spelling.Checks
             // tokenized with the source language, but the checkers get the target language.
             var options = new SpellingOptions
             {
-                EngineType = Settings.Spelling.WordEngine.Value ? SpellingEngineType.Word : SpellingEngineType.Hunspell,
+                EngineType = Settings.Spelling.HunspellEngine.Value ? SpellingEngineType.Hunspell : SpellingEngineType.Word,
                 IgnoreWithNumbers = Settings.Spelling.IgnoreWithNumbers.Value,
                 IgnoreIfFoundInSource = Settings.Spelling.IgnoreIfFoundInSource.Value,
                 IgnoreMixedCase = Settings.Spelling.IgnoreMixedCase.Value,
@@ -111,7 +111,7 @@ namespace Soltenor.Spelling.Checks
             // This is a deferred query, so the messages are read when the sequence is enumerated.
             var problems = fakeCheckers.Select(fc => new Problem(fc.GetErrorMessage(),
                                                                  fc.GetErrorDescription(),
-                                                                 ProblemType.Error));
+                                                                 ProblemType.Spelling));
 
             // Fake checkers are reported on every CreateCheck call, even when the result turns out
             // to be EmptyCheck.
@@ -120,7 +120,7 @@ namespace Soltenor.Spelling.Checks
             // is returned, so a SpellingCheck never gets an empty checker list.
             var truelyCheckers = checkers.Except(fakeCheckers).ToList();
             // If all checkers is dummy checkers
-            if (truelyCheckers.All(x => x.CheckerType == SpellingCheckerType.Dummy))
+            if (truelyCheckers.All(x => x.CheckerType == SpellingCheckerType.Optional))
                 return new EmptyCheck();
 
             // Filters are only built once a real check is known to be needed.

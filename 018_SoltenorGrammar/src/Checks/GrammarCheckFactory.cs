@@ -52,7 +52,7 @@ namespace Soltenor.Grammar.Checks
             // problem, and an EmptyCheck replaces a check that could only report nothing.
             if (checker is IFakeGrammarChecker fakeChecker)
             {
-                var problem = new Problem(fakeChecker.ErrorMessage, fakeChecker.ErrorDescription, ProblemType.Blocking);
+                var problem = new Problem(fakeChecker.ErrorMessage, fakeChecker.ErrorDescription, ProblemType.Grammar);
                 _problemsService.Add(problem);
                 return new EmptyCheck();
             }

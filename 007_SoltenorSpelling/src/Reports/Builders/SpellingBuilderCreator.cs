@@ -22,7 +22,7 @@ namespace Soltenor.Spelling.Reports.Builders
 
         public override ReportType ReportType
         {
-            get { return ReportType.Spellchecker; }
+            get { return ReportType.Spelling; }
         }
 
         [ImportingConstructor]

@@ -117,7 +117,7 @@ namespace Soltenor.Spelling.ViewModels.Report
         {
             // Suggestions are fetched lazily through the cache, with the error's own method as the
             // fallback source.
-            Suggestions = SelectedError is object ? _spellingSuggestionService.Get(SelectedError.WrongWordInternal, SelectedError.GetSuggestions) : null;
+            Suggestions = SelectedError is object ? _spellingSuggestionService.Get(SelectedError.WrongWordInternal, SelectedError.Tu.Languages.Target, SelectedError.GetSuggestions) : null;
             // Clearing the selection also clears the current suggestion, which disables both fix
             // commands.
             CurrentSuggestion = SelectedError is object && Suggestions is object ? Suggestions.Default : null;

@@ -16,7 +16,7 @@ namespace Soltenor.Grammar.Reports.Builders
     {
         private readonly GrammarReportBuilder _builder;       
 
-        public override ReportType ReportType => ReportType.TargetGrammarErrorList;
+        public override ReportType ReportType => ReportType.Grammar;
 
         [ImportingConstructor]
         public GrammarBuilderCreator(IErrorStorage errorStorage, GrammarReportBuilder builder)

@@ -80,7 +80,7 @@ namespace Soltenor.Spelling.Checks.Checkers.Implementations
                 if (result.IsCorrupted)
                 {
                     var message = string.Format(Messages.DictionaryCorruptedMessage, engine.EngineName, criteria.Language.EnglishName);
-                    var details = string.Format(Messages.DictionaryCorruptedMessage, engine.EngineName, criteria.Language.EnglishName);
+                    var details = string.Format(Messages.DictionaryCorruptedDetails, engine.EngineName, criteria.Language.EnglishName);
 
                     yield return new FakeSpellingChecker(message, details);
                 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Com.Client;
 using Soltenor.Core.Messages.Report;
 using Soltenor.Core.Messaging;
@@ -254,15 +254,15 @@ namespace Soltenor.Spelling.Checks.Engines.Implementations
         private void EnsureStarted()
         {
             // Fast path without the lock. The check is repeated inside the lock so only one thread
-            // calls Start.
-            if (_isStarted)
+            // calls Start. A start that failed left no host, so it is tried again.
+            if (_isStarted && _wordSpellingService != null)
             {
                 return;
             }
 
             lock (_restartLock)
             {
-                if (!_isStarted)
+                if (!_isStarted || _wordSpellingService == null)
                 {
                     Start();
                 }

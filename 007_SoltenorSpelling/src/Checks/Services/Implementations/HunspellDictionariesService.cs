@@ -186,7 +186,7 @@ namespace Soltenor.Spelling.Checks.Services.Implementations
         protected Language GetLanguage(string glossaryFileName)
         {
             // Undoes the underscore form before lookup: "en_gb" becomes "en-gb".
-            return _languageService.Get(glossaryFileName.Replace("_", "-"), logError: true);
+            return _languageService.Get(glossaryFileName.Replace("_", "-"), true);
         }
 
         private async Task Download(string dictionaryName)

@@ -5,6 +5,7 @@ using System.ComponentModel.Composition;
 using Soltenor.Spelling.Domain;
 using Soltenor.Spelling.Infrastructure.Services.Interfaces;
 using Soltenor.Spelling.ViewModels.Report;
+using Soltenor.Utilities.Languages;
 
 namespace Soltenor.Spelling.Infrastructure.Services.Implementations
 {
@@ -19,12 +20,12 @@ namespace Soltenor.Spelling.Infrastructure.Services.Implementations
 		}
 
 		/// <summary>
-		/// Cached by word only: a later call for the same word reuses the first result and never
-		/// invokes its suggestions delegate. The key is case-sensitive.
+		/// Cached by word and language: a later call for the same word in the same language reuses
+		/// the first result and never invokes its suggestions delegate. The key is case-sensitive.
 		/// </summary>
-		public SuggestionsViewModel Get(string word, Func<List<string>> suggestions)
+		public SuggestionsViewModel Get(string word, Language language, Func<List<string>> suggestions)
 		{
-			return _cache.GetOrAdd(word, (x) => new SuggestionsViewModel(suggestions()));
+			return _cache.GetOrAdd($"{word}_{language.Id}", (x) => new SuggestionsViewModel(suggestions()));
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Soltenor.Spelling.ViewModels.Report;
+using Soltenor.Utilities.Languages;
 
 namespace Soltenor.Spelling.Infrastructure.Services.Interfaces
 {
@@ -11,7 +12,7 @@ namespace Soltenor.Spelling.Infrastructure.Services.Interfaces
         /// The suggestions delegate lets the list be built only when needed; ClearCache drops
         /// stored results.
         /// </summary>
-        SuggestionsViewModel Get(string word, Func<List<string>> suggestions);
+        SuggestionsViewModel Get(string word, Language language, Func<List<string>> suggestions);
         void ClearCache();
     }
 }

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Spelling.Infrastructure.UI.Interfaces;
 using Soltenor.Spelling.ViewModels.Report;
 using Soltenor.Spelling.Views.Report;

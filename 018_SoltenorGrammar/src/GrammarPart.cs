@@ -1,0 +1,31 @@
+using System.ComponentModel.Composition;
+using Soltenor.Core.Checking.Errors;
+using Soltenor.Core.Checking.Factories.Interfaces;
+using Soltenor.Core.Checking.Parts.Implementations;
+using Soltenor.Core.Checking.Parts.Interfaces;
+using Soltenor.Core.Checking.Services;
+using Soltenor.Core.Data.Files.Services.Interfaces;
+using Soltenor.Core.Domain.Enums;
+using Soltenor.Core.Messaging;
+using Soltenor.Core.Protection.Services.Interfaces;
+using Soltenor.Utilities.Languages;
+
+namespace Soltenor.Grammar
+{
+    /// <summary>
+    /// The grammar part: runs the checks of the grammar factories into the error storage.
+    /// </summary>
+    [Export]
+    [Export(typeof(ICheckPart))]
+    public class GrammarPart : BaseCheckPart<GrammarError>
+    {
+        public override CheckPartType PartType => CheckPartType.Grammar;
+
+        [ImportingConstructor]
+        public GrammarPart(ICheckFactoryCreator factoryCreator, IProtectionService protectionService, IEventBus eventBus,
+            IBlFileService blFileService, ILanguageService languageService, IErrorStorage errorStorage)
+            : base(factoryCreator, protectionService, eventBus, blFileService, languageService, errorStorage)
+        {
+        }
+    }
+}
