@@ -5,20 +5,29 @@ using System.Linq;
 using CloudServer;
 using Soltenor.CloudIntegration;
 using Soltenor.CloudIntegration.Provider;
+using Soltenor.Core.Data.Files.BlFiles.Interfaces;
+using Soltenor.Core.Data.Files.Services.Interfaces;
+using Soltenor.Core.Data.Files.Storages.Interfaces;
+using Soltenor.Core.Data.Files.Streamers.Interfaces;
+using Soltenor.Data.Formats.Xliff;
+using Soltenor.Licenses.Services;
 using Soltenor.Tests.Common;
+using Soltenor.Tests.Core;
 using Soltenor.Utilities.Network;
 
 namespace Soltenor.Tests.Cloud
 {
     /// <summary>
-    /// The cloud providers as the program's CloudProviderFactory gives them (MEF over the cloud and
-    /// utilities assemblies), with the server root set to the cloud stand-in on 127.0.0.1, which
-    /// serves a copy of data/cloud.
+    /// The cloud providers as the program's CloudProviderFactory gives them and the program's cloud
+    /// saver (MEF over the cloud, utilities, Core, licence and formats assemblies; the service
+    /// locator is Core's composition), with the server root set to the cloud stand-in on 127.0.0.1,
+    /// which serves a copy of data/cloud.
     /// </summary>
     public sealed class CloudComposition : IDisposable
     {
         public CloudStandInServer Server { get; }
         public ICloudProviderFactory Factory { get; }
+        public CompositionContainer Container { get; }
 
         public CloudComposition()
         {
@@ -33,7 +42,22 @@ namespace Soltenor.Tests.Cloud
 
             Server = CloudStandInServer.OnFreePort(folder);
             Urls.Root = Server.Root;
-            Factory = new CompositionContainer(ProgramCatalog.Of(typeof(ICloudProvider), typeof(Urls))).GetExportedValue<ICloudProviderFactory>();
+            _ = CoreComposition.Instance;
+            Container = new CompositionContainer(ProgramCatalog.Of(typeof(ICloudProvider), typeof(Urls), typeof(IBlFileService), typeof(ILicenseService), typeof(XliffFileStorage)));
+            Factory = Container.GetExportedValue<ICloudProviderFactory>();
+        }
+
+        /// <summary>
+        /// Loads a file with the streamer of the storage the program picks for its path (the
+        /// storage's own Load stops at the licence check, which has no protector here).
+        /// </summary>
+        public IBlFile Load(string path)
+        {
+            var type = Container.GetExportedValue<IBlFileStorageFactory>().GetStorage(path).GetType();
+            while (!type.IsGenericType)
+                type = type.BaseType;
+            using (var stream = File.OpenRead(path))
+                return ((IBlFileStreamer)Activator.CreateInstance(type.GetGenericArguments()[0])).LoadBlFile(stream, path);
         }
 
         /// <summary>
@@ -58,6 +82,7 @@ namespace Soltenor.Tests.Cloud
                     var local = Path.Combine(Factory.Create(type).CloudFolder, project);
                     if (Directory.Exists(local)) Directory.Delete(local, true);
                 }
+            Container.Dispose();
             Server.Dispose();
             Directory.Delete(Server.Folder, true);
         }

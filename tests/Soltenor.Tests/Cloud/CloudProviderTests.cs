@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -7,14 +8,17 @@ using System.Xml.Linq;
 using Soltenor.CloudIntegration;
 using Soltenor.CloudIntegration.Resources;
 using Soltenor.CloudIntegration.Services;
+using Soltenor.Core.Data.Files.BlFiles.Implementations;
+using Soltenor.Core.Data.Files.Services.Interfaces;
+using Soltenor.Core.Segments;
 using Xunit;
 
 namespace Soltenor.Tests.Cloud
 {
     /// <summary>
-    /// Each platform's round trip through its provider against the stand-in server: sign in, list
-    /// projects and files, download a file, change its target, upload it, and the server holds the
-    /// new translation.
+    /// Each platform's round trip against the stand-in server: sign in, list projects and files,
+    /// download a file, load it, change a target, save it through the program's cloud saver, and the
+    /// server holds the new translation.
     /// </summary>
     [Collection("ServerUrl")]
     public class CloudProviderTests : IClassFixture<CloudComposition>
@@ -26,8 +30,16 @@ namespace Soltenor.Tests.Cloud
             _cloud = cloud;
         }
 
-        private static void ChangeTarget(string path, string from, string to) =>
-            File.WriteAllText(path, File.ReadAllText(path).Replace(from, to));
+        /// <summary>
+        /// Loads the downloaded file, wraps it with its cloud origin as CloudBlFileLoader does, sets
+        /// the first target and saves through the program's cloud saver, which uploads the file.
+        /// </summary>
+        private async Task ChangeTargetAndSave(CloudType type, CloudFile cloudFile, string path, string target)
+        {
+            var file = new CloudBlFile(_cloud.Load(path), type, cloudFile);
+            file.TranslationUnits[0].Target.Update(new List<SegmentElement> { new TextSegmentElement(target) });
+            await _cloud.Container.GetExportedValue<ICloudBlFileSaver>().SaveBlFile(file);
+        }
 
         [Fact]
         public async Task Crowdin_round_trip_exports_and_uploads_only_the_chosen_file()
@@ -46,8 +58,7 @@ namespace Soltenor.Tests.Cloud
             Assert.Equal(provider.GetExpectedFilePath(guide), path);
             Assert.Equal(new[] { "guide.docx" }, XDocument.Load(path).Root.Elements().Select(e => (string)e.Attribute("original")));
 
-            ChangeTarget(path, "Hallo Welt", "Hallo, Welt");
-            await provider.UploadFileAsync(guide, path);
+            await ChangeTargetAndSave(CloudType.CrowdinCloud, guide, path, "Hallo, Welt");
             Assert.Contains("Hallo, Welt", File.ReadAllText(_cloud.ServerFile("crowdin", "Demo", "guide.docx.xliff")));
             Assert.Contains("Lies mich", File.ReadAllText(_cloud.ServerFile("crowdin", "Demo", "notes.txt.xliff")));
         }
@@ -66,12 +77,13 @@ namespace Soltenor.Tests.Cloud
 
             var path = await provider.DownloadFileAsync(demo);
             Assert.Contains("Hallo Welt", File.ReadAllText(path));
-            ChangeTarget(path, "Hallo Welt", "Hallo, Welt");
-            await provider.UploadFileAsync(demo, path);
+            await ChangeTargetAndSave(CloudType.SmartcatCloud, demo, path, "Hallo, Welt");
             Assert.Contains("Hallo, Welt", File.ReadAllText(_cloud.ServerFile("smartcat", "Demo", "Manuals", "guide.docx.xliff")));
             Assert.Contains("Auf Wiedersehen", File.ReadAllText(_cloud.ServerFile("smartcat", "Other", "Manuals", "guide.docx.xliff")));
         }
 
+        // Transifex files download as .xls, for which no storage exists (the program cannot open
+        // them), so its round trip stays with the provider.
         [Fact]
         public async Task Transifex_round_trip_uploads_strings_and_the_file()
         {
@@ -103,8 +115,7 @@ namespace Soltenor.Tests.Cloud
             Assert.Equal(new[] { "job-guide-de", "guide.docx", "en", "de" }, new[] { job.Id, job.Name, job.SourceLang, job.TargetLang });
 
             var path = await provider.DownloadFileAsync(job);
-            ChangeTarget(path, "Hallo Welt", "Hallo, Welt");
-            await provider.UploadFileAsync(job, path);
+            await ChangeTargetAndSave(CloudType.MemsourceCloud, job, path, "Hallo, Welt");
             Assert.Contains("Hallo, Welt", File.ReadAllText(_cloud.ServerFile("phrase", "Demo", "guide.docx.xliff")));
         }
 
