@@ -12,6 +12,8 @@ using Soltenor.Core.Messaging;
 using Soltenor.Core.Protection.Services.Interfaces;
 using Soltenor.Core.Segments;
 using Soltenor.Terminology.Checks;
+using Soltenor.Terminology.Checks.Services.Interfaces;
+using Soltenor.Core.Tasks;
 using Soltenor.Terminology.WordForms;
 using Soltenor.Terminology.WordForms.Models;
 using Soltenor.Utilities.Languages;
@@ -20,16 +22,27 @@ namespace Soltenor.Terminology {
     [Export]
     [Export(typeof(ICheckPart))]
     public class TerminologyPart : BaseCheckPart<TerminologyError> {
+        private readonly ITranslationUnitViewFactory _translationUnitViewFactory;
+
         public override CheckPartType PartType => CheckPartType.Terminology;
 
         [ImportingConstructor]
         public TerminologyPart(ICheckFactoryCreator factoryCreator, IProtectionService protectionService,
             IEventBus eventBus, IBlFileService blFileService, ILanguageService languageService,
-            IErrorStorage errorStorage) : base(factoryCreator, protectionService, eventBus, blFileService,
+            IErrorStorage errorStorage, ITranslationUnitViewFactory translationUnitViewFactory) : base(factoryCreator, protectionService, eventBus, blFileService,
             languageService, errorStorage) {
+            _translationUnitViewFactory = translationUnitViewFactory;
             // Each WordFormChangedMessage triggers a recheck of the units that use the changed
             // form.
             eventBus.Subscribe<WordFormChangedMessage>(this, m => RecheckWord(m.ChangedWordForm));
+        }
+
+        /// <summary>
+        /// The views cached from a previous run are cleared once, before the checks of all language pairs run.
+        /// </summary>
+        public override void Check(List<ITranslationUnit> units, TaskCriteria criteria) {
+            _translationUnitViewFactory.ClearState();
+            base.Check(units, criteria);
         }
 
         /// <summary>

@@ -52,9 +52,6 @@ namespace Soltenor.Terminology.Checks
             _tokenizedSearchService = tokenizedSearchService;
             _tokenizationService = tokenizationService;
 
-            // The factory's cached views are cleared so that views from a previous check run are
-            // not mixed into this one.
-            _translationUnitViewFactory.ClearState();
             _filters = terminologyFilterFactory.GetFilters(_terminologyCheckCriteria).ToArray();
             _checkers = terminologyCheckerFactory.GetCheckers(_terminologyCheckCriteria).ToList();
             _termViews = CreateTermViews();
@@ -228,6 +225,9 @@ namespace Soltenor.Terminology.Checks
             var filteredTermViews = _termViews.Where(v => v.Normalized.TargetLanguageId == translationUnit.Languages.Target.Id)
                 .Where(tv => word == null || TermContainsWordForm(tv, word));
 
+            // Ranges copied from the previous view are dropped for the terms searched again below.
+            view.TermRanges.RemoveAll(r => word == null || TermContainsWordForm(r.Term, word));
+
             // The source is tokenized once per unit and reused for every term's whole-word search.
             var tokens = _tokenizationService.Tokenize(null, sourceText);
             foreach (var termView in filteredTermViews)
@@ -269,7 +269,7 @@ namespace Soltenor.Terminology.Checks
             var termTokens = _tokenizationService.Tokenize(null, termView.Normalized.SourceTerm,false);
 
             var ranges = byWholeWord
-                ? _tokenizedSearchService.FindText(viewTokens, null, termTokens).Select(t => view.SourceView.GetRange(t.Index, t.Length)).ToList()
+                ? _tokenizedSearchService.FindText(viewTokens, null, termTokens, null).Select(t => view.SourceView.GetRange(t.Index, t.Length)).ToList()
                 : view.SourceView.GetRanges(termView.Normalized.SourceTerm, false, true, true);
             // A term with no matches adds nothing, so TermRanges holds only terms that actually
             // occur.
@@ -316,8 +316,8 @@ namespace Soltenor.Terminology.Checks
                     TargetLanguageId = termView.Origin.TargetLanguageId,
                     ReferenceGlossary = termView.Origin.ReferenceGlossary
                 },
-                    _terminologyCheckCriteria.Settings.TargetSettings.IsCaseSensitive.Value,
-                    _terminologyCheckCriteria.Settings.SourceSettings.IsCaseSensitive.Value),
+                    _terminologyCheckCriteria.Settings.SourceSettings.IsCaseSensitive.Value,
+                    _terminologyCheckCriteria.Settings.TargetSettings.IsCaseSensitive.Value),
                 Ranges = ranges
             };
 

@@ -52,7 +52,7 @@ namespace Soltenor.DataStorage.Factories
                 // Set only when a corrupt-file backup was actually written. If the backup copy
                 // failed, a recreated database is not flagged.
                 bool isInvalidStorage = corruptedBackupPath != null;
-                return new Storage(dataProvider, dataProvider.DatabasePath, isUsableStorage, isInvalidStorage, corruptedBackupPath);
+                return new Storage(dataProvider, dataProvider.DatabasePath, !isUsableStorage, isInvalidStorage, corruptedBackupPath);
             }
         }
 

@@ -3,7 +3,6 @@ using System.IO;
 using Soltenor.Core.Exceptions;
 using Soltenor.DataStorage.Domain;
 using Soltenor.DataStorage.Schemas;
-using Soltenor.DataStorage.SupportedEditions.Providers;
 
 namespace Soltenor.DataStorage.Providers
 {
@@ -147,6 +146,10 @@ namespace Soltenor.DataStorage.Providers
                 DatabasePath = defaultPath;
                 ConnectionString = CreateConnectionString(defaultPath);
                 CheckConnectionString = CreateCheckConnectionString(defaultPath);
+                _connection.Dispose();
+                _checkConnection.Dispose();
+                _connection = new SqlCeConnection(ConnectionString);
+                _checkConnection = new SqlCeConnection(CheckConnectionString);
                 CreateDatabaseFile();
                 creationType = StorageLocationType.Default;
             }

@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -82,13 +82,13 @@ namespace Soltenor.Terminology.Domain.TranslationUnits
                 ViewType.CharacterCaseInsensitive,
                 translationUnit.Languages.Source.Culture,
                 criteria.IsSourceCaseSensitive,
-                TagValueType.None);
+                TagValueType.MainValue);
 
             TargetView = TranslationUnit.Target.Views.GetView(
                 ViewType.CharacterCaseInsensitive,
                 translationUnit.Languages.Target.Culture,
                 criteria.IsTargetCaseSensitive,
-                TagValueType.None);
+                TagValueType.MainValue);
 
             // Original-text views are built only when tag placement is checked; otherwise both
             // stay null and callers must not read them.
@@ -98,13 +98,13 @@ namespace Soltenor.Terminology.Domain.TranslationUnits
                     ViewType.OriginalText,
                     translationUnit.Languages.Source.Culture,
                     criteria.IsSourceCaseSensitive,
-                    TagValueType.None);
+                    TagValueType.MainValue);
 
                 OriginalTargetView = TranslationUnit.Target.Views.GetView(
                     ViewType.OriginalText,
                     translationUnit.Languages.Target.Culture,
                     criteria.IsTargetCaseSensitive,
-                    TagValueType.None);
+                    TagValueType.MainValue);
             }
         }
 

@@ -7,6 +7,7 @@ using Soltenor.Core.AppSettings.Models;
 using Soltenor.Core.Infrastructure.Parsers.Interfaces;
 using Soltenor.Presentation.ConfigurationSettings.Interfaces;
 using Soltenor.Terminology.Domain.Criterias;
+using Soltenor.Terminology.Domain.Enums;
 using Soltenor.Terminology.Domain.Glossaries;
 using Soltenor.Terminology.UIInfrastructure.Interfaces;
 using Soltenor.Utilities.Extensions;
@@ -69,9 +70,9 @@ namespace Soltenor.Terminology.Glossaries.Implementations
 			// mapping matches on these normalized names and not on the raw text.
 			parsed.Headers = ResolveHeadersLanguages(parsed.Lines[0]);
 			var languages = parsed.Headers;
-			// Automatic mapping needs strict mode, at least one target column, and a first header
+			// Automatic mapping needs the default (universal) mode, at least one target column, and a first header
 			// that resolves to a language. Otherwise the dialog opens with no preset mappings.
-			if (parsed.IsAutoMappingEnabled && criteria.Mode == DefaultTerminologyMode.Strict && languages.Count >= 2)
+			if (parsed.IsAutoMappingEnabled && criteria.Mode == ImportGlossaryMode.Universal && languages.Count >= 2)
 			{
 				var sourceLanguage = _languageService.GetByEnglishName(languages[0], true);
 				if (!sourceLanguage.Equals(Language.Unresolved))
@@ -94,8 +95,8 @@ namespace Soltenor.Terminology.Glossaries.Implementations
 						{
 							TermColumnHeader = languages[0],
 							CorrectColumnHeader = languages[i],
-							SourceLanguage = new Presentation.Languages.ViewModels.LanguageViewModel(sourceLanguage, LangKind.MtInput),
-							TargetLanguage = new Presentation.Languages.ViewModels.LanguageViewModel(targetLanguage, LangKind.MtInput)
+							SourceLanguage = new Presentation.Languages.ViewModels.LanguageViewModel(sourceLanguage, LangKind.Source),
+							TargetLanguage = new Presentation.Languages.ViewModels.LanguageViewModel(targetLanguage, LangKind.Target)
 						});
 					}
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Terminology.Domain.Enums;
 using Soltenor.Terminology.Domain.Glossaries;
 using Soltenor.Terminology.UIInfrastructure.Interfaces;

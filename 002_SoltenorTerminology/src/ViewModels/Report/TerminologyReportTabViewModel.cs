@@ -39,8 +39,8 @@ namespace Soltenor.Terminology.ViewModels.Report
         #endregion
     
         #region properties
-        public override string HeaderInfo => Resources.ReportContent.TerminologyReportTabHeader;
-        public override string ReportGrid => Resources.ReportContent.TerminologyReportGrid;
+        public override string HeaderInfo => Presentation.Resources.ReportContent.TerminologyReportTabHeader;
+        public override string ReportGrid => Presentation.Resources.ReportContent.TerminologyReportGrid;
     
         public ObservableCollection<WordFormViewModel> TerminologyWords
         {
@@ -273,7 +273,7 @@ namespace Soltenor.Terminology.ViewModels.Report
             }
             else
             {
-                TerminologyWords.Add(new WordFormViewModel(newWordForm, isCorrect: true));
+                TerminologyWords.Add(new WordFormViewModel(newWordForm, isCorrectWord: true));
             }
     
             // The form is saved before the message is sent, so other views that reload on it read

@@ -326,7 +326,7 @@ public sealed class TerminologyListViewModel : ViewModelBase
                 catch (Exception ex)
                 {
                     _logger.Error(ex);
-                    _messageService.ShowErrorMessage(ReportContent.TermsImportFailed + "\n" + ex.Message);
+                    _messageService.ShowErrorMessage(Presentation.Resources.ReportContent.TermsImportFailed + "\n" + ex.Message);
                 }
             }
         }

@@ -8,7 +8,7 @@ using Soltenor.Utilities.Languages;
 
 namespace Soltenor.Terminology.ViewModels.Settings {
     public class WordFormViewModel : ViewModelBase {
-        private static readonly ILanguageService _languageService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ILanguageService>();
+        private static readonly ILanguageService _languageService = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILanguageService>();
 
         private Language _language;
         private List<string> _correctForms;

@@ -9,7 +9,6 @@ using Soltenor.Terminology.Checks.Services.Interfaces;
 using Soltenor.Terminology.Domain;
 using Soltenor.Terminology.Domain.Terms;
 using Soltenor.Terminology.Domain.TranslationUnits;
-using Soltenor.Terminology.WordForms.Domain;
 using Soltenor.Utilities.Algorithms.FuzzyMatching;
 using Soltenor.Utilities.Texts.Tokenization;
 

@@ -31,7 +31,7 @@ namespace Soltenor.Terminology.WordForms.Services.Implementations
             {
                 // Rows whose language name does not resolve are skipped silently.
                 var language = _languageService.GetByEnglishName(segment[1], true);
-                if (language != null)
+                if (language.Id != Language.Unresolved.Id)
                 {
                     // A row counts as case sensitive only when its first cell equals the localized
                     // grid label exactly; any other text means case insensitive.

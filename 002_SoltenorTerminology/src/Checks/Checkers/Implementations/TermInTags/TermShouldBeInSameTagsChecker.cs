@@ -32,7 +32,7 @@ namespace Soltenor.Terminology.Checks.Checkers.Implementations.TermInTags
 
         public override IEnumerable<CheckError> Check(TranslationUnitView view)
         {
-            IEnumerable<TermView> views = view.TermRanges.Select(x => x.Term);
+            IEnumerable<TermView> views = view.TermRanges.Select(x => x.Term).Where(x => x.Normalized.CorrectTranslations.Any());
 
             foreach (TermView termView in views)
             {
