@@ -20,7 +20,7 @@ namespace Soltenor.Consistency
     [Export, Export(typeof(ICheckPart))]
     public class ConsistencyPart : BaseCheckPart<ConsistencyError>
 	{
-        public override CheckPartType PartType => CheckPartType.ConsistencyCheck;
+        public override CheckPartType PartType => CheckPartType.Consistency;
 
         [ImportingConstructor]
         public ConsistencyPart
@@ -104,7 +104,8 @@ namespace Soltenor.Consistency
 
             var views = reported
                 .Distinct()
-                .Select(check.CreateView)
+                .Select(check.CreateRecheckView)
+                .Where(v => v != null)
                 .ToList();
             // The re-run sees only the edited segments and one unedited segment per affected
             // group, so it reports only the groups touched by the edit.

@@ -20,7 +20,7 @@ namespace Soltenor.Formal
     [Export(typeof (ICheckPart))]
     public class CommonPart : BaseCheckPart<CommonError>
     {
-        public override CheckPartType PartType { get { return CheckPartType.Global; } } 
+        public override CheckPartType PartType { get { return CheckPartType.Common; } } 
 
 		/// <summary>
 		/// MEF builds the part through this constructor, so every parameter type must be exported

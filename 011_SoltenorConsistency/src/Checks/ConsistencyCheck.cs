@@ -65,6 +65,8 @@ namespace Soltenor.Consistency.Checks
         /// </summary>
         public override IEnumerable<CheckError> CheckUnits(List<ITranslationUnit> units, TaskCriteria criteria)
         {
+            // A check run starts from an empty cache, so views of an earlier run are not regrouped.
+            _viewCache.Clear();
             var views = CreateTuViews(units, criteria);
             return FindInconsistency(views);
         }
@@ -108,6 +110,29 @@ namespace Soltenor.Consistency.Checks
         }
 
         /// <summary>
+        /// The view of an edited unit for a recheck. A unit this check no longer takes (its target
+        /// emptied) leaves the cache and gets no view, as in a full check run.
+        /// </summary>
+        public ConsistencyTuView CreateRecheckView(ITranslationUnit tu)
+        {
+            if (IsCheckableTu(tu))
+            {
+                return CreateView(tu);
+            }
+            _viewCache.Remove(tu);
+            return null;
+        }
+
+        /// <summary>
+        /// One unit rechecked alone: the group it now falls in, judged against the cached views.
+        /// </summary>
+        protected override IEnumerable<CheckError> RecheckTu(ITranslationUnit unit)
+        {
+            var error = RecheckConsistencyUnit(CreateView(unit));
+            return error == null ? Enumerable.Empty<CheckError>() : new CheckError[] { error };
+        }
+
+        /// <summary>
         /// Filters run in list order on the same list, so a removing filter hides elements from
         /// every filter after it. Text is joined with tags skipped.
         /// </summary>
@@ -120,7 +145,7 @@ namespace Soltenor.Consistency.Checks
                 filter.Apply(elements);
             }
 
-            return elements.Select(x => x.GetText(Core.Domain.Enums.TagMode.Skip)).ToDelimitedString(string.Empty);
+            return elements.Select(x => x.GetText(Core.Domain.Enums.TagMode.Short)).ToDelimitedString(string.Empty);
         }
 
         public IEnumerable<ConsistencyError> FindInconsistency(List<ConsistencyTuView> views)

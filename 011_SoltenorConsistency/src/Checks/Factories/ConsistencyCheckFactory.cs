@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using Soltenor.Consistency.Checks.Filters;
 using Soltenor.Core.AppSettings.Interfaces;
 using Soltenor.Core.AppSettings.SpecificSettings.Inconsistencies;
-using Soltenor.Core.Checking.Checks.Base;
 using Soltenor.Core.Checking.Checks.Interfaces;
 using Soltenor.Core.Checking.Criterias;
 using Soltenor.Core.Checking.Factories.Implementations;
@@ -22,7 +21,7 @@ namespace Soltenor.Consistency.Checks.Factories
         protected readonly IProtectionService _protectionService;
         protected readonly ITokenizationService _tokenizationService;
 
-        public override CheckPartType PartType => CheckPartType.Bilingual;
+        public override CheckPartType PartType => CheckPartType.Consistency;
 
         protected abstract IConsistencyFixer GetFixer(InconsistencySubSettings settings);
 

@@ -141,15 +141,15 @@ namespace Soltenor.Consistency.ViewModels.Report
 
         protected override void GenerateReport()
         {
-            var reportArguments = new ReportArguments(ReportType.ConsistencyErrors, _segmentViewSettings.TagMode);
+            var reportArguments = new ReportArguments(ReportType.Consistency, _segmentViewSettings.TagMode);
             _reportManager.CreateReport(reportArguments);
         }
 
-        protected override bool CanCreateReport() => _reportManager.CanCreateReport(ReportType.ConsistencyErrors);
+        protected override bool CanCreateReport() => _reportManager.CanCreateReport(ReportType.Consistency);
 
         protected override void GenerateReportByLanguages()
         {
-            var reportArguments = new ReportArguments(ReportType.ConsistencyErrors, _segmentViewSettings.TagMode);
+            var reportArguments = new ReportArguments(ReportType.Consistency, _segmentViewSettings.TagMode);
             _reportManager.CreateReportByLanguages(reportArguments);
         }
 

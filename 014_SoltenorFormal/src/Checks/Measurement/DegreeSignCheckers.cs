@@ -9,10 +9,6 @@ using Soltenor.Utilities.Regexes;
 
 namespace Soltenor.Formal.Checks.Measurement;
 
-internal interface IDegreeSignChecker
-{
-    IEnumerable<CheckError> Check(ITranslationUnit tu);
-}
 /// <summary>
 /// Flags angle degree signs that are preceded by whitespace. The fix replaces each match with its
 /// own text trimmed of leading whitespace.

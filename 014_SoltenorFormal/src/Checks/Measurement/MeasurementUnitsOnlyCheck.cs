@@ -218,9 +218,9 @@ namespace Soltenor.Formal.Checks.Measurement
 				}
 
 				var sourceMatches = Occurrences(sourceOccurrences, measurement.Id);
-				// A mismatch already reported in the source pass is reported again here, so the
-				// same ranges can appear twice in the result.
-				if (targetMatches.Count != sourceMatches.Count && !_doNotReportNewTargetUnits)
+				// The source pass has reported a count mismatch of a unit found in the source; this
+				// pass reports the unit only when the source does not hold it.
+				if (sourceMatches.Count == 0 && !_doNotReportNewTargetUnits)
 				{
 					var sourceRangesToRemove = new List<SegmentRange>();
 					var targetRangesToRemove = new List<SegmentRange>();

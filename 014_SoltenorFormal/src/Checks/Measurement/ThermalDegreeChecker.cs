@@ -14,8 +14,8 @@ using Soltenor.Utilities.Regexes;
 namespace Soltenor.Formal.Checks.Measurement
 {
     /// <summary>
-    /// Checks spacing before thermal degree signs and, among those same matches, a Cyrillic letter
-    /// used for Celsius.
+    /// Checks spacing before thermal degree signs. A Cyrillic letter used for Celsius is reported
+    /// by NotLatinCelsiusThermalDegreeSignChecker.
     /// </summary>
     internal class ThermalDegreeChecker : IDegreeSignChecker
     {
@@ -39,36 +39,10 @@ namespace Soltenor.Formal.Checks.Measurement
                 var list = ranges.ToList<SegmentRange>();
                 var spacedValues = ranges.Select(x => _additionSpace + x.Value.RemoveSpaces()).ToList();
                 var fixer = new ReplaceTextFixer(tu.Target, list, spacedValues);
-                // Unlike the Cyrillic case this error is always fixable, even on read-only
-                // targets.
-                yield return CheckErrorFactory.CreateFixable(
-                    ErrorKind.Formal.Measurement.IncorrectUsingSpaceWithDegreeSign, 
-                    tu,
-                    null,
-                    list,
-                    fixer);
-            }
-
-            // Reuses the spacing matches, so a Cyrillic letter is only caught where the regex
-            // accepted it; both errors can be reported for the same range.
-            var rangesWithCyrillicEnd = ranges.Where(x => x.Value.Last() == '\u0421').ToList();
-            if (rangesWithCyrillicEnd.Any())
-            {
-                var list = rangesWithCyrillicEnd.ToList<SegmentRange>();
-                var latinValues = rangesWithCyrillicEnd.Select(x => x.Value.Replace('С', 'C')).ToList();
-                var fixer = new ReplaceTextFixer(tu.Target, list, latinValues);
-                yield return tu.Target.IsEditable 
-                    ? CheckErrorFactory.CreateFixable(
-                        ErrorKind.Formal.Measurement.UsedNonLatinSignForCelsius, 
-                        tu,
-                        null,
-                        list, 
-                        fixer) 
-                    : CheckErrorFactory.CreateCommon(
-                        ErrorKind.Formal.Measurement.UsedNonLatinSignForCelsius, 
-                        tu,
-                        null,
-                        list);
+                // Read-only targets still get reported, just without a fixer.
+                yield return tu.Target.IsEditable
+                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Measurement.IncorrectUsingSpaceWithDegreeSign, tu, null, list, fixer)
+                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Measurement.IncorrectUsingSpaceWithDegreeSign, tu, null, list);
             }
         }
     }

@@ -25,10 +25,9 @@ namespace Soltenor.Formal.Checks.Miscellaneous
 
         protected override IEnumerable<CheckError> RecheckTu(ITranslationUnit unit)
         {
-            // Unlike the longer-than check, lengths here come from the original view, so tag
-            // content counts toward them.
-            var sourceLength = unit.Source.Views.Original.Text.Length;
-            var targetLength = unit.Target.Views.Original.Text.Length;
+            // As in the longer-than check, lengths come from the text without tags.
+            var sourceLength = unit.Source.Views.OmitTags.Text.Length;
+            var targetLength = unit.Target.Views.OmitTags.Text.Length;
 
             if (CheckDifferences(sourceLength, targetLength))
             {

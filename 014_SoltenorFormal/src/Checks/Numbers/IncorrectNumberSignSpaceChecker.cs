@@ -32,7 +32,7 @@ namespace Soltenor.Formal.Checks.Numbers
 
             if (possibleErrors.Any())
             {
-                var ranges = possibleErrors.ToList();
+                var ranges = possibleErrors.ToList<SegmentRange>();
                 var ignoreResult = _ignores.ShouldBeIgnored(tu, ErrorKind.Formal.Numbers.IncorrectNumberSignSpaces, null, ranges.FirstOrDefault());
 
                 if (ignoreResult.IsIgnored)
@@ -45,8 +45,8 @@ namespace Soltenor.Formal.Checks.Numbers
                 var content = possibleErrors.Select(x => _isRequiredSpace ? x.Value + " " : x.Value.TrimEnd()).ToList();
                 var fixer = new ReplaceTextFixer(tu.Target, ranges, content);
                 var error = tu.Target.IsEditable
-                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.IncorrectNumberSignSpaces, tu, ranges: ranges, fixer: fixer)
-                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.IncorrectNumberSignSpaces, tu, ranges: ranges);
+                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.IncorrectNumberSignSpaces, tu, null, ranges, fixer)
+                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.IncorrectNumberSignSpaces, tu, null, ranges);
 
                 if (ignoreResult.ShouldMarkAsNoError)
                 {

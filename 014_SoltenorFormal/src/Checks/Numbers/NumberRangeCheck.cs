@@ -161,7 +161,7 @@ namespace Soltenor.Formal.Checks.Numbers
                     yield break;
                 }
 
-                var error = CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.InvalidNumberRange, unit, ranges: full);
+                var error = CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.InvalidNumberRange, unit, null, full);
 
                 if (ignoreResult.ShouldMarkAsNoError)
                 {
@@ -193,8 +193,8 @@ namespace Soltenor.Formal.Checks.Numbers
 
                 var fixer = new ReplaceTextFixer(unit.Target, targetRanges, _correctRangeValue);
                 var error = unit.Target.IsEditable
-                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.InvalidNumberRange, unit, ranges: targetRanges, fixer: fixer)
-                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.InvalidNumberRange, unit, ranges: targetRanges);
+                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.InvalidNumberRange, unit, null, targetRanges, fixer)
+                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.InvalidNumberRange, unit, null, targetRanges);
 
                 if (ignoreResult.ShouldMarkAsNoError)
                 {

@@ -34,7 +34,7 @@ namespace Soltenor.Formal.Checks.Numbers
 
             if (possibleErrors.Any())
             {
-                var ranges = possibleErrors.ToList();
+                var ranges = possibleErrors.ToList<SegmentRange>();
                 var ignoreResult = _ignores.ShouldBeIgnored(tu, ErrorKind.Formal.Numbers.PossibleIncorrectNumberSign, null, ranges.FirstOrDefault());
 
                 if (ignoreResult.IsIgnored)
@@ -45,8 +45,8 @@ namespace Soltenor.Formal.Checks.Numbers
                 // Every flagged range receives the same replacement text.
                 var fixer = new ReplaceTextFixer(tu.Target, ranges, _validNumberSign);
                 var error = tu.Target.IsEditable
-                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.PossibleIncorrectNumberSign, tu, ranges: ranges, fixer: fixer)
-                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.PossibleIncorrectNumberSign, tu, ranges: ranges);
+                    ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Numbers.PossibleIncorrectNumberSign, tu, null, ranges, fixer)
+                    : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Numbers.PossibleIncorrectNumberSign, tu, null, ranges);
 
                 if (ignoreResult.ShouldMarkAsNoError)
                 {

@@ -11,7 +11,6 @@ using Soltenor.Core.Segments.Views;
 using Soltenor.Utilities.Languages;
 using Soltenor.Utilities.Regexes;
 using Soltenor.Utilities.Texts;
-using Soltenor.Utilities.Texts.Extensions;
 
 namespace Soltenor.Formal.Checks.Omissions
 {
@@ -45,11 +44,10 @@ namespace Soltenor.Formal.Checks.Omissions
 
       foreach (Match match in matchesInUntranslatables)
       {
-        // Every separator that starts at or before the end of an untranslatable match is dropped,
-        // including all earlier separators. So one untranslatable near the end of the target can
-        // remove almost every counted sentence.
+        // A separator that overlaps an untranslatable match (such as the dot of "Node.js") is
+        // part of the term, not the end of a sentence.
         List<Match> sentencesOverlappingUntranslatable = targetSentencesMatches.Where(s =>
-          s.Index <= match.Index + match.Length).ToList();
+          s.Index < match.Index + match.Length && s.Index + s.Length > match.Index).ToList();
 
         foreach (Match matchToRemove in sentencesOverlappingUntranslatable)
         {

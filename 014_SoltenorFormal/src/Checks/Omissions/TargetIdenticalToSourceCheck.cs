@@ -32,7 +32,7 @@ namespace Soltenor.Formal.Checks.Omissions
     {
       if (IsTargetIdenticalToSource(unit))
       {
-        IgnoreResult ignoreResult = _ignores.ShouldBeIgnored(unit, ErrorKind.Formal.Omissions.TargetIdenticalToSource);
+        IgnoreResult ignoreResult = _ignores.ShouldBeIgnored(unit, ErrorKind.Formal.Omissions.TargetIdenticalToSource, null, null);
 
         // Ignored units produce no error at all; a "mark as no error" result still emits the
         // error, flagged auto-ignored.

@@ -65,7 +65,7 @@ namespace Soltenor.Formal.Checks.PunctuationAndSpaces
                 {
                     // Trailing whitespace is trimmed so the insertion point lands right after the
                     // last visible character; a target ending "Done  " gets the mark after "e".
-                    string segmentValue = segmentElement.GetText().TrimEnd();
+                    string segmentValue = segmentElement.Text.TrimEnd();
                     if (_ignoredBrackets)
                     {
                         // Mirrors the regex exclusion: with quotes and braces ignored, a target

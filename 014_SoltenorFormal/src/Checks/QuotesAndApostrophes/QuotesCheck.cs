@@ -101,7 +101,8 @@ namespace Soltenor.Formal.Checks.QuotesAndApostrophes
             // Apostrophes and marks missing from the configured pairs are dropped here. Each view
             // is keyed by its pair's initial mark, so both ends of a pair compare as the same
             // kind. A mark used as both initial and final is flagged as both.
-            var orderViews = validQuotesRanges.Select(qr => new {qr, q = _availableQuotes.FirstOrDefault(x => x.Initial.ToString() == qr.Value || x.Final.ToString() == qr.Value)})
+            var pairedQuotes = validQuotesRanges.Where(qr => _availableQuotes.Any(x => x.Initial.ToString() == qr.Value || x.Final.ToString() == qr.Value)).ToList();
+            var orderViews = pairedQuotes.Select(qr => new {qr, q = _availableQuotes.FirstOrDefault(x => x.Initial.ToString() == qr.Value || x.Final.ToString() == qr.Value)})
                 .Where(a => a.q != null)
                 .Select(a => new {a, isInitial = a.qr.Value == a.q.Initial.ToString()})
                 .Select(a => new {a, isFinal = a.a.qr.Value == a.a.q.Final.ToString() })
@@ -111,9 +112,8 @@ namespace Soltenor.Formal.Checks.QuotesAndApostrophes
 
 			if (invalidIndexes.Any())
 			{
-                // The indexes point into orderViews, while the ranges come from validQuotesRanges.
-                // The two lists line up only when no valid match was filtered out above.
-                var invalidQuotesRanges = validQuotesRanges.Where((x, i) => invalidIndexes.Contains(i)).Select(x => view.GetRange(x.Index, x.Length)).ToList();
+                // The indexes point into orderViews, which line up with pairedQuotes.
+                var invalidQuotesRanges = pairedQuotes.Where((x, i) => invalidIndexes.Contains(i)).Select(x => view.GetRange(x.Index, x.Length)).ToList();
                 yield return CheckErrorFactory.CreateCommon(ErrorKind.Formal.QuotesAndApostrophes.UnmatchedQuotationMark, unit, null, invalidQuotesRanges);
 			}
 		}

@@ -30,7 +30,7 @@ namespace Soltenor.Formal.Checks.Tags
             // raises it.
             if (ranges1.Any() || ranges2.Any())
             {
-                yield return CheckErrorFactory.CreateCommon(Tags.DifferentEntities, unit, ranges1, ranges2);
+                yield return CheckErrorFactory.CreateCommon(ErrorKind.Formal.Tags.DifferentEntities, unit, ranges1, ranges2);
             }
         }
     }

@@ -6,7 +6,6 @@ using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Domain.Enums;
 using Soltenor.Core.Segments;
 using Soltenor.Core.Segments.Fixers;
-using Soltenor.Extensions;
 using static Soltenor.Core.Checking.Errors.ErrorKind.Formal;
 
 namespace Soltenor.Formal.Checks.Tags
@@ -225,7 +224,7 @@ namespace Soltenor.Formal.Checks.Tags
             // When no following element exists the space is added at the last visible character of
             // the tag itself; for example with visible text "</b>" (length 4) the index is 3.
             var segmentElement = element ?? previousElement;
-            var index = element != null ? 0 : previousElement.GetText(TagMode.Visible).Length - 1;
+            var index = element != null ? 0 : previousElement.Text.Length - 1;
 
             var fixer = new AddTextFixer(unit.Target, new SegmentRange(new ElementRange(segmentElement, index)), " ");
             // A read-only target gets a plain error without a fix.

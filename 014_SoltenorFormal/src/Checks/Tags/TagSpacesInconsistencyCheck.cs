@@ -73,7 +73,7 @@ namespace Soltenor.Formal.Checks.Tags
 				var source = sourceNotBrokenTags.FirstOrDefault(x => x.ShortText == target.ShortText && x.Kind == target.Kind);
 				if (source == null) continue;
 				// Any kind other than StartTag goes through the end-tag rules.
-				result.AddRange(target.Kind == Core.Domain.Enums.TagKind.StartTag ? CheckStartTags(unit, source, target): CheckEndTags(unit,  source, target));
+				result.AddRange(target.Kind == Core.Domain.Enums.TagKind.Start ? CheckStartTags(unit, source, target): CheckEndTags(unit,  source, target));
 				sourceNotBrokenTags.Remove(source);
 			}
 			return result;

@@ -5,7 +5,6 @@ using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Checking.Services;
 using Soltenor.Core.Segments;
 using Soltenor.Core.Segments.Differs;
-using Soltenor.Extensions;
 using static Soltenor.Core.Checking.Errors.ErrorKind.Formal;
 
 namespace Soltenor.Formal.Checks.Tags
@@ -63,7 +62,7 @@ namespace Soltenor.Formal.Checks.Tags
                 {
                     foreach (var tr in t.DefaultIfEmpty())
                     {
-                        var ignoreResult = _customIgnoresService.ShouldBeIgnored(unit, Tags.DifferentTags, sr, tr);
+                        var ignoreResult = _customIgnoresService.ShouldBeIgnored(unit, ErrorKind.Formal.Tags.DifferentTags, sr, tr);
 
                         if (ignoreResult.IsIgnored)
                         {
@@ -103,7 +102,7 @@ namespace Soltenor.Formal.Checks.Tags
 
                 if (s.Any() || t.Any())
                 {
-                    var error = CheckErrorFactory.CreateCommon(Tags.DifferentTags, unit, s, t);
+                    var error = CheckErrorFactory.CreateCommon(ErrorKind.Formal.Tags.DifferentTags, unit, s, t);
                     // The error is still returned when auto-ignored, only marked, so it stays
                     // visible as checked.
                     if (autoCheckedNoError)

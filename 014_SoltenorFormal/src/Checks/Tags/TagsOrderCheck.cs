@@ -5,7 +5,6 @@ using Soltenor.Core.Checking.Checks.Implementations;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Domain.Enums;
 using Soltenor.Core.Segments;
-using Soltenor.Extensions;
 using static Soltenor.Core.Checking.Errors.ErrorKind.Formal;
 
 namespace Soltenor.Formal.Checks.Tags
@@ -64,7 +63,7 @@ namespace Soltenor.Formal.Checks.Tags
 
                 if (tagS.LongText != tagT.LongText || tagS.Kind != tagT.Kind)
                 {
-                    yield return CheckErrorFactory.CreateCommon(Tags.TagOrder, unit,
+                    yield return CheckErrorFactory.CreateCommon(ErrorKind.Formal.Tags.TagOrder, unit,
                         new List<SegmentRange> { new SegmentRange(new ElementRange(tagS, 0, tagS.LongText.Length - 1)) }, null);
                     // Only the first out-of-place tag is reported, since one move shifts every
                     // later index.

@@ -5,7 +5,7 @@ using Soltenor.Core.AppSettings.Interfaces;
 using Soltenor.Core.Checking.Checks.Implementations;
 using Soltenor.Core.Checking.Checks.Interfaces;
 using Soltenor.Core.Checking.Criterias;
-using Soltenor.Core.Checking.Errors.ErrorKind.Formal.Untranslatables;
+using static Soltenor.Core.Checking.Errors.ErrorKind.Formal.Untranslatables;
 using Soltenor.Core.Checking.Factories.Interfaces;
 using Soltenor.Core.Checking.Services;
 using Soltenor.Core.Services;

@@ -7,7 +7,7 @@ namespace Soltenor.Formal.Checks.Untranslatables
 
     using Core.AppSettings.Interfaces;
     using Core.Checking.Errors;
-    using Core.Checking.Errors.ErrorKind.Formal;
+    using static Core.Checking.Errors.ErrorKind.Formal;
     using Core.Checking.Services;
     using Core.Segments;
     using Core.Services;

@@ -19,7 +19,7 @@ namespace Soltenor.Formal.Reports.Builders
     {
         private readonly FormalReportBuilder _builder;
 
-        public override Presentation.Domain.Reports.ReportType ReportType => Presentation.Domain.Reports.ReportType.Formal;
+        public override Presentation.Domain.Reports.ReportType ReportType => Presentation.Domain.Reports.ReportType.Common;
 
         [ImportingConstructor]
         public FormalBuilderCreator(IErrorStorage errorStorage, FormalReportBuilder builder)

@@ -35,16 +35,22 @@ namespace Soltenor.Custom.Parsers.Implementations
             foreach (var l in _parser.Parse())
             {
                 // Every imported check is assigned to all languages passed to the constructor,
-                // copied so later edits to that list do not change the entry.
+                // copied so later edits to that list do not change the entry. Rules in the file are
+                // in force there, so they arrive active; a kind with no search mode arrives disabled.
+                var checkType = GetCheckType(l[TypeIndex]);
                 var o = new CustomCheckEntry
                 {
                     Name =
                     {
                         Value = l[DescriptionIndex]
                     },
+                    IsActive =
+                    {
+                        Value = checkType.HasValue
+                    },
                     CheckType =
                     {
-                        Value = GetCheckType(l[TypeIndex])
+                        Value = checkType ?? SearchMode.SourceAndTarget
                     },
                     TargetLanguageIds =
                     {
@@ -69,24 +75,24 @@ namespace Soltenor.Custom.Parsers.Implementations
 
         /// <summary>
         /// Maps the imported rule kind to a search mode; the grouped and "not" variants collapse
-        /// into the plain modes, and any unknown kind gives a disabled check.
+        /// into the plain modes, and any unknown kind gives none (a disabled check).
         /// </summary>
-        private static SearchMode GetCheckType(string type)
+        private static SearchMode? GetCheckType(string type)
         {
             switch (type)
             {
                 case "TargetAndSource":
                 case "GroupedTargetAndSource":
-                    return SearchMode.SourceToTarget;
+                    return SearchMode.SourceAndTarget;
                 case "TargetNotSource":
                 case "TargetOnly":
-                    return SearchMode.TargetOnly;
+                    return SearchMode.TargetNotSource;
                 case "SourceNotTarget":
                 case "GroupedSourceNotTarget":
                 case "SourceOnly":
-                    return SearchMode.SourceOnly;
+                    return SearchMode.SourceNotTarget;
                 default:
-                    return SearchMode.Disabled;
+                    return null;
             }
         }
     }

@@ -69,7 +69,7 @@ namespace Soltenor.Custom.Parsers.Implementations
 
         /// <summary>
         /// Only exactly one flag set gives a one-sided search; both set or neither set gives a
-        /// source-to-target search, e.g. "0","0" yields SourceToTarget.
+        /// source-to-target search, e.g. "0","0" yields SourceAndTarget.
         /// </summary>
         private static SearchMode GetCheckType(string sourceLike, string targetLike)
         {
@@ -78,15 +78,15 @@ namespace Soltenor.Custom.Parsers.Implementations
 
             if(source && !target)
             {
-                return SearchMode.SourceOnly;
+                return SearchMode.SourceNotTarget;
             }
 
             if(!source && target)
             {
-                return SearchMode.TargetOnly;
+                return SearchMode.TargetNotSource;
             }
 
-            return SearchMode.SourceToTarget;
+            return SearchMode.SourceAndTarget;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Soltenor.Custom.Reports.Builders
         /// </summary>
         protected override string TemplateName => "CustomTemplate.xls";
 
-        public override string UniqueName => "User-Defined";
+        public override string UniqueName => "Custom";
 
         /// <summary>
         /// The report is only offered while the user-defined checks feature is switched on in

@@ -19,7 +19,7 @@ using Soltenor.Presentation.UI.Services.Interfaces;
 using Soltenor.Utilities.Logs;
 using Soltenor.Utilities.Serialization;
 using VeriCustom = Soltenor.Custom;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Soltenor.Custom.Services.Interfaces;
 
 namespace Soltenor.Custom.ViewModels.Settings

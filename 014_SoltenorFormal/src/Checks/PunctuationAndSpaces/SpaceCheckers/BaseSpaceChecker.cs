@@ -35,11 +35,13 @@ namespace Soltenor.Formal.Checks.PunctuationAndSpaces.SpaceCheckers
             var matches = CheckRegex.Matches(view.Text).OfType<Match>();
             var markAsNoError = false;
             string? matchedRuleName = null;
-            // A match fully inside an abbreviation or address match is skipped; the exclusions
-            // must come from the same view text.
+            // A match fully inside an abbreviation or address match is skipped. The exclusions
+            // are matches in the target's OmitTags text; as segment ranges they compare with the
+            // matches of whichever view this checker reads.
+            var excludedRanges = exclusions.Select(e => tu.Target.Views.OmitTags.GetRange(e.Index, e.Length)).ToList();
             var filteredMatches = matches
-                .Where(x => exclusions.All(e => !x.IsSubMatch(e)))
                 .Select(x => new SegmentRangeMatch(view.GetRange(x.Index, x.Length), x.Value))
+                .Where(x => !excludedRanges.Any(x.IncludedIn))
                 .Where(x =>
                 {
                     // The ignore check runs during ToList, so the flags below are set before being

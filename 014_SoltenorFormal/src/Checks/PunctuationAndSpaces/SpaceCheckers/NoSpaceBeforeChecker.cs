@@ -30,8 +30,7 @@ namespace Soltenor.Formal.Checks.PunctuationAndSpaces.SpaceCheckers
         }
 
         /// <summary>
-        /// Uses the original view, unlike the other checkers, so any exclusions passed in must
-        /// index that text.
+        /// Uses the original view, unlike the other checkers.
         /// </summary>
         protected override ISegmentView GetCheckingView(ISegment segment)
         {
