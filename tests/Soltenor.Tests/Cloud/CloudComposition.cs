@@ -1,63 +1,37 @@
 using System;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using CloudServer;
 using Soltenor.CloudIntegration;
 using Soltenor.CloudIntegration.Provider;
 using Soltenor.Core.Data.Files.BlFiles.Interfaces;
-using Soltenor.Core.Data.Files.Services.Interfaces;
-using Soltenor.Core.Data.Files.Storages.Interfaces;
-using Soltenor.Core.Data.Files.Streamers.Interfaces;
-using Soltenor.Data.Formats.Xliff;
-using Soltenor.Licenses.Services;
 using Soltenor.Tests.Common;
-using Soltenor.Tests.Core;
 using Soltenor.Utilities.Network;
 
 namespace Soltenor.Tests.Cloud
 {
     /// <summary>
     /// The cloud providers as the program's CloudProviderFactory gives them and the program's cloud
-    /// saver (MEF over the cloud, utilities, Core, licence and formats assemblies; the service
-    /// locator is Core's composition), with the server root set to the cloud stand-in on 127.0.0.1,
-    /// which serves a copy of data/cloud.
+    /// saver, in a container of their own over the program's parts, with the server root set to the
+    /// cloud stand-in on 127.0.0.1, which serves a copy of data/cloud.
     /// </summary>
-    public sealed class CloudComposition : IDisposable
+    public sealed class CloudComposition : ScopedComposition
     {
         public CloudStandInServer Server { get; }
         public ICloudProviderFactory Factory { get; }
-        public CompositionContainer Container { get; }
 
-        public CloudComposition()
+        public CloudComposition() : base("cloud")
         {
-            var folder = Path.Combine(Path.GetTempPath(), "cloud-" + Guid.NewGuid().ToString("N"));
-            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "cloud");
-            foreach (var file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(folder, file.Substring(data.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-
-            Server = CloudStandInServer.OnFreePort(folder);
+            Server = CloudStandInServer.OnFreePort(Folder);
             Urls.Root = Server.Root;
-            _ = CoreComposition.Instance;
-            Container = new CompositionContainer(ProgramCatalog.Of(typeof(ICloudProvider), typeof(Urls), typeof(IBlFileService), typeof(ILicenseService), typeof(XliffFileStorage)));
-            Factory = Container.GetExportedValue<ICloudProviderFactory>();
+            Factory = Get<ICloudProviderFactory>();
         }
 
-        /// <summary>
-        /// Loads a file with the streamer of the storage the program picks for its path (the
-        /// storage's own Load stops at the licence check, which has no protector here).
-        /// </summary>
+        /// <summary>Loads a file with the streamer of the storage the program picks for its path.</summary>
         public IBlFile Load(string path)
         {
-            var type = Container.GetExportedValue<IBlFileStorageFactory>().GetStorage(path).GetType();
-            while (!type.IsGenericType)
-                type = type.BaseType;
             using (var stream = File.OpenRead(path))
-                return ((IBlFileStreamer)Activator.CreateInstance(type.GetGenericArguments()[0])).LoadBlFile(stream, path);
+                return ProgramComposition.Streamer(Container, path).LoadBlFile(stream, path);
         }
 
         /// <summary>
@@ -74,7 +48,7 @@ namespace Soltenor.Tests.Cloud
         public string ServerFile(string platform, string project, params string[] path) =>
             Path.Combine(new[] { Server.Folder, platform, project, "en", "de" }.Concat(path).ToArray());
 
-        public void Dispose()
+        public override void Dispose()
         {
             foreach (CloudType type in Enum.GetValues(typeof(CloudType)))
                 foreach (var project in new[] { "Demo", "Other", "demo" })
@@ -82,9 +56,8 @@ namespace Soltenor.Tests.Cloud
                     var local = Path.Combine(Factory.Create(type).CloudFolder, project);
                     if (Directory.Exists(local)) Directory.Delete(local, true);
                 }
-            Container.Dispose();
             Server.Dispose();
-            Directory.Delete(Server.Folder, true);
+            base.Dispose();
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -9,7 +8,9 @@ namespace Soltenor.Tests.Common
 {
     /// <summary>
     /// The program's MEF catalog over its assemblies, as the start composes it, taking the types that
-    /// load under Mono (those naming assemblies Mono lacks, such as System.Data.Entity.Design, are left out).
+    /// load under Mono (those naming assemblies Mono lacks, such as System.Data.Entity.Design, are left out,
+    /// and the parts whose exported or imported members name WPF types, which Mono resolves when the
+    /// definitions are read).
     /// </summary>
     public static class ProgramCatalog
     {
@@ -25,9 +26,8 @@ namespace Soltenor.Tests.Common
             catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
             return types.Where(t =>
             {
-                try { new TypeCatalog(t).Parts.ToList(); return true; }
-                catch (TypeLoadException) { return false; }
-                catch (FileNotFoundException) { return false; }
+                try { new TypeCatalog(t).Parts.SelectMany(p => p.ExportDefinitions.Cast<object>().Concat(p.ImportDefinitions)).ToList(); return true; }
+                catch (Exception) { return false; }
             }).ToArray();
         }
     }

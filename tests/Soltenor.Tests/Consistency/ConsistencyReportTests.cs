@@ -8,6 +8,9 @@ using Soltenor.Presentation.Domain.Reports;
 using Soltenor.Presentation.Reports.Builders.Factories.Interfaces;
 using Soltenor.Utilities.System;
 using Xunit;
+using Soltenor.Consistency;
+using Soltenor.Presentation.Projects.Services.Interfaces;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Consistency
 {
@@ -20,14 +23,14 @@ namespace Soltenor.Tests.Consistency
     [Collection("Core")]
     public class ConsistencyReportTests
     {
-        private static readonly ConsistencyComposition Consistency = ConsistencyComposition.Instance;
+        private static readonly ProgramComposition Consistency = ProgramComposition.Instance;
 
         [Fact]
         public void TheReportHoldsTheInconsistenciesFound()
         {
-            Consistency.Check(s => { s.Inconsistency.TargetInconsistency.Value = true; s.Inconsistency.SourceInconsistency.Value = true; },
+            Consistency.Check(typeof(ConsistencyPart), s => { s.Inconsistency.TargetInconsistency.Value = true; s.Inconsistency.SourceInconsistency.Value = true; },
                 ("Open the file", "Datei öffnen"), ("Open the file", "Öffnen Sie die Datei"), ("Close it", "Schließen"), ("Close this", "Schließen"));
-            var errors = Consistency.Errors;
+            var errors = Consistency.Errors<ConsistencyError>();
             Assert.Equal(2, errors.Count);
 
             var rows = ReportFiles.SaveAndRead(new PlainTextBuilder(Consistency) { Errors = errors }, new ReportArguments(ReportType.Consistency), Consistency.Get<ISystemUtils>());
@@ -43,8 +46,8 @@ namespace Soltenor.Tests.Consistency
 
         private sealed class PlainTextBuilder : InconsistencyReportBuilder
         {
-            public PlainTextBuilder(ConsistencyComposition c)
-                : base(c.Get<IReportFactory>(), c.Get<IBlFileService>(), new ReportFiles.NoProject(), c.Get<ISystemUtils>(), c.Get<IAppSettingsService>())
+            public PlainTextBuilder(ProgramComposition c)
+                : base(c.Get<IReportFactory>(), c.Get<IBlFileService>(), c.Get<IProjectService>(), c.Get<ISystemUtils>(), c.Get<IAppSettingsService>())
             {
             }
 

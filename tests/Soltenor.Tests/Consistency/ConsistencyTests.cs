@@ -6,6 +6,8 @@ using Soltenor.Core.AppSettings.SpecificSettings.Inconsistencies;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Segments;
 using Xunit;
+using Soltenor.Consistency;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Consistency
 {
@@ -16,7 +18,7 @@ namespace Soltenor.Tests.Consistency
     [Collection("Core")]
     public class ConsistencyTests
     {
-        private static readonly ConsistencyComposition Consistency = ConsistencyComposition.Instance;
+        private static readonly ProgramComposition Consistency = ProgramComposition.Instance;
 
         // Two texts that differ only in what the filter ignores (case, numbers, tags, punctuation).
         private static readonly Dictionary<string, (Action<InconsistencySubSettings, bool> Set, string First, string Second, bool FoundWhenOff)> Filters =
@@ -43,14 +45,14 @@ namespace Soltenor.Tests.Consistency
             var texts = target
                 ? new[] { ("Open the file", f.First), ("Open the file", f.Second), ("Close the file", "Datei schließen") }
                 : new[] { (f.First, "Open the file"), (f.Second, "Open the file"), ("Datei schließen", "Close the file") };
-            Consistency.Check(s =>
+            Consistency.Check(typeof(ConsistencyPart), s =>
             {
                 s.Inconsistency.TargetInconsistency.Value = target;
                 s.Inconsistency.SourceInconsistency.Value = !target;
                 f.Set(target ? (InconsistencySubSettings)s.Inconsistency.TargetSettings : s.Inconsistency.SourceSettings, on);
             }, texts);
 
-            var errors = Consistency.Errors;
+            var errors = Consistency.Errors<ConsistencyError>();
             if (on || !f.FoundWhenOff)
             {
                 Assert.Empty(errors);
@@ -64,17 +66,17 @@ namespace Soltenor.Tests.Consistency
         [Fact]
         public void EditingATargetRechecksItsGroup()
         {
-            var file = Consistency.Check(s => s.Inconsistency.TargetInconsistency.Value = true,
+            var file = Consistency.Check(typeof(ConsistencyPart), s => s.Inconsistency.TargetInconsistency.Value = true,
                 ("Open the file", "Datei öffnen"), ("Open the file", "Öffnen Sie die Datei"), ("Open the file", "Datei öffnen"));
-            var error = Assert.Single(Consistency.Errors);
+            var error = Assert.Single(Consistency.Errors<ConsistencyError>());
             var units = file.TranslationUnits;
 
             Edit(units[1], "Datei aufmachen");
-            Assert.Same(error, Assert.Single(Consistency.Errors));
+            Assert.Same(error, Assert.Single(Consistency.Errors<ConsistencyError>()));
             Assert.Equal(new[] { "Datei öffnen", "Datei aufmachen", "Datei öffnen" }, error.InconsistencyUnits.Select(u => u.TargetText));
 
             Edit(units[1], "Datei öffnen");
-            Assert.Empty(Consistency.Errors);
+            Assert.Empty(Consistency.Errors<ConsistencyError>());
         }
 
         [Fact]
@@ -82,27 +84,27 @@ namespace Soltenor.Tests.Consistency
         {
             // Two units sharing a target make a source inconsistency; emptying the targets of two
             // others must not group them as one more (units with an empty target are not checked).
-            var file = Consistency.Check(s => s.Inconsistency.SourceInconsistency.Value = true,
+            var file = Consistency.Check(typeof(ConsistencyPart), s => s.Inconsistency.SourceInconsistency.Value = true,
                 ("Open the file", "Datei öffnen"), ("Open this file", "Datei öffnen"), ("Close", "Schließen"), ("Save", "Speichern"));
-            Assert.Single(Consistency.Errors);
+            Assert.Single(Consistency.Errors<ConsistencyError>());
 
             Edit(file.TranslationUnits[2], "");
             Edit(file.TranslationUnits[3], "");
-            Assert.Equal("Datei öffnen", Assert.Single(Consistency.Errors).TargetText);
+            Assert.Equal("Datei öffnen", Assert.Single(Consistency.Errors<ConsistencyError>()).TargetText);
         }
 
         [Fact]
         public void FixAppliesTheChosenTarget()
         {
-            var file = Consistency.Check(s => s.Inconsistency.TargetInconsistency.Value = true,
+            var file = Consistency.Check(typeof(ConsistencyPart), s => s.Inconsistency.TargetInconsistency.Value = true,
                 ("Open the file", "Datei öffnen"), ("Open the file", "Öffnen Sie die Datei"), ("Open the file", "Datei aufmachen"));
-            var error = Assert.Single(Consistency.Errors);
+            var error = Assert.Single(Consistency.Errors<ConsistencyError>());
 
             var chosen = error.InconsistencyUnits.Single(u => u.TargetText == "Öffnen Sie die Datei");
             chosen.Error.Fix(chosen);
 
             Assert.All(file.TranslationUnits, tu => Assert.Equal("Öffnen Sie die Datei", tu.Target.Views.Original.Text));
-            Assert.Empty(Consistency.Errors);
+            Assert.Empty(Consistency.Errors<ConsistencyError>());
         }
 
         internal static void Edit(ITranslationUnit tu, string target) =>

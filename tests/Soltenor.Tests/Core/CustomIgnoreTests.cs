@@ -8,13 +8,14 @@ using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Checking.Services;
 using Soltenor.Core.Checking.Services.CustomIgnoresParsing.Parsers;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Core
 {
     [Collection("Core")]
     public class CustomIgnoreTests
     {
-        private static readonly CoreComposition Core = CoreComposition.Instance;
+        private static readonly ProgramComposition Core = ProgramComposition.Instance;
 
         [Fact]
         public void IgnoreRulesDecideForAUnit()

@@ -7,13 +7,14 @@ using Soltenor.Core.Data.Files;
 using Soltenor.Core.Segments.Fixers;
 using Soltenor.Utilities.Serialization;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Core
 {
     [Collection("Core")]
     public class ErrorStateAndFixTests
     {
-        private static readonly CoreComposition Core = CoreComposition.Instance;
+        private static readonly ProgramComposition Core = ProgramComposition.Instance;
 
         [Fact]
         public void IgnoredAndCommentedErrorKeepsItsStateAcrossProjectReload()

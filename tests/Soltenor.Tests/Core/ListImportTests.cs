@@ -4,13 +4,14 @@ using System.Linq;
 using NPOI.XSSF.UserModel;
 using Soltenor.Core.Infrastructure.Parsers.Interfaces;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Core
 {
     [Collection("Core")]
     public class ListImportTests
     {
-        private static readonly CoreComposition Core = CoreComposition.Instance;
+        private static readonly ProgramComposition Core = ProgramComposition.Instance;
 
         private static string Data(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "core", name);
 

@@ -6,13 +6,14 @@ using Soltenor.Core.Checking.Services.Searchers;
 using Soltenor.Core.Checking.Services.Searchers.PowerSearch;
 using Soltenor.Core.Segments;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Core
 {
     [Collection("Core")]
     public class SearchReplaceTests
     {
-        private static readonly CoreComposition Core = CoreComposition.Instance;
+        private static readonly ProgramComposition Core = ProgramComposition.Instance;
 
         private static List<ITranslationUnit> Units() => Core.File("search.txt",
             ("Click OK to save", "Klicken Sie auf OK, um zu speichern"),

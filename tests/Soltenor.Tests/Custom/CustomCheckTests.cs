@@ -10,6 +10,10 @@ using Soltenor.Custom.Services.Interfaces;
 using Soltenor.Utilities.Languages;
 using Soltenor.Utilities.Serialization;
 using Xunit;
+using Soltenor.Core.Data.Files.BlFiles.Implementations;
+using Soltenor.Custom;
+using Soltenor.Core.Checking.Errors;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Custom
 {
@@ -20,9 +24,31 @@ namespace Soltenor.Tests.Custom
     [Collection("Core")]
     public class CustomCheckTests
     {
-        private static readonly CustomComposition Custom = CustomComposition.Instance;
+        private static readonly ProgramComposition Custom = ProgramComposition.Instance;
 
-        internal static string Data(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "custom", name);
+        internal static string Data(string name) => ProgramComposition.Data("custom", name);
+
+        /// <summary>A file from English into the given language, one unit per source/target pair.</summary>
+        internal static BlFile FileInto(string targetLanguage, params (string Source, string Target)[] texts) =>
+            Custom.FileInto("/custom/" + Guid.NewGuid() + ".txt", targetLanguage, texts);
+
+        /// <summary>
+        /// Loads settings with the user-defined checks on and the given entries, then runs CustomPart
+        /// over the units of the given files, as the check run does.
+        /// </summary>
+        internal static List<CustomError> Check(IEnumerable<CustomCheckEntry> entries, params BlFile[] files)
+        {
+            Custom.LoadSettings(s =>
+            {
+                s.Custom.IsCustomCheckEnabled.Value = true;
+                foreach (var entry in entries)
+                {
+                    s.Custom.Entries.Value.Add(entry);
+                }
+            });
+            Custom.Check(typeof(CustomPart), files.SelectMany(f => f.TranslationUnits).ToList());
+            return Custom.Errors<CustomError>();
+        }
 
         internal static async Task<List<CustomCheckEntry>> Import(string path) =>
             (await Custom.Get<ICustomEntryService>().ImportAsync(File.Exists(path) ? path : Data(path))).ToList();
@@ -41,9 +67,9 @@ namespace Soltenor.Tests.Custom
             Assert.Equal(2, entries.Count);
             var runnable = entries.Where(e => !e.SourceSettings.PowerSyntax.Value && !e.TargetSettings.PowerSyntax.Value).ToList();
 
-            var german = Custom.File("de-DE", ("Start the computer.", "Starten Sie den Rechner."), ("Close the window.", "Schließen Sie das Fenster."));
-            var french = Custom.File("fr-FR", ("Start the computer.", "Démarrez le Rechner."), ("Close the window.", "Fermez la fenêtre."));
-            var errors = Custom.Check(runnable, german, french);
+            var german = FileInto("de-DE", ("Start the computer.", "Starten Sie den Rechner."), ("Close the window.", "Schließen Sie das Fenster."));
+            var french = FileInto("fr-FR", ("Start the computer.", "Démarrez le Rechner."), ("Close the window.", "Fermez la fenêtre."));
+            var errors = Check(runnable, german, french);
 
             Assert.All(errors, e => Assert.StartsWith("Forbidden Rechner (", e.Kind.Message));
             var units = inFrench ? new[] { german.TranslationUnits[0], french.TranslationUnits[0] } : new[] { german.TranslationUnits[0] };

@@ -6,9 +6,10 @@ using Soltenor.Custom.Reports.Builders;
 using Soltenor.Custom.Reports.Data.ExcelCommonErrors;
 using Soltenor.Presentation.Domain.Reports;
 using Soltenor.Presentation.Reports.Builders.Factories.Interfaces;
-using Soltenor.Tests.Consistency;
 using Soltenor.Utilities.System;
 using Xunit;
+using Soltenor.Presentation.Projects.Services.Interfaces;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Custom
 {
@@ -21,13 +22,13 @@ namespace Soltenor.Tests.Custom
     [Collection("Core")]
     public class CustomReportTests
     {
-        private static readonly CustomComposition Custom = CustomComposition.Instance;
+        private static readonly ProgramComposition Custom = ProgramComposition.Instance;
 
         [Fact]
         public async Task TheReportHoldsTheMatchesFound()
         {
-            var german = Custom.File("de-DE", ("Start the computer.", "Starten Sie den Rechner."), ("Close the window.", "Schließen Sie das Fenster."));
-            var errors = Custom.Check(await CustomCheckTests.Import("checks.vchecks"), german);
+            var german = CustomCheckTests.FileInto("de-DE", ("Start the computer.", "Starten Sie den Rechner."), ("Close the window.", "Schließen Sie das Fenster."));
+            var errors = CustomCheckTests.Check(await CustomCheckTests.Import("checks.vchecks"), german);
             var error = Assert.Single(errors);
             var builder = new PlainTextBuilder(Custom) { Errors = errors };
             // The report manager names the file by the report type: "Custom".
@@ -41,8 +42,8 @@ namespace Soltenor.Tests.Custom
 
         private sealed class PlainTextBuilder : CustomReportBuilder
         {
-            public PlainTextBuilder(CustomComposition c)
-                : base(c.Get<IReportFactory>(), c.Get<IBlFileService>(), new ReportFiles.NoProject(), c.Get<ISystemUtils>(), c.Get<IAppSettingsService>())
+            public PlainTextBuilder(ProgramComposition c)
+                : base(c.Get<IReportFactory>(), c.Get<IBlFileService>(), c.Get<IProjectService>(), c.Get<ISystemUtils>(), c.Get<IAppSettingsService>())
             {
             }
 

@@ -5,6 +5,9 @@ using Soltenor.Core.AppSettings.Implementations;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Segments;
 using Xunit;
+using Soltenor.Core.Data.Files.BlFiles.Implementations;
+using Soltenor.Formal;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Formal
 {
@@ -15,7 +18,7 @@ namespace Soltenor.Tests.Formal
     [Collection("Core")]
     public class FormalCheckTests
     {
-        private static readonly FormalComposition Formal = FormalComposition.Instance;
+        private static readonly ProgramComposition Formal = ProgramComposition.Instance;
 
         private static readonly Dictionary<string, (Action<SettingsContainer, bool> Set, string Source, string Target, CheckErrorKind Kind, string Highlight)> Families =
             new Dictionary<string, (Action<SettingsContainer, bool>, string, string, CheckErrorKind, string)>
@@ -49,7 +52,7 @@ namespace Soltenor.Tests.Formal
         public void FamilyReportsItsErrorOnlyWhenSwitchedOn(string family, bool on)
         {
             var c = Families[family];
-            var errors = Formal.Check(s => c.Set(s, on), (c.Source, c.Target)).Errors.Where(e => e.Kind.Id == c.Kind.Id).ToList();
+            var errors = FormalCheckTests.Check(s => c.Set(s, on), (c.Source, c.Target)).Errors.Where(e => e.Kind.Id == c.Kind.Id).ToList();
             if (!on)
             {
                 Assert.Empty(errors);
@@ -59,7 +62,7 @@ namespace Soltenor.Tests.Formal
             var error = Assert.Single(errors);
             if (c.Highlight != null)
             {
-                Assert.Contains(c.Highlight, error.Source.Highlights.Concat(error.Target.Highlights).Select(Text));
+                Assert.Contains(c.Highlight, error.Source.Highlights.Concat(error.Target.Highlights).Select(ProgramComposition.Text));
             }
         }
 
@@ -80,11 +83,11 @@ namespace Soltenor.Tests.Formal
         public void RuleGivesTheExpectedErrors(string rule, string source, string target, int count, string highlight)
         {
             var (set, kind) = Rules[rule];
-            var errors = Formal.Check(set, (source, target)).Errors.Where(e => e.Kind.Id == kind.Id).ToList();
+            var errors = FormalCheckTests.Check(set, (source, target)).Errors.Where(e => e.Kind.Id == kind.Id).ToList();
             Assert.Equal(count, errors.Count);
             if (highlight != null)
             {
-                Assert.Equal(highlight, Text(errors[0].Target.Highlights[0]));
+                Assert.Equal(highlight, ProgramComposition.Text(errors[0].Target.Highlights[0]));
             }
         }
 
@@ -103,18 +106,19 @@ namespace Soltenor.Tests.Formal
         public void EditingTheTargetRechecksTheUnitAndClearsItsError()
         {
             var kind = ErrorKind.Formal.Miscellaneous.RepeatedWords;
-            var (file, errors) = Formal.Check(s => s.Formal.Miscellaneous.RepeatedWords.Value = true,
+            var (file, errors) = FormalCheckTests.Check(s => s.Formal.Miscellaneous.RepeatedWords.Value = true,
                 ("Close the door.", "Schließen Sie die die Tür."), ("Open the door.", "Öffnen Sie die die Tür."));
             Assert.Equal(2, errors.Count(e => e.Kind.Id == kind.Id));
 
             var edited = file.TranslationUnits[0];
             edited.Target.Update(TagElementFactory.CreateElements("Schließen Sie die Tür.").ToList());
 
-            var left = Assert.Single(Formal.Errors, e => e.Kind.Id == kind.Id);
+            var left = Assert.Single(Formal.Errors<CommonError>(), e => e.Kind.Id == kind.Id);
             Assert.Same(file.TranslationUnits[1], left.Tu);
         }
 
-        internal static string Text(SegmentRange range) =>
-            string.Concat(range.Ranges.Select(r => r.End < r.Start ? string.Empty : r.Element.Text.Substring(r.Start, r.End - r.Start + 1)));
+        /// <summary>Runs CommonPart over one file of the given units, as the check run does: the file and the errors found.</summary>
+        internal static (BlFile File, List<CommonError> Errors) Check(Action<SettingsContainer> configure, params (string Source, string Target)[] texts) =>
+            (Formal.Check(typeof(CommonPart), configure, texts), Formal.Errors<CommonError>());
     }
 }

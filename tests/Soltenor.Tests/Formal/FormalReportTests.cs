@@ -1,23 +1,20 @@
 using System;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using FlexCel.Report;
-using NPOI.HSSF.UserModel;
-using NPOI.SS.UserModel;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Formal.Reports.Data.ExcelCommonErrors;
 using Soltenor.Presentation.Domain.Reports;
 using Soltenor.Presentation.Reports.Builders.Factories.Interfaces;
-using Soltenor.Tests.Core;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Formal
 {
     [Collection("Core")]
     public class FormalReportTests
     {
-        private static readonly FormalComposition Formal = FormalComposition.Instance;
+        private static readonly ProgramComposition Formal = ProgramComposition.Instance;
 
         /// <summary>
         /// The errors of a check run in the formal report's typed table, filled into its template as
@@ -28,16 +25,13 @@ namespace Soltenor.Tests.Formal
         [Fact]
         public void TheReportHoldsTheErrorsFound()
         {
-            var (file, errors) = Formal.Check(s => s.Formal.Miscellaneous.RepeatedWords.Value = true, ("Close the door.", "Schließen Sie die die Tür."));
+            var (file, errors) = FormalCheckTests.Check(s => s.Formal.Miscellaneous.RepeatedWords.Value = true, ("Close the door.", "Schließen Sie die die Tür."));
             var error = Assert.Single(errors);
             var table = new CommonErrorsDataTable();
             table.AddCommonErrorsRow(error.Kind.Message, error.Tu.Source.Views.Original.Text, error.Tu.Target.Views.Original.Text, error.Tu.FullFileName,
                 error.Tu.Position, error.Tu.Languages.Target.EnglishName, error.Comment, "No", error.IsIgnored, 0, error.Match);
 
-            // The report factory as the presentation part exports it, composed over the Core composition.
-            var factory = typeof(IReportFactory).Assembly.GetType("Soltenor.Presentation.Reports.Builders.Factories.Implementations.ReportFactory");
             var path = Path.Combine(Path.GetTempPath(), "formal-" + Guid.NewGuid().ToString("N") + ".xls");
-            using (var reports = new CompositionContainer(new TypeCatalog(factory), CoreComposition.Instance.Container))
             using (var fr = new FlexCelReport(true))
             {
                 fr.AddTable(table.TableName, table);
@@ -47,27 +41,17 @@ namespace Soltenor.Tests.Formal
                 }
 
                 var template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports", "Templates", "FormalTemplate.xls");
-                using (var report = reports.GetExportedValue<IReportFactory>().Create(ReportType.Common, template))
+                // The report factory as the presentation part exports it.
+                using (var report = Formal.Get<IReportFactory>().Create(ReportType.Common, template))
                 {
                     fr.Run(report.WorkBook);
                     report.Save(path, false);
                 }
             }
 
-            var row = Assert.Single(Rows(path), r => r.Contains(file.FullName));
+            var row = Assert.Single(ReportFiles.Rows(path), r => r.Contains(file.FullName));
             File.Delete(path);
             Assert.Equal(new[] { error.Kind.Message, "Close the door.", "Schließen Sie die die Tür.", file.FullName, error.Tu.Position, "German" }, row.Take(6));
-        }
-
-        private static string[][] Rows(string path)
-        {
-            var formatter = new DataFormatter();
-            using (var stream = File.OpenRead(path))
-            {
-                var sheet = new HSSFWorkbook(stream).GetSheetAt(0);
-                return Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow).Where(r => r != null)
-                    .Select(r => r.Cells.Select(x => formatter.FormatCellValue(x)).ToArray()).ToArray();
-            }
         }
     }
 }

@@ -4,17 +4,15 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Threading.Tasks;
 using LicenseServer;
-using Soltenor.API.Licenses;
-using Soltenor.Core.Licensing;
-using Soltenor.Licenses.Services;
 using Soltenor.Tests.Common;
 using Soltenor.Utilities.Network;
 
 namespace Soltenor.Tests.Licensing
 {
     /// <summary>
-    /// The licensing parts composed by MEF over the program's assemblies, with the server root set
-    /// to the refusing licence server stand-in on 127.0.0.1.
+    /// The licensing parts composed by MEF over the program's parts, in a container of their own where
+    /// the network factory is the loopback one below (the other tests keep the program's), with the
+    /// server root set to the refusing licence server stand-in on 127.0.0.1.
     /// </summary>
     public sealed class LicensingComposition : IDisposable
     {
@@ -24,12 +22,9 @@ namespace Soltenor.Tests.Licensing
         public LicensingComposition()
         {
             Urls.Root = Server.Root;
-            var program = ProgramCatalog.Of(typeof(INetworkFactory), typeof(ILicenseService), typeof(ILicenseApi), typeof(ILicenseSessionService));
-            LoopbackNetworkFactory.Real = new CompositionContainer(program).GetExportedValue<INetworkFactory>();
+            LoopbackNetworkFactory.Real = ProgramComposition.Instance.Get<INetworkFactory>();
             var networkFactory = AttributedModelServices.GetContractName(typeof(INetworkFactory));
-            Container = new CompositionContainer(new AggregateCatalog(
-                program.Filter(p => p.ExportDefinitions.All(e => e.ContractName != networkFactory)),
-                new TypeCatalog(typeof(LoopbackNetworkFactory))));
+            Container = ProgramComposition.NewContainer(p => p.ExportDefinitions.All(e => e.ContractName != networkFactory), typeof(LoopbackNetworkFactory));
         }
 
         public void Dispose()

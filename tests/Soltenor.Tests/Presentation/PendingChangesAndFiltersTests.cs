@@ -3,8 +3,8 @@ using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Segments;
 using Soltenor.Presentation.Report.PendingChanges;
 using Soltenor.Presentation.Report.ViewModels.ErrorFilters;
-using Soltenor.Tests.Core;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Presentation
 {
@@ -14,9 +14,9 @@ namespace Soltenor.Tests.Presentation
         [Fact]
         public void EditsShowAsPendingChangesAndRollingThemBackRestoresTheTargets()
         {
-            using (var c = new PresentationComposition())
+            using (var c = new ScopedComposition("presentation"))
             {
-                var file = CoreComposition.Instance.File(c.PathOf("pending.txt"), ("Open the file", "Datei öffnen"), ("Close", "Schließen"));
+                var file = ProgramComposition.Instance.File(c.PathOf("pending.txt"), ("Open the file", "Datei öffnen"), ("Close", "Schließen"));
                 var tab = c.Get<PendingChangesTabViewModel>();
                 var first = file.TranslationUnits[0].Target;
                 var second = file.TranslationUnits[1].Target;
@@ -44,9 +44,9 @@ namespace Soltenor.Tests.Presentation
         [Fact]
         public void TheReportFiltersHideIgnoredErrorsWhenAsked()
         {
-            using (var c = new PresentationComposition())
+            using (var c = new ScopedComposition("presentation"))
             {
-                var file = CoreComposition.Instance.File(c.PathOf("filters.txt"), ("One", "Eins"), ("Two", "Zwei"));
+                var file = ProgramComposition.Instance.File(c.PathOf("filters.txt"), ("One", "Eins"), ("Two", "Zwei"));
                 var kind = ErrorKind.Formal.Omissions.EmptyTargetSegment;
                 var errors = file.TranslationUnits.Select(tu => new CommonError(kind, tu, null, null)).ToList();
                 errors[0].SetAutoIgnored("rule");

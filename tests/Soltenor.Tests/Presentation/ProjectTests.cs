@@ -5,6 +5,7 @@ using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Tasks;
 using Soltenor.Presentation.Projects.Packages.Interfaces;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Presentation
 {
@@ -21,7 +22,7 @@ namespace Soltenor.Tests.Presentation
         [Fact]
         public async Task AProjectKeepsItsFilesAndTheStatesOfTheirErrors()
         {
-            using (var c = new PresentationComposition())
+            using (var c = new ScopedComposition("presentation"))
             {
                 var files = c.Get<IBlFileService>();
                 var states = c.Get<IErrorStateService>();

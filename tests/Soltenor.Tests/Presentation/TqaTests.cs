@@ -16,8 +16,8 @@ using Soltenor.Core.Data.Files.FileContainers.Interfaces;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Tasks;
 using Soltenor.Presentation.TQA;
-using Soltenor.Tests.Core;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Presentation
 {
@@ -31,7 +31,7 @@ namespace Soltenor.Tests.Presentation
         [InlineData(450, "Failed")]
         public void ScoresTheUnignoredErrorsAgainstThePenalties(int threshold, string expected)
         {
-            var file = CoreComposition.Instance.File("/tqa/" + Guid.NewGuid() + ".txt", ("Open the file", "Datei öffnen"), ("Close it", "Schließen"));
+            var file = ProgramComposition.Instance.File("/tqa/" + Guid.NewGuid() + ".txt", ("Open the file", "Datei öffnen"), ("Close it", "Schließen"));
             var kind = ErrorKind.Formal.Omissions.EmptyTargetSegment;
             var settings = new SettingsContainer();
             settings.TQA.IsTQAEnabled.Value = true;
@@ -40,12 +40,12 @@ namespace Soltenor.Tests.Presentation
             {
                 new TQAPenaltyScores { ErrorKindId = kind.Id, PenaltyScore = new AppSetting<int>(1) }
             };
-            CoreComposition.Instance.Get<IAppSettingsService>().Load(settings);
+            ProgramComposition.Instance.Get<IAppSettingsService>().Load(settings);
             var errors = file.TranslationUnits.Select(tu => new CommonError(kind, tu, null, null)).ToList();
             var ignored = new CommonError(kind, file.TranslationUnits[0], null, null);
             ignored.SetAutoIgnored();
             errors.Add(ignored);
-            CoreComposition.Instance.Get<IErrorStorage>().Reset(errors);
+            ProgramComposition.Instance.Get<IErrorStorage>().Reset(errors);
 
             var result = Calculator(file).Calculate();
 
@@ -58,7 +58,7 @@ namespace Soltenor.Tests.Presentation
         // no file loads past the licence guard here, so the file is handed over as loaded.
         private static ITQACalculationService Calculator(IBlFile file)
         {
-            var files = new CompositionContainer(CoreComposition.Instance.Container);
+            var files = new CompositionContainer(ProgramComposition.Instance.Container);
             var batch = new CompositionBatch();
             batch.AddExportedValue<IBlFileService>(new LoadedFiles(file));
             files.Compose(batch);

@@ -16,9 +16,9 @@ using Soltenor.Core.Tasks.TaskProgress;
 using Soltenor.Core.Messaging;
 using Soltenor.Grammar;
 using Soltenor.Grammar.Checks.Engines;
-using Soltenor.Tests.Core;
 using Soltenor.Utilities.Languages;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Spelling
 {
@@ -29,7 +29,7 @@ namespace Soltenor.Tests.Spelling
     [Collection("Core")]
     public class GrammarTests
     {
-        private static readonly SpellingComposition Spelling = SpellingComposition.Instance;
+        private static readonly ProgramComposition Spelling = ProgramComposition.Instance;
 
         [Fact]
         public void GrammarWithoutWordReportsItsProblemAndRunsNoCheck()
@@ -93,7 +93,7 @@ namespace Soltenor.Tests.Spelling
             Assert.Equal("Kattane", errors[1].WrongWord);
             Assert.Equal("Agreement", errors[1].Description);
             Assert.Equal(new[] { "Katten", "Kattar" }, errors[1].Suggestions.OrderByDescending(x => x));
-            Assert.Equal("Kattane", SpellingComposition.Text(Assert.Single(errors[1].Target.Highlights)));
+            Assert.Equal("Kattane", ProgramComposition.Text(Assert.Single(errors[1].Target.Highlights)));
             Assert.Equal("er", errors[0].WrongWord);
             Assert.Equal(new[] { "er" }, errors[0].Suggestions);
         }

@@ -19,6 +19,7 @@ using Soltenor.Utilities.Languages;
 using Soltenor.Spelling.Reports.Data.SpellingExcelErrors;
 using Soltenor.Grammar.Reports.Data;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Spelling
 {
@@ -30,7 +31,7 @@ namespace Soltenor.Tests.Spelling
     [Collection("Core")]
     public class SpellingTests
     {
-        private static readonly SpellingComposition Spelling = SpellingComposition.Instance;
+        private static readonly ProgramComposition Spelling = ProgramComposition.Instance;
 
         private static void On(SettingsContainer s)
         {
@@ -55,7 +56,7 @@ namespace Soltenor.Tests.Spelling
             var error = Assert.Single(errors);
             Assert.Equal("Huas", error.WrongWordInternal);
             Assert.Equal("Das Huas ist groß.", error.Tu.Target.Views.OmitTags.Text);
-            Assert.Equal("Huas", SpellingComposition.Text(Assert.Single(error.Target.Highlights)));
+            Assert.Equal("Huas", ProgramComposition.Text(Assert.Single(error.Target.Highlights)));
             Assert.Contains("Haus", error.GetSuggestions());
         }
 

@@ -14,10 +14,10 @@ using Soltenor.Terminology.Domain.Glossaries;
 using Soltenor.Terminology.Glossaries;
 using Soltenor.Terminology.Glossaries.Intefaces;
 using Soltenor.Terminology.UIInfrastructure.Interfaces;
-using Soltenor.Tests.Core;
 using Soltenor.Utilities.Languages;
 using Soltenor.Utilities.System;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Terminology
 {
@@ -28,15 +28,15 @@ namespace Soltenor.Tests.Terminology
     /// other language's column), since deciding on the mapping dialog reads those options.
     /// </summary>
     [Collection("Core")]
-    public class GlossaryTests : TerminologyTest
+    public class GlossaryTests
     {
         private static List<Term> Import(string name)
         {
-            var c = TerminologyComposition.Instance;
+            var c = ProgramComposition.Instance;
             var factoryType = typeof(TerminologyPart).Assembly.GetType("Soltenor.Terminology.Glossaries.Implementations.ImportGlossaryFactory");
             var factory = (IImportGlossaryFactory)Activator.CreateInstance(factoryType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
                 new object[] { c.Get<IWindowService>(), c.Get<IParserFactory>(), c.Get<IPath>(), c.Get<ILanguageService>(), null }, null);
-            var manager = factory.GetManager(TerminologyComposition.Data(name));
+            var manager = factory.GetManager(ProgramComposition.Data("terminology", name));
             var parsed = manager.Parse();
             var languages = c.Get<ILanguageService>();
             var headers = parsed.Lines[0];
@@ -62,7 +62,7 @@ namespace Soltenor.Tests.Terminology
         [InlineData("glossary.tbx")]
         public void ImportedGlossaryBecomesTerms(string name)
         {
-            var languages = CoreComposition.Instance.Languages;
+            var languages = ProgramComposition.Instance.Languages;
             var terms = Import(name);
 
             Assert.Equal(new[] { "server>Server", "file>Datei" }, terms.Select(t => t.SourceTerm + ">" + string.Join("|", t.CorrectTranslations)).ToArray());
@@ -72,8 +72,8 @@ namespace Soltenor.Tests.Terminology
         [Fact]
         public void ExportedGlossaryHoldsSourceAndTargetColumns()
         {
-            var c = TerminologyComposition.Instance;
-            var path = Path.Combine(TerminologyComposition.NewFolder(), "exported.xlsx");
+            var c = ProgramComposition.Instance;
+            var path = Path.Combine(ProgramComposition.NewFolder("terminology"), "exported.xlsx");
             var terms = Import("glossary.csv");
             terms[1].ForbiddenTranslations = new List<string> { "File" };
 

@@ -6,9 +6,9 @@ using Soltenor.Presentation.Domain.Reports;
 using Soltenor.Presentation.Reports.Builders.Factories.Interfaces;
 using Soltenor.Terminology.WordForms.Models;
 using Soltenor.Terminology.WordForms.Services.Interfaces;
-using Soltenor.Tests.Core;
 using Soltenor.Utilities.System;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Terminology
 {
@@ -18,19 +18,12 @@ namespace Soltenor.Tests.Terminology
     /// Presentation's ExcelHighlighter, which holds WPF colours, so it is not made under Mono.)
     /// </summary>
     [Collection("Core")]
-    public class ReportTests : TerminologyTest
+    public class ReportTests
     {
         private static string Save(ReportType type, string folder)
         {
-            var c = TerminologyComposition.Instance;
-            // The builders read the templates from "Reports\Templates" beside the entry assembly,
-            // a folder of that name here, where the path separator is '/'.
-            var templates = Path.Combine(Path.GetDirectoryName(c.Get<ISystemUtils>().Assembly.EntryLocation), "Reports\\Templates");
-            Directory.CreateDirectory(templates);
-            foreach (var file in Directory.GetFiles(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Reports", "Templates")))
-            {
-                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
-            }
+            var c = ProgramComposition.Instance;
+            ReportFiles.CopyTemplates(c.Get<ISystemUtils>());
 
             var creator = c.Container.GetExports<IReportBuilderCreator>().Select(e => e.Value).Single(x => x.ReportType == type);
             var path = Path.Combine(folder, type + ".xls");
@@ -44,11 +37,11 @@ namespace Soltenor.Tests.Terminology
         [Fact]
         public void WordFormsReportReadsBackAsWordForms()
         {
-            var c = TerminologyComposition.Instance;
+            var c = ProgramComposition.Instance;
             var service = c.Get<IWordFormsService>();
-            var folder = TerminologyComposition.NewFolder();
+            var folder = ProgramComposition.NewFolder("terminology");
             service.SetStorage(Path.Combine(folder, "forms.vforms"));
-            var word = new WordModel { BaseWord = "Datei", Lcid = CoreComposition.Instance.Languages.Target.Id };
+            var word = new WordModel { BaseWord = "Datei", Lcid = ProgramComposition.Instance.Languages.Target.Id };
             service.Save(new WordForm(word, new List<WordFormModel>
             {
                 new WordFormModel(word.Id) { Form = "Dateien", IsCorrect = true },

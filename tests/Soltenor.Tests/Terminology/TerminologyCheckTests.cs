@@ -5,10 +5,11 @@ using Soltenor.Core.AppSettings.Models;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Checking.Services;
 using Soltenor.Core.Segments;
+using Soltenor.Terminology;
 using Soltenor.Terminology.WordForms.Models;
 using Soltenor.Terminology.WordForms.Services.Interfaces;
-using Soltenor.Tests.Core;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Terminology
 {
@@ -16,11 +17,11 @@ namespace Soltenor.Tests.Terminology
     /// The terminology check run through TerminologyPart on hand-made English-German units.
     /// </summary>
     [Collection("Core")]
-    public class TerminologyCheckTests : TerminologyTest
+    public class TerminologyCheckTests
     {
         private static Term Term(string source, string correct, string forbidden = null)
         {
-            var languages = CoreComposition.Instance.Languages;
+            var languages = ProgramComposition.Instance.Languages;
             return new Term
             {
                 SourceTerm = source,
@@ -47,23 +48,23 @@ namespace Soltenor.Tests.Terminology
 
         private static List<(string Term, string Unit, CheckErrorKind Kind)> Errors(List<Soltenor.Core.Segments.ITranslationUnit> units)
         {
-            return TerminologyComposition.Instance.Get<IErrorStorage>().Get<TerminologyError>()
+            return ProgramComposition.Instance.Get<IErrorStorage>().Get<TerminologyError>()
                 .Select(e => (e.SourceTerm, units.IndexOf(e.Tu).ToString(), e.Kind)).ToList();
         }
 
         [Fact]
         public void CheckReportsMissingForbiddenAndUntaggedTermsAndAcceptsRegisteredWordForm()
         {
-            var c = TerminologyComposition.Instance;
-            var german = CoreComposition.Instance.Languages.Target;
+            var c = ProgramComposition.Instance;
+            var german = ProgramComposition.Instance.Languages.Target;
             var word = new WordModel { BaseWord = "Dokument", Lcid = german.Id };
             c.Get<IWordFormsService>().Save(new WordForm(word, new List<WordFormModel> { new WordFormModel(word.Id) { Form = "Dokumente", IsCorrect = true } }));
 
-            var units = c.Check(Settings,
+            var units = c.Check(typeof(TerminologyPart), Settings,
                 ("Restart the server.", "Starten Sie den Rechner neu."),
                 ("Open the <b>folder</b>.", "Öffnen Sie den Folder."),
                 ("Click <b>Save</b> now.", "Klicken Sie jetzt auf Speichern."),
-                ("Print the documents.", "Drucken Sie die Dokumente."));
+                ("Print the documents.", "Drucken Sie die Dokumente.")).TranslationUnits;
 
             Assert.Equal(new[]
             {
@@ -76,8 +77,8 @@ namespace Soltenor.Tests.Terminology
         [Fact]
         public void EditingTheTargetRechecksTheUnit()
         {
-            var c = TerminologyComposition.Instance;
-            var units = c.Check(Settings, ("Open the folder.", "Öffnen Sie den Folder."), ("Close the folder.", "Schließen Sie den Folder."));
+            var c = ProgramComposition.Instance;
+            var units = c.Check(typeof(TerminologyPart), Settings, ("Open the folder.", "Öffnen Sie den Folder."), ("Close the folder.", "Schließen Sie den Folder.")).TranslationUnits;
 
             units[0].Target.Update(TagElementFactory.CreateElements("Öffnen Sie den Ordner.").ToList());
             Assert.Equal(new[] { "1" }, Errors(units).Select(e => e.Unit).ToArray());
@@ -89,13 +90,13 @@ namespace Soltenor.Tests.Terminology
         [Fact]
         public void ReverseCheckWithCaseSensitiveSourceFindsTheSourceTerm()
         {
-            var c = TerminologyComposition.Instance;
-            var units = c.Check(s =>
+            var c = ProgramComposition.Instance;
+            var units = c.Check(typeof(TerminologyPart), s =>
             {
                 Settings(s);
                 s.Terminology.EnableReverseTerminologyCheck.Value = true;
                 s.Terminology.SourceSettings.IsCaseSensitive.Value = true;
-            }, ("Open the Settings.", "Öffnen Sie die Einstellungen."));
+            }, ("Open the Settings.", "Öffnen Sie die Einstellungen.")).TranslationUnits;
 
             Assert.Empty(Errors(units));
         }

@@ -3,8 +3,8 @@ using System.IO;
 using System.Linq;
 using Soltenor.Terminology.WordForms.Models;
 using Soltenor.Terminology.WordForms.Services.Interfaces;
-using Soltenor.Tests.Core;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Terminology
 {
@@ -13,15 +13,15 @@ namespace Soltenor.Tests.Terminology
     /// made and opened by the storage factory of 009.
     /// </summary>
     [Collection("Core")]
-    public class WordFormsTests : TerminologyTest
+    public class WordFormsTests
     {
         [Fact]
         public void WordFormsAreAddedReadBackAndDeleted()
         {
-            var c = TerminologyComposition.Instance;
+            var c = ProgramComposition.Instance;
             var service = c.Get<IWordFormsService>();
-            var german = CoreComposition.Instance.Languages.Target;
-            var folder = TerminologyComposition.NewFolder();
+            var german = ProgramComposition.Instance.Languages.Target;
+            var folder = ProgramComposition.NewFolder("terminology");
             var path = Path.Combine(folder, "forms.vforms");
             var other = Path.Combine(folder, "other.vforms");
 
@@ -56,24 +56,24 @@ namespace Soltenor.Tests.Terminology
         [Fact]
         public void DatabaseThatCannotBeMadeWhereAskedIsMadeInAppData()
         {
-            var service = TerminologyComposition.Instance.Get<IWordFormsService>();
+            var service = ProgramComposition.Instance.Get<IWordFormsService>();
             var name = "forms-" + System.Guid.NewGuid().ToString("N") + ".vforms";
 
-            var result = service.SetStorage(Path.Combine(TerminologyComposition.NewFolder(), "missing", name));
+            var result = service.SetStorage(Path.Combine(ProgramComposition.NewFolder("terminology"), "missing", name));
 
-            var reserve = Path.Combine(TerminologyComposition.Instance.Get<Soltenor.Presentation.ConfigurationSettings.Interfaces.IConfigSettings>().Paths.AppData, name);
+            var reserve = Path.Combine(ProgramComposition.Instance.Get<Soltenor.Presentation.ConfigurationSettings.Interfaces.IConfigSettings>().Paths.AppData, name);
             Assert.Equal((true, true, reserve, true), (result.IsStorageSet, result.IsLocationChanged, result.StoragePath, service.GetCurrentStorage().IsLocationChanged));
-            service.SetStorage(Path.Combine(TerminologyComposition.NewFolder(), "other.vforms"));
+            service.SetStorage(Path.Combine(ProgramComposition.NewFolder("terminology"), "other.vforms"));
             File.Delete(reserve);
         }
 
         [Fact]
         public void ImportSkipsRowsWhoseLanguageIsUnknown()
         {
-            var forms = TerminologyComposition.Instance.Get<IImportWordFormsService>().Import(TerminologyComposition.Data("wordforms.csv"));
+            var forms = ProgramComposition.Instance.Get<IImportWordFormsService>().Import(ProgramComposition.Data("terminology", "wordforms.csv"));
 
             var form = Assert.Single(forms);
-            Assert.Equal(("Datei", CoreComposition.Instance.Languages.Target.Id, "Dateien"), (form.Word, form.Lcid, string.Join("|", form.CorrectForms)));
+            Assert.Equal(("Datei", ProgramComposition.Instance.Languages.Target.Id, "Dateien"), (form.Word, form.Lcid, string.Join("|", form.CorrectForms)));
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using Soltenor.Utilities.Serialization;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Utilities
 {
@@ -17,7 +18,7 @@ namespace Soltenor.Tests.Utilities
         [Fact]
         public void UsesDataMemberNamesAndWritesAnonymousTypes()
         {
-            var json = UtilitiesComposition.Get<IJsonSerializationService>();
+            var json = ProgramComposition.Instance.Get<IJsonSerializationService>();
 
             Assert.Equal("7", json.Deserialized<Project>(Encoding.UTF8.GetBytes("{\"id\":\"7\",\"NotSent\":\"x\"}")).Id);
             Assert.Equal("{\"id\":\"8\"}", json.SerializedToString(new Project { Id = "8", NotSent = "x" }));

@@ -1,12 +1,13 @@
 using Soltenor.Utilities.Languages;
 using Xunit;
+using Soltenor.Tests.Common;
 
 namespace Soltenor.Tests.Utilities
 {
     public class LanguageServiceTests
     {
         // The language service as MEF gives it from the Utilities assembly.
-        private static readonly ILanguageService Languages = UtilitiesComposition.Get<ILanguageService>();
+        private static readonly ILanguageService Languages = ProgramComposition.Instance.Get<ILanguageService>();
 
         [Fact]
         public void FindsLanguageByCodeLcidAndName()
