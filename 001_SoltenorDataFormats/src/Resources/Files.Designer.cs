@@ -49,6 +49,13 @@ namespace Soltenor.Data.Resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to (bilingual) Excel files.
+        /// </summary>
+        public static string XlsFormatDescription {
+            get { return ResourceManager.GetString("XlsFormatDescription", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to XLZ packages.
         /// </summary>
         public static string XlzFormatDescription {

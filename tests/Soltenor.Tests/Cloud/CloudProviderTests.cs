@@ -82,10 +82,8 @@ namespace Soltenor.Tests.Cloud
             Assert.Contains("Auf Wiedersehen", File.ReadAllText(_cloud.ServerFile("smartcat", "Other", "Manuals", "guide.docx.xliff")));
         }
 
-        // Transifex files download as .xls, for which no storage exists (the program cannot open
-        // them), so its round trip stays with the provider.
         [Fact]
-        public async Task Transifex_round_trip_uploads_strings_and_the_file()
+        public async Task Transifex_round_trip_uploads_each_string_by_key_and_context()
         {
             var provider = _cloud.Provider(CloudType.TransifexCloud);
             Assert.True(await provider.AuthentificationAsync(new CloudAuthParameter { UserName = "tx-user", Password = "tx-password" }));
@@ -96,11 +94,14 @@ namespace Soltenor.Tests.Cloud
 
             var path = await provider.DownloadFileAsync(file);
             Assert.Equal(".xls", Path.GetExtension(path));
-            Assert.True(await provider.UploadTranslationStringAsync(file, path, "save", "menu", "Speichern"));
-            Assert.Contains("\"translation\": \"Speichern\"", File.ReadAllText(_cloud.ServerFile("transifex", "demo", "strings.json")));
+            var loaded = _cloud.Load(path);
+            Assert.Equal(new[] { "greeting", "save" }, loaded.TranslationUnits.Select(u => u.Key));
+            Assert.Equal("menu", loaded.TranslationUnits[1].Context);
+            Assert.Equal("Hallo Welt", loaded.TranslationUnits[0].Target.Views.Original.Text);
 
-            await provider.UploadFileAsync(file, path);
-            Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(_cloud.ServerFile("transifex", "demo", "strings.xls")));
+            await ChangeTargetAndSave(CloudType.TransifexCloud, file, path, "Hallo, Welt");
+            Assert.Contains("\"translation\": \"Hallo, Welt\"", File.ReadAllText(_cloud.ServerFile("transifex", "demo", "strings.json")));
+            Assert.Equal("Hallo, Welt", _cloud.Load(path).TranslationUnits[0].Target.Views.Original.Text);
         }
 
         [Fact]

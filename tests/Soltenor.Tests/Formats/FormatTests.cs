@@ -6,7 +6,9 @@ using Ionic.Zip;
 using Soltenor.Core.Data.Files;
 using Soltenor.Core.Data.Files.BlFiles.Interfaces;
 using Soltenor.Core.Data.Files.Services.Interfaces;
+using Soltenor.Core.Domain.XlsFiles.Interfaces;
 using Soltenor.Core.Segments;
+using Soltenor.Tests.Common;
 using Soltenor.Utilities.Languages;
 using Xunit;
 
@@ -50,10 +52,12 @@ namespace Soltenor.Tests.Formats
         private static int Tags(ISegment segment) => segment.GetAllElements().OfType<TagSegmentElement>().Count();
 
         /// <summary>
-        /// The XLIFF inside a package, else the file's text.
+        /// The XLIFF inside a package, a spreadsheet's rows, else the file's text.
         /// </summary>
         private static string Content(string path)
         {
+            if (path.EndsWith(".xls"))
+                return string.Join("\n", ProgramComposition.Instance.Get<IXlsRowReader>().ReadRows(path, 4).Select(r => string.Join("\t", r)));
             if (!path.EndsWith("xlz"))
                 return File.ReadAllText(path);
             using (var zip = ZipFile.Read(path))
@@ -73,6 +77,7 @@ namespace Soltenor.Tests.Formats
         [InlineData("sample.ttx", 2, 2, 100, "EN-US", "DE-DE", null, null)]
         [InlineData("sample.txml", 2, 2, 100, "en-US", "de-DE", null, null)]
         [InlineData("sample.txt", 2, 2, 100, null, null, null, null)]
+        [InlineData("sample.xls", 2, 0, 0, null, null, null, null)]
         public void FileLoadsAndAnEditedTargetIsSavedWithTheRestUnchanged(string name, int units, int tags, int match,
             string source, string target, string stateBefore, string stateAfter)
         {
