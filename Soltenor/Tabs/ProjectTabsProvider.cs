@@ -7,6 +7,8 @@ using Soltenor.Presentation.CustomIgnores;
 using Soltenor.Presentation.Files.Views;
 using Soltenor.Presentation.TQA;
 using Soltenor.Presentation.UI.Tabs;
+using Soltenor.Spelling.Views.Settings;
+using Soltenor.Terminology.Views.Settings;
 
 namespace Soltenor.Tabs
 {
@@ -22,12 +24,14 @@ namespace Soltenor.Tabs
         [ImportingConstructor]
         public ProjectTabsProvider(FilesView files,
                                    CommonSettingsView formal,
+                                   TerminologySettingsView terminology,
+                                   SpellingSettingsView spelling,
                                    ConsistencySettingsView consistency,
                                    CustomSettingsView custom,
                                    TQASettingsView tqa,
                                    CustomIgnoresSettingsView customIgnores)
         {
-            _views = new object[] { files, formal, consistency, custom, tqa, customIgnores };
+            _views = new object[] { files, formal, terminology, spelling, consistency, custom, tqa, customIgnores };
         }
 
         public IReadOnlyList<object> GetViews()
