@@ -30,7 +30,7 @@ namespace Soltenor.Core.Data.Files.Services.Implementations
             if (file is CloudBlFile cloudBlFile)
             {
                 var provider = _cloudProviderFactory.Create(cloudBlFile.CloudType);
-                // For TCloud, each unit's original target text is uploaded as a separate string,
+                // For Transifex, each unit's original target text is uploaded as a separate string,
                 // one request after another; other cloud types upload the whole file.
                 if (cloudBlFile.CloudType == CloudType.TransifexCloud)
                 {
