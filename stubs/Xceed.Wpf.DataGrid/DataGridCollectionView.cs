@@ -55,9 +55,6 @@ namespace Xceed.Wpf.DataGrid
     {
         public string RelationName { get; set; }
 
-        public IEnumerable GetDetails(DataGridCollectionViewBase parentCollectionView, object parentItem) =>
-            GetDetailsForParentItem(parentCollectionView, parentItem);
-
         protected abstract IEnumerable GetDetailsForParentItem(DataGridCollectionViewBase parentCollectionView, object parentItem);
     }
 

@@ -95,9 +95,7 @@ namespace Xceed.Wpf.DataGrid
 
         public bool AreDetailsExpanded(object dataItem) => _expandedDetails.Contains(dataItem);
         public void ExpandDetails(object dataItem) => _expandedDetails.Add(dataItem);
-        public void CollapseDetails(object dataItem) => _expandedDetails.Remove(dataItem);
 
-        public bool IsGroupExpanded(CollectionViewGroup group) => _expandedGroups.Contains(group);
         public bool ExpandGroup(CollectionViewGroup group) => _expandedGroups.Add(group ?? throw new ArgumentNullException(nameof(group)));
         public bool CollapseGroup(CollectionViewGroup group) => _expandedGroups.Remove(group ?? throw new ArgumentNullException(nameof(group)));
 
