@@ -181,6 +181,7 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register(nameof(Visible), typeof(bool), typeof(BaseColumn), new PropertyMetadata(true));
         public static readonly DependencyProperty VisibleIndexProperty = DependencyProperty.Register(nameof(VisibleIndex), typeof(int), typeof(BaseColumn), new PropertyMetadata(-1));
         public static readonly DependencyProperty ActualHeaderWidthProperty = DependencyProperty.Register(nameof(ActualHeaderWidth), typeof(double), typeof(BaseColumn));
+        public static readonly DependencyProperty CellTemplateProperty = DependencyProperty.Register(nameof(CellTemplate), typeof(DataTemplate), typeof(BaseColumn));
 
         internal DataControlBase Owner { get; set; }
         public DataViewBase View => (Owner as GridControl)?.View;
@@ -190,6 +191,10 @@ namespace DevExpress.Xpf.Grid
         public bool Visible { get => (bool)GetValue(VisibleProperty); set => SetValue(VisibleProperty, value); }
         public int VisibleIndex { get => (int)GetValue(VisibleIndexProperty); set => SetValue(VisibleIndexProperty, value); }
         public double ActualHeaderWidth => (double)GetValue(ActualHeaderWidthProperty);
+        /// <summary>The cell's value when no FieldName names it.</summary>
+        public System.Windows.Data.BindingBase Binding { get; set; }
+        /// <summary>The cell's content; its DataContext is the row.</summary>
+        public DataTemplate CellTemplate { get => (DataTemplate)GetValue(CellTemplateProperty); set => SetValue(CellTemplateProperty, value); }
     }
 
     public class GridColumn : BaseColumn
