@@ -7,13 +7,14 @@ namespace Soltenor.Utilities.Serialization
 {
     /// <summary>
     /// JSON through Newtonsoft.Json: [DataContract]/[DataMember(Name)] are honoured, anonymous
-    /// types serialize by their properties; text is UTF-8 without a byte order mark.
+    /// types serialize by their properties; text is UTF-8 without a byte order mark. A list or object
+    /// read from the text replaces the default its getter made, so saved lists don't add to defaults.
     /// </summary>
     [Export(typeof(IJsonSerializationService))]
     internal class JsonSerializationService : IJsonSerializationService
     {
         private static readonly Encoding Utf8 = new UTF8Encoding(false);
-        private static JsonSerializer _serializer => JsonSerializer.CreateDefault();
+        private static JsonSerializer _serializer => JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 
         public void Serialized<T>(T obj, string path)
         {
