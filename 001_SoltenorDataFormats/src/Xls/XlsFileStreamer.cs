@@ -38,8 +38,8 @@ namespace Soltenor.Data.Formats.Xls
 			text.Length == 0 ? new List<SegmentElement>() : new List<SegmentElement> { new TextSegmentElement(text) };
 
 		/// <summary>
-		/// Units pair with the rows in order; a changed target is written to column B, other cells
-		/// stay as they are.
+		/// Units pair with the non-blank rows in order, as they were read; a changed target is written
+		/// to column B of its row, other cells stay as they are.
 		/// </summary>
 		public void SaveBlFile(Stream originFileStream, IBlFile loadedFile, Stream modifedFileStream)
 		{
@@ -49,10 +49,12 @@ namespace Soltenor.Data.Formats.Xls
 				using (var copy = File.Create(temp))
 					originFileStream.CopyTo(copy);
 				var xls = ServiceLocator.Current.GetInstance<IXlsFileManager>().Create(temp);
+				var sheetRows = new List<int>();
+				ServiceLocator.Current.GetInstance<IXlsRowReader>().ReadRows(temp, Columns, sheetRows);
 				var units = loadedFile.TranslationUnits;
 				for (var row = 0; row < units.Count; row++)
 					if (units[row].Target.HasChanges)
-						xls.WriteCellValue(row, 1, TxtFileStreamer.GetText(units[row].Target));
+						xls.WriteCellValue(sheetRows[row] - 1, 1, TxtFileStreamer.GetText(units[row].Target));
 				xls.Save(temp);
 				using (var saved = File.OpenRead(temp))
 					saved.CopyTo(modifedFileStream);

@@ -110,6 +110,22 @@ namespace Soltenor.Tests.Formats
             Assert.Equal(tags, Tags(reloaded.TranslationUnits[1].Source));
         }
 
+        /// <summary>
+        /// The blank second row of the sheet gives no unit, so the second unit is the third row.
+        /// </summary>
+        [Fact]
+        public void AnExcelTargetAfterABlankRowIsSavedIntoItsOwnRow()
+        {
+            var path = _formats.PathOf("blank-row.xls");
+            var file = Load(path);
+            Replace(file.TranslationUnits[1].Target, "Welt", "Erde");
+
+            var saved = Save(path, file);
+
+            // A target written to the blank row would show as a row of its own.
+            Assert.Equal(Content(path).Replace("Hallo Welt", "Hallo Erde"), Content(saved));
+        }
+
         [Fact]
         public void XliffTagsAreWrittenBackInPlaceAndAMissingTargetIsAdded()
         {

@@ -15,7 +15,7 @@ namespace Soltenor.Core.Domain.XlsFiles.Implementations
         /// Returns rows with at least one non-blank cell, each padded to the same width with empty
         /// strings.
         /// </summary>
-        public List<string[]> ReadRows(string path, int maxColumns)
+        public List<string[]> ReadRows(string path, int maxColumns, List<int> rowNumbers = null)
         {
             var excelFile = new XlsFile(true);
             excelFile.Open(path);
@@ -63,6 +63,7 @@ namespace Soltenor.Core.Domain.XlsFiles.Implementations
                     }
 
                     rows.Add(values);
+                    rowNumbers?.Add(row);
                 }
             }
 
