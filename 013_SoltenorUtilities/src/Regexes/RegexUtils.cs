@@ -350,9 +350,10 @@ namespace Soltenor.Utilities.Regexes
             public static readonly Regex Web = Create(@"(?<![\w@])(?:(?:https?|ftp)://|www\.)[^\s<>""]*[^\s<>"".,;:!?)\]'\u2019]", RegexOptions.IgnoreCase);
             public static readonly Regex Email = Create(@"(?<![\w.+-])[\w.+-]+@[\w-]+(?:\.[\w-]+)+");
             /// <summary>
-            /// A Transifex project address; group 1 is "organization/project".
+            /// A Transifex project address (transifex.com/organization/project/...); group 1 is the
+            /// project slug, the id the provider's requests carry.
             /// </summary>
-            public static readonly Regex TransifexProjectUrl = Create(@"^\s*(?:https?://)?(?:www\.|app\.)?transifex\.com/([^/\s?#]+/[^/\s?#]+)", RegexOptions.IgnoreCase);
+            public static readonly Regex TransifexProjectUrl = Create(@"^\s*(?:https?://)?(?:www\.|app\.)?transifex\.com/[^/\s?#]+/([^/\s?#]+)", RegexOptions.IgnoreCase);
 
             public static IEnumerable<Regex> GetAll()
             {

@@ -11,6 +11,7 @@ using Soltenor.CloudIntegration.Services;
 using Soltenor.Core.Data.Files.BlFiles.Implementations;
 using Soltenor.Core.Data.Files.Services.Interfaces;
 using Soltenor.Core.Segments;
+using Soltenor.Utilities.Regexes;
 using Xunit;
 
 namespace Soltenor.Tests.Cloud
@@ -83,12 +84,13 @@ namespace Soltenor.Tests.Cloud
         }
 
         [Fact]
-        public async Task Transifex_round_trip_uploads_each_string_by_key_and_context()
+        public async Task Transifex_round_trip_from_a_pasted_project_address_uploads_each_string_by_key_and_context()
         {
             var provider = _cloud.Provider(CloudType.TransifexCloud);
             Assert.True(await provider.AuthentificationAsync(new CloudAuthParameter { UserName = "tx-user", Password = "tx-password" }));
 
-            var project = await provider.GetProjectAsync("demo");
+            // The cloud window passes on the first group of the address a user pastes.
+            var project = await provider.GetProjectAsync(RegexUtils.Urls.TransifexProjectUrl.Match("https://app.transifex.com/acme/demo/dashboard/").Groups[1].Value);
             var file = (await provider.GetFilesAsync(project)).Single();
             Assert.Equal(new[] { "strings", "en", "de" }, new[] { file.Name, file.SourceLang, file.TargetLang });
 
