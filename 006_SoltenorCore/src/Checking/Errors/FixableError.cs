@@ -22,7 +22,8 @@ namespace Soltenor.Core.Checking.Errors
 
         public void Fix()
         {
-            Fixer.Fix();
+            if (IsFixable)
+                Fixer.Fix();
         }
 
         public SegmentViewModel AutoFixPreview => Fixer.Preview;
