@@ -56,6 +56,18 @@ namespace Soltenor.Grammar.Resources {
             }
         }
         
+        public static string ReportGrid {
+            get {
+                return ResourceManager.GetString("ReportGrid", resourceCulture);
+            }
+        }
+        
+        public static string ReportTabHeader {
+            get {
+                return ResourceManager.GetString("ReportTabHeader", resourceCulture);
+            }
+        }
+        
         public static string SupportedLanguagesTitle {
             get {
                 return ResourceManager.GetString("SupportedLanguagesTitle", resourceCulture);
