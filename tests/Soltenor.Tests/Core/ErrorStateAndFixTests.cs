@@ -64,7 +64,11 @@ namespace Soltenor.Tests.Core
             settings.Protection.DisallowAutoFix.Value = true;
             Core.Get<IAppSettingsService>().Load(settings);
             file.IsProtected = true;
-            Assert.False(CheckErrorFactory.CreateFixable(ErrorKind.Formal.Punctuations.IncorrectSpaceAfterPunctuation, tu, null, ranges, null).IsFixable);
+            var unfixable = CheckErrorFactory.CreateFixable(ErrorKind.Formal.Punctuations.IncorrectSpaceAfterPunctuation, tu, null, ranges,
+                new ReplaceTextFixer(tu.Target, tu.Target.Views.OmitTags.GetRanges(new Regex("Welt")), "World"));
+            Assert.False(unfixable.IsFixable);
+            unfixable.Fix();
+            Assert.Equal("Hallo Welt", tu.Target.Views.OmitTags.Text);
         }
     }
 }
