@@ -47,7 +47,7 @@ namespace Soltenor.Presentation.UI.Converters
 
             // Example: SourceNotTarget gives
             // "/Presentation;Component/Resources/icons/source-not-target.png".
-            return $"/Presentation;Component/Resources/icons/{glyph}.png";
+            return string.Format("/Presentation;Component/Resources/icons/{0}.png", glyph);
         }
     }
 }
