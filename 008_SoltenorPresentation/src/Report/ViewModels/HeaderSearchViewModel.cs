@@ -39,9 +39,11 @@ namespace Soltenor.Presentation.Report.ViewModels
 
         private void ShowSearch()
         {
-            // The search runs before the report view opens, so the view shows its results.
+            // The search is prepared before the report view opens, and the view opens on its search tab.
             _reportService.RunSearch();
-            ShowReportView(ReportContent.SearchReplace);
+            var reportWindow = _windowViewService.GetReportView(ReportContent.SearchReplace);
+            (reportWindow as ReportWindow)?.Report?.FindCommand.Execute(null);
+            ShowReportView(reportWindow);
         }
     }
 }
