@@ -1,9 +1,11 @@
-// Stand-in for DevExpress.Xpf.Editors (DevExpress WPF editors): BaseEdit, TextEdit, ButtonEdit, ComboBoxEdit, ListBoxEdit, CheckEdit and their event args.
+// Stand-in for DevExpress.Xpf.Editors (DevExpress WPF editors): BaseEdit, TextEdit, ButtonEdit (+ ButtonInfo), ComboBoxEdit, ListBoxEdit, CheckEdit and their event args.
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
 using DevExpress.Xpf.Editors.Validation.Native;
 
 namespace DevExpress.Xpf.Editors
@@ -28,7 +30,15 @@ namespace DevExpress.Xpf.Editors
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
     }
 
-    public class ButtonEdit : TextEdit { }
+    /// <summary>A text editor with buttons (Buttons, its XAML content).</summary>
+    [ContentProperty(nameof(Buttons))]
+    public class ButtonEdit : TextEdit
+    {
+        public ObservableCollection<ButtonInfo> Buttons { get; } = new ObservableCollection<ButtonInfo>();
+    }
+
+    /// <summary>A button of a ButtonEdit that toggles (IsChecked).</summary>
+    public class ButtonInfo : ToggleButton { }
 
     public class ComboBoxEdit : ButtonEdit
     {
