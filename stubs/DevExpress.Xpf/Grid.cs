@@ -157,13 +157,18 @@ namespace DevExpress.Xpf.Grid
     public class TableView : GridViewBase
     {
         public static readonly DependencyProperty AutoWidthProperty = DependencyProperty.Register(nameof(AutoWidth), typeof(bool), typeof(TableView));
+        public static readonly DependencyProperty NewItemRowPositionProperty = DependencyProperty.Register(nameof(NewItemRowPosition), typeof(NewItemRowPosition), typeof(TableView));
 
         public bool AutoWidth { get => (bool)GetValue(AutoWidthProperty); set => SetValue(AutoWidthProperty, value); }
+        /// <summary>Where the row for typing a new item is shown; its row handle is NewItemRowHandle.</summary>
+        public NewItemRowPosition NewItemRowPosition { get => (NewItemRowPosition)GetValue(NewItemRowPositionProperty); set => SetValue(NewItemRowPositionProperty, value); }
 
         /// <summary>The stand-in draws no cells, so there is no cell element and no cell under a point.</summary>
         public FrameworkElement GetCellElementByRowHandleAndColumn(int rowHandle, GridColumn column) => null;
         public TableViewHitInfo CalcHitInfo(Point point) => new TableViewHitInfo(false, null, DataControlBase.InvalidRowHandle);
     }
+
+    public enum NewItemRowPosition { None, Top, Bottom }
 
     public class TableViewHitInfo
     {
