@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Grid;
 using System.ComponentModel.Composition;
 using Soltenor.Terminology.Domain.Enums;
 using Soltenor.Terminology.ViewModels.Settings;
@@ -28,6 +29,12 @@ namespace Soltenor.Terminology.Views.Settings
         {
             // Commits any pending cell edit in the grid before the list is cleared.
             View.CommitEditing(true, false);
+        }
+
+        private void View_OnShownEditor(object sender, EditorEventArgs e)
+        {
+            // The command adds a term only when the editor opens in the new-item row.
+            ViewModel.AddNewTermCommand.Execute(e);
         }
 
         private async void GlossariesFilesDrop(object sender, DragEventArgs e)

@@ -39,6 +39,14 @@ namespace Soltenor.Terminology.Views.Settings
         public WordFormsEditorView()
         {
             InitializeComponent();
+            // The view model loads the word forms each time it is told the editor became visible.
+            IsVisibleChanged += (s, e) => ViewModel.IsVisible = (bool)e.NewValue;
+        }
+
+        private void View_OnShownEditor(object sender, EditorEventArgs e)
+        {
+            // The command adds a word form only when the editor opens in the new-item row.
+            ViewModel.AddWordFormCommand.Execute(e);
         }
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
