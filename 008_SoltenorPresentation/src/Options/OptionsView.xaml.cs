@@ -4,7 +4,8 @@ using Soltenor.Presentation.ConfigurationSettings.ViewModels;
 namespace Soltenor.Presentation.Options
 {
     /// <summary>
-    /// The backup and auto-save options.
+    /// The program's options: backup, auto-save, interface language, tags, segment font, hidden
+    /// formatting, report theme and rendering.
     /// </summary>
     [Export]
     [PartCreationPolicy(CreationPolicy.NonShared)]
