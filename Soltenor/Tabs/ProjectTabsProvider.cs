@@ -5,6 +5,7 @@ using Soltenor.Custom.Views.Settings;
 using Soltenor.Formal.Views.Settings;
 using Soltenor.Presentation.CustomIgnores;
 using Soltenor.Presentation.Files.Views;
+using Soltenor.Presentation.Protection;
 using Soltenor.Presentation.TQA;
 using Soltenor.Presentation.UI.Tabs;
 using Soltenor.Spelling.Views.Settings;
@@ -13,8 +14,8 @@ using Soltenor.Terminology.Views.Settings;
 namespace Soltenor.Tabs
 {
     /// <summary>
-    /// The main window's tabs: the files, the settings of each check part, the TQA settings and the
-    /// custom ignore rules.
+    /// The main window's tabs: the files, the settings of each check part, the TQA settings, the
+    /// custom ignore rules and the translation unit protection with the file filters.
     /// </summary>
     [Export(typeof(IProjectTabsProvider))]
     public class ProjectTabsProvider : IProjectTabsProvider
@@ -29,9 +30,10 @@ namespace Soltenor.Tabs
                                    ConsistencySettingsView consistency,
                                    CustomSettingsView custom,
                                    TQASettingsView tqa,
-                                   CustomIgnoresSettingsView customIgnores)
+                                   CustomIgnoresSettingsView customIgnores,
+                                   ProtectionSettingsView protection)
         {
-            _views = new object[] { files, formal, terminology, spelling, consistency, custom, tqa, customIgnores };
+            _views = new object[] { files, formal, terminology, spelling, consistency, custom, tqa, customIgnores, protection };
         }
 
         public IReadOnlyList<object> GetViews()

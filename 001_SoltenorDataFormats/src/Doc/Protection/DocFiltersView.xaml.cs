@@ -1,5 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
+using Soltenor.Presentation.Protection;
 
 namespace Soltenor.Data.Formats.Doc.Protection
 {
@@ -10,6 +11,9 @@ namespace Soltenor.Data.Formats.Doc.Protection
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class DocFiltersView : UserControl
     {
+        [Import]
+        public ProtectionSettingsViewModel ViewModel { set => DataContext = value; }
+
         public DocFiltersView()
         {
             InitializeComponent();

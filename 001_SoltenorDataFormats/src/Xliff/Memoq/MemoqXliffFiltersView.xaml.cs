@@ -1,5 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
+using Soltenor.Presentation.Protection;
 
 namespace Soltenor.Data.Formats.Xliff.Memoq
 {
@@ -10,6 +11,9 @@ namespace Soltenor.Data.Formats.Xliff.Memoq
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class MemoqXliffFiltersView : UserControl
     {
+        [Import]
+        public ProtectionSettingsViewModel ViewModel { set => DataContext = value; }
+
         public MemoqXliffFiltersView()
         {
             InitializeComponent();
