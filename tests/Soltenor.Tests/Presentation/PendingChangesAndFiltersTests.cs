@@ -1,8 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Soltenor.Core.Checking.Errors;
+using Soltenor.Core.Infrastructure.Parsers.Interfaces;
 using Soltenor.Core.Segments;
+using Soltenor.Custom.Parsers.Interfaces;
 using Soltenor.Presentation.Report.PendingChanges;
 using Soltenor.Presentation.Report.ViewModels.ErrorFilters;
+using Soltenor.Presentation.UI.Services.Interfaces;
 using Xunit;
 using Soltenor.Tests.Common;
 
@@ -62,6 +68,62 @@ namespace Soltenor.Tests.Presentation
                 Assert.Same(errors[1], Assert.Single(unignored));
                 Assert.Same(errors[0], Assert.Single(ignored));
                 Assert.Empty(nothing);
+            }
+        }
+
+        /// <summary>
+        /// Each file dialog's filter entry is a "Description|*.a;*.b" pair naming only extensions the
+        /// dialog's reader takes: the import parsers and the custom-check parsers choose by extension
+        /// and refuse others; the report and glossary savers write .xlsx or .xls, the word-forms stores
+        /// are .vforms (SQL CE) or .svforms (SQL Server), and the dialogs save untranslatables as .txt,
+        /// profiles as .vprofile and projects as .vproject.
+        /// </summary>
+        [Fact]
+        public void EachFileDialogFilterNamesOnlyWhatItsReaderTakes()
+        {
+            var c = ProgramComposition.Instance;
+            var filters = c.Get<IDialogFiltersService>();
+            var parsers = c.Get<IParserFactory>();
+            var checks = c.Get<ICustomEntryParserFactory>();
+            Func<string, bool> parsed = e => Takes(() => parsers.GetParser("a" + e));
+            Func<string, bool> excel = e => e == ".xls" || e == ".xlsx";
+            var readers = new List<(IEnumerable<string> Filters, Func<string, bool> Reads)>
+            {
+                (filters.GetImportGlossaryFilters(), parsed),
+                (filters.GetImportWordFormsFilters(), parsed),
+                (filters.GetCustomCheckFilters(), e => Takes(() => checks.GetParser("a" + e))),
+                (filters.GetSaveReportFilters(), excel),
+                (filters.GetExportGlossaryFilters(), excel),
+                (filters.GetOpenWordFormsFilter(), e => e == ".vforms" || e == ".svforms"),
+                (filters.GetUntranslatablesFilters(), e => e == ".txt"),
+                (filters.GetProfileFilters(), e => e == ".vprofile"),
+                (filters.GetProjectsFilters(), e => e == ".vproject")
+            };
+
+            foreach (var (entries, reads) in readers)
+            {
+                foreach (var entry in entries)
+                {
+                    var parts = entry.Split('|');
+                    Assert.True(parts.Length == 2 && parts[0].Trim().Length > 0, entry);
+                    Assert.All(parts[1].Split(';'), pattern => Assert.True(Regex.IsMatch(pattern, @"^\*\.\w+$") && reads(pattern.Substring(1)), entry));
+                }
+            }
+        }
+
+        private static bool Takes(Func<object> reader)
+        {
+            try
+            {
+                return reader() != null;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+            catch (NotSupportedException)
+            {
+                return false;
             }
         }
     }

@@ -7,6 +7,7 @@ using NPOI.SS.UserModel;
 using Soltenor.Core.AppSettings.Models;
 using Soltenor.Core.Infrastructure.Parsers.Interfaces;
 using Soltenor.Presentation.Languages.ViewModels;
+using Soltenor.Presentation.UI.Services.Interfaces;
 using Soltenor.Terminology;
 using Soltenor.Terminology.Domain.Criterias;
 using Soltenor.Terminology.Domain.Enums;
@@ -22,10 +23,13 @@ using Soltenor.Tests.Common;
 namespace Soltenor.Tests.Terminology
 {
     /// <summary>
-    /// Glossary import and export. The import factory takes the options settings, whose interface
-    /// names a WPF type, so no implementation loads under Mono: the factory is built with none, and
-    /// the test maps the language header columns as the automatic mapping does (term column to the
-    /// other language's column), since deciding on the mapping dialog reads those options.
+    /// Glossary import and export. The glossary list's import (TerminologyListViewModel, whose
+    /// commands name WPF types) takes the files the exchange manager supports by the import dialog's
+    /// filters, then imports each through the exchange manager; the test takes the same steps. The
+    /// import factory takes the options settings, whose interface names a WPF type, so no
+    /// implementation loads under Mono: the factory is built with none, and the test maps the
+    /// language header columns as the automatic mapping does (term column to the other language's
+    /// column), since deciding on the mapping dialog reads those options.
     /// </summary>
     [Collection("Core")]
     public class GlossaryTests
@@ -36,7 +40,12 @@ namespace Soltenor.Tests.Terminology
             var factoryType = typeof(TerminologyPart).Assembly.GetType("Soltenor.Terminology.Glossaries.Implementations.ImportGlossaryFactory");
             var factory = (IImportGlossaryFactory)Activator.CreateInstance(factoryType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
                 new object[] { c.Get<IWindowService>(), c.Get<IParserFactory>(), c.Get<IPath>(), c.Get<ILanguageService>(), null }, null);
-            var manager = factory.GetManager(ProgramComposition.Data("terminology", name));
+            var exchangeType = typeof(TerminologyPart).Assembly.GetType("Soltenor.Terminology.Glossaries.Implementations.ExchangeGlossaryManager");
+            var exchange = (IExchangeGlossaryManager)Activator.CreateInstance(exchangeType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { factory, c.Get<IDialogFiltersService>(), c.Get<IExportGlossaryManager>() }, null);
+            var path = ProgramComposition.Data("terminology", name);
+            Assert.True(exchange.IsFileSupported(path));
+            var manager = factory.GetManager(path);
             var parsed = manager.Parse();
             var languages = c.Get<ILanguageService>();
             var headers = parsed.Lines[0];
@@ -47,7 +56,7 @@ namespace Soltenor.Tests.Terminology
                 SourceLanguage = new LanguageViewModel(Resolve(languages, headers[0]), LangKind.Source),
                 TargetLanguage = new LanguageViewModel(Resolve(languages, headers[1]), LangKind.Target)
             };
-            return manager.CreateTerms(parsed, new List<GlossaryColumnsMappingModel> { mapping }, new ImportGlossaryCriteria { Mode = ImportGlossaryMode.Universal, IgnoreTheFirstRow = true });
+            return exchange.Merge(manager.CreateTerms(parsed, new List<GlossaryColumnsMappingModel> { mapping }, new ImportGlossaryCriteria { Mode = ImportGlossaryMode.Universal, IgnoreTheFirstRow = true })).ToList();
         }
 
         private static Language Resolve(ILanguageService languages, string header)
