@@ -1,4 +1,5 @@
-// Stand-in for DevExpress.Xpf.Core (DevExpress WPF core): DXWindow, DXMessageBox, DXTabControl/DXTabItem, WaitIndicator, ThemeManager.
+// Stand-in for DevExpress.Xpf.Core (DevExpress WPF core): DXWindow, DXMessageBox, DXTabControl/DXTabItem (a WPF TabControl and its
+// tabs), WaitIndicator, ThemeManager.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,31 +21,44 @@ namespace DevExpress.Xpf.Core
         }
     }
 
-    /// <summary>Tab host; Items is an observable list of the tab views.</summary>
+    /// <summary>A tab control: one tab per item of Items (an observable list of the tab views), or of ItemsSource when it is set;
+    /// ItemHeaderTemplate makes each tab's header, with the item as its DataContext.</summary>
     [ContentProperty(nameof(Items))]
-    public class DXTabControl : Control
+    public class DXTabControl : TabControl
     {
-        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(DXTabControl),
-            new FrameworkPropertyMetadata(-1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(DXTabControl),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(System.Collections.IEnumerable), typeof(DXTabControl));
         public static readonly DependencyProperty ItemHeaderTemplateProperty = DependencyProperty.Register(nameof(ItemHeaderTemplate), typeof(DataTemplate), typeof(DXTabControl));
 
-        public ObservableCollection<object> Items { get; } = new ObservableCollection<object>();
-        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
-        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        /// <summary>The tabs' items when set (Items is then unused).</summary>
-        public System.Collections.IEnumerable ItemsSource { get => (System.Collections.IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        // ItemsSource left unset (or null) gives the tabs of Items.
+        static DXTabControl() =>
+            ItemsSourceProperty.OverrideMetadata(typeof(DXTabControl), new FrameworkPropertyMetadata(null, null, (d, value) => value ?? ((DXTabControl)d).Items));
+
+        public DXTabControl() => CoerceValue(ItemsSourceProperty);
+
+        public new ObservableCollection<object> Items { get; } = new ObservableCollection<object>();
         /// <summary>Each tab's header; its DataContext is the item (a view, or an item of ItemsSource).</summary>
         public DataTemplate ItemHeaderTemplate { get => (DataTemplate)GetValue(ItemHeaderTemplateProperty); set => SetValue(ItemHeaderTemplateProperty, value); }
+
+        protected override DependencyObject GetContainerForItemOverride() => new DXTabItem();
+
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            if (element != item && element is TabItem tab && ItemHeaderTemplate?.LoadContent() is FrameworkElement header)
+            {
+                header.DataContext = item;
+                tab.Header = header;
+            }
+        }
     }
 
-    public class DXTabItem : HeaderedContentControl { }
+    public class DXTabItem : TabItem { }
 
+    /// <summary>Shown (Themes/Generic.xaml: a running progress bar over its content) while DeferedVisibility is true.</summary>
     public class WaitIndicator : ContentControl
     {
         public static readonly DependencyProperty DeferedVisibilityProperty = DependencyProperty.Register(nameof(DeferedVisibility), typeof(bool), typeof(WaitIndicator));
+
+        static WaitIndicator() => DefaultStyleKeyProperty.OverrideMetadata(typeof(WaitIndicator), new FrameworkPropertyMetadata(typeof(WaitIndicator)));
 
         public bool DeferedVisibility { get => (bool)GetValue(DeferedVisibilityProperty); set => SetValue(DeferedVisibilityProperty, value); }
     }

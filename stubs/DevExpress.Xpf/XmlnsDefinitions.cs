@@ -1,5 +1,9 @@
-// Stand-in for the XAML schema mappings of DevExpress's WPF assemblies (http://schemas.devexpress.com/winfx/2008/xaml/...).
+// Stand-in for the XAML schema mappings of DevExpress's WPF assemblies (http://schemas.devexpress.com/winfx/2008/xaml/...);
+// the controls' default styles are in this assembly's Themes/Generic.xaml.
+using System.Windows;
 using System.Windows.Markup;
+
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 
 [assembly: XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/core", "DevExpress.Xpf.Core")]
 [assembly: XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/grid", "DevExpress.Xpf.Grid")]
