@@ -1,12 +1,16 @@
 // Stand-in for the Xceed DataGridControl, its contexts and selection event arguments
 // (Xceed.Wpf.DataGrid): selection, current item, group and detail expansion state, user settings.
+// It shows a WPF DataGrid (Themes/Generic.xaml): its Columns (FieldName, Title, Width, Visible, VisiblePosition; none gives a column
+// per property), the groups of its DataGridCollectionView with expanders, the selected and current item both ways. Details aren't shown.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Media;
 using Xceed.Wpf.DataGrid.Settings;
 using ViewBase = Xceed.Wpf.DataGrid.Views.ViewBase;
 
@@ -73,11 +77,19 @@ namespace Xceed.Wpf.DataGrid
         public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(nameof(CurrentItem), typeof(object), typeof(DataGridControl),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataGridControl)d).OnCurrentItemChanged(e.OldValue, e.NewValue)));
 
-        private readonly HashSet<CollectionViewGroup> _expandedGroups = new HashSet<CollectionViewGroup>();
         private readonly HashSet<object> _expandedDetails = new HashSet<object>();
+        private readonly Dictionary<ColumnBase, DataGridColumn> _shown = new Dictionary<ColumnBase, DataGridColumn>();
         private bool _syncingSelection;
+        private bool _showingColumns;
+        private System.Windows.Controls.DataGrid _table;
 
-        public DataGridControl() { CurrentContext = new DataGridContext(this, null); }
+        static DataGridControl() => DefaultStyleKeyProperty.OverrideMetadata(typeof(DataGridControl), new FrameworkPropertyMetadata(typeof(DataGridControl)));
+
+        public DataGridControl()
+        {
+            CurrentContext = new DataGridContext(this, null);
+            Columns.CollectionChanged += (s, e) => ShowColumns();
+        }
 
         public event DataGridSelectionChangedEventHandler SelectionChanged;
         public event EventHandler<DataGridCurrentChangedEventArgs> CurrentChanged;
@@ -96,8 +108,28 @@ namespace Xceed.Wpf.DataGrid
         public bool AreDetailsExpanded(object dataItem) => _expandedDetails.Contains(dataItem);
         public void ExpandDetails(object dataItem) => _expandedDetails.Add(dataItem);
 
-        public bool ExpandGroup(CollectionViewGroup group) => _expandedGroups.Add(group ?? throw new ArgumentNullException(nameof(group)));
-        public bool CollapseGroup(CollectionViewGroup group) => _expandedGroups.Remove(group ?? throw new ArgumentNullException(nameof(group)));
+        /// <summary>Opens the group's expander, when the group is on screen; false when it is not.</summary>
+        public bool ExpandGroup(CollectionViewGroup group) => ShowGroup(group ?? throw new ArgumentNullException(nameof(group)), true);
+        public bool CollapseGroup(CollectionViewGroup group) => ShowGroup(group ?? throw new ArgumentNullException(nameof(group)), false);
+
+        private bool ShowGroup(CollectionViewGroup group, bool expanded)
+        {
+            var expanders = Descendants(this).OfType<Expander>().Where(x => x.DataContext == group).ToList();
+            foreach (var expander in expanders) expander.IsExpanded = expanded;
+            return expanders.Count > 0;
+        }
+
+        /// <summary>The visual descendants, leaving out the rows' insides.</summary>
+        private static IEnumerable<DependencyObject> Descendants(DependencyObject d)
+        {
+            for (var i = 0; i < VisualTreeHelper.GetChildrenCount(d); i++)
+            {
+                var child = VisualTreeHelper.GetChild(d, i);
+                yield return child;
+                if (child is DataGridRow) continue;
+                foreach (var descendant in Descendants(child)) yield return descendant;
+            }
+        }
 
         /// <summary>The bottom-level group holding the item, or null when the items are not grouped or the item is not there.</summary>
         public CollectionViewGroup GetParentGroupFromItem(object item) => FindGroup(Items.Groups, item);
@@ -143,12 +175,63 @@ namespace Xceed.Wpf.DataGrid
                 if ((settings & UserSettings.SaveColumnPositions) != 0 && saved.Visible.HasValue) column.Visible = saved.Visible.Value;
                 if ((settings & UserSettings.SaveColumnPositions) != 0 && saved.VisiblePosition.HasValue) column.VisiblePosition = saved.VisiblePosition.Value;
             }
+            ShowColumns();
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _table = GetTemplateChild("PART_DataGrid") as System.Windows.Controls.DataGrid;
+            if (_table == null) return;
+            _table.ColumnDisplayIndexChanged += (s, e) =>
+            {
+                var column = _shown.FirstOrDefault(p => p.Value == e.Column).Key;
+                if (!_showingColumns && column != null) column.VisiblePosition = e.Column.DisplayIndex;
+            };
+            ShowColumns();
+        }
+
+        /// <summary>Gives the DataGrid one column per column, in VisiblePosition order; with no columns, one per property of the items.</summary>
+        private void ShowColumns()
+        {
+            if (_table == null) return;
+            _showingColumns = true;
+            try
+            {
+                foreach (var column in _shown.Keys) column.PropertyChanged -= OnColumnChanged;
+                _shown.Clear();
+                _table.Columns.Clear();
+                _table.AutoGenerateColumns = Columns.Count == 0;
+                foreach (var column in Columns.OrderBy(c => c.VisiblePosition))
+                {
+                    var shown = new DataGridTextColumn { Binding = column.FieldName == null ? null : new Binding(column.FieldName), SortMemberPath = column.FieldName };
+                    _shown[column] = shown;
+                    ShowColumn(column);
+                    column.PropertyChanged += OnColumnChanged;
+                    DependencyPropertyDescriptor.FromProperty(DataGridColumn.ActualWidthProperty, typeof(DataGridColumn))
+                        .AddValueChanged(shown, (s, e) => column.ActualWidth = shown.ActualWidth);
+                    _table.Columns.Add(shown);
+                }
+            }
+            finally { _showingColumns = false; }
+        }
+
+        private void OnColumnChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(ColumnBase.ActualWidth)) ShowColumn((ColumnBase)sender);
+        }
+
+        private void ShowColumn(ColumnBase column)
+        {
+            var shown = _shown[column];
+            shown.Header = column.Title ?? column.FieldName;
+            shown.Width = new DataGridLength(column.Width.Value, column.Width.UnitType == ColumnWidthUnitType.Star ? DataGridLengthUnitType.Star : DataGridLengthUnitType.Pixel);
+            shown.Visibility = column.Visible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
-            _expandedGroups.Clear();
             _expandedDetails.Clear();
             SelectedItem = null;
             ItemsSourceChangeCompleted?.Invoke(this, EventArgs.Empty);
