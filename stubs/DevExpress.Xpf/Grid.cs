@@ -370,6 +370,14 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Where the row for typing a new item is shown; its row handle is NewItemRowHandle.</summary>
         public NewItemRowPosition NewItemRowPosition { get => (NewItemRowPosition)GetValue(NewItemRowPositionProperty); set => SetValue(NewItemRowPositionProperty, value); }
 
+        /// <summary>A click on the new-item row (PART_NewItemRow) opens its editor: ShownEditor with NewItemRowHandle.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (GetTemplateChild("PART_NewItemRow") is Button newItemRow)
+                newItemRow.Click += (s, e) => RaiseShownEditor(new EditorEventArgs(DataControlBase.NewItemRowHandle, null, null));
+        }
+
         /// <summary>The DataGrid cell showing the column in the row, while the row is on screen.</summary>
         public FrameworkElement GetCellElementByRowHandleAndColumn(int rowHandle, GridColumn column)
         {
