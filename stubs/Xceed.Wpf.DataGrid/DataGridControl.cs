@@ -1,7 +1,8 @@
 // Stand-in for the Xceed DataGridControl, its contexts and selection event arguments
 // (Xceed.Wpf.DataGrid): selection, current item, group and detail expansion state, user settings.
 // It shows a WPF DataGrid (Themes/Generic.xaml): its Columns (FieldName, Title, Width, Visible, VisiblePosition; none gives a column
-// per property), the groups of its DataGridCollectionView with expanders, the selected and current item both ways. Details aren't shown.
+// per property), the groups of its DataGridCollectionView with expanders, the selected and current item both ways, read-only with ReadOnly.
+// Details aren't shown.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,6 +78,8 @@ namespace Xceed.Wpf.DataGrid
         public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(nameof(CurrentItem), typeof(object), typeof(DataGridControl),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataGridControl)d).OnCurrentItemChanged(e.OldValue, e.NewValue)));
 
+        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register(nameof(ReadOnly), typeof(bool), typeof(DataGridControl));
+
         private readonly HashSet<object> _expandedDetails = new HashSet<object>();
         private readonly Dictionary<ColumnBase, DataGridColumn> _shown = new Dictionary<ColumnBase, DataGridColumn>();
         private bool _syncingSelection;
@@ -98,6 +101,8 @@ namespace Xceed.Wpf.DataGrid
         public ViewBase View { get => (ViewBase)GetValue(ViewProperty); set => SetValue(ViewProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+        /// <summary>No cell is edited.</summary>
+        public bool ReadOnly { get => (bool)GetValue(ReadOnlyProperty); set => SetValue(ReadOnlyProperty, value); }
         public object CurrentItem { get => GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
         public ColumnCollection Columns { get; } = new ColumnCollection();
         public DataGridContext CurrentContext { get; private set; }

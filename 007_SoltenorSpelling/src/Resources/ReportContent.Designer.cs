@@ -79,7 +79,7 @@ namespace Soltenor.Spelling.Resources {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to List of misspelled words.
+        ///   Looks up a localized string similar to SpellingReportGrid (the name of the report grid that Expand all and Collapse all address).
         /// </summary>
         public static string SpellingReportGrid {
             get {

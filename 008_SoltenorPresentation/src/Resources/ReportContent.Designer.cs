@@ -99,7 +99,7 @@ namespace Soltenor.Presentation.Resources {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Spelling report grid.
+        ///   Looks up a localized string similar to SpellingReportGrid (the name of the report grid that Expand all and Collapse all address).
         /// </summary>
         public static string SpellingReportGrid {
             get {
@@ -108,7 +108,7 @@ namespace Soltenor.Presentation.Resources {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Terminology report grid.
+        ///   Looks up a localized string similar to TerminologyReportGrid (the name of the report grid that Expand all and Collapse all address).
         /// </summary>
         public static string TerminologyReportGrid {
             get {

@@ -111,7 +111,7 @@ namespace Soltenor.Consistency.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to List of identical source segments with different target segments.
+        ///   Looks up a localized string similar to ConsistencyReportGrid (the name of the report grid that Expand all and Collapse all address).
         /// </summary>
         public static string ConsistensyReportGrid {
             get {

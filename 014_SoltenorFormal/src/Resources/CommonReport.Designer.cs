@@ -57,7 +57,7 @@ namespace Soltenor.Formal.Resources {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to List of formal errors.
+        ///   Looks up a localized string similar to CommonReportGrid (the name of the report grid that Expand all and Collapse all address).
         /// </summary>
         public static string ReportGrid {
             get {

@@ -57,7 +57,7 @@ namespace Soltenor.Custom.Resources {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to List of segments found by the user-defined checks.
+        ///   Looks up a localized string similar to CustomReportGrid (the name of the report grid that Expand all and Collapse all address).
         /// </summary>
         public static string ReportGrid {
             get {
