@@ -52,14 +52,22 @@ namespace Soltenor.Terminology.ViewModels.Settings {
 
         public int SourceLanguageId {
             get => _sourceLanguageId;
-            set => SetProperty(ref _sourceLanguageId, value);
+            set {
+                if( SetProperty(ref _sourceLanguageId, value) ) {
+                    Term.SourceLanguageId = value;
+                }
+            }
         }
 
         private int _targetLanguageId;
 
         public int TargetLanguageId {
             get => _targetLanguageId;
-            set => SetProperty(ref _targetLanguageId, value);
+            set {
+                if( SetProperty(ref _targetLanguageId, value) ) {
+                    Term.TargetLanguageId = value;
+                }
+            }
         }
 
         private string _source;
