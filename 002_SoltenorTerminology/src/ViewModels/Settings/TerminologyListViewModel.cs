@@ -85,7 +85,11 @@ public sealed class TerminologyListViewModel : ViewModelBase
 
 
             if (_terms != null)
+            {
                 _terms.CollectionChanged += OnTermsCollectionChanged;
+                foreach (var term in _terms)
+                    Track(term);
+            }
         }
     }
 
