@@ -109,7 +109,7 @@ namespace Soltenor.Terminology.WordForms.Services.Implementations
                 x.Value.BaseWord == word.BaseWord && x.Value.Lcid == word.Lcid && x.Value.IsCaseSensitive == word.IsCaseSensitive &&
                 !x.Value.IsDeleted);
 
-            if (existWordForm.Key != Guid.Empty)
+            if (existWordForm.Key != Guid.Empty && !word.IsDeleted)
             {
                 var existingWordForms = _wordFormsCache.Values.Where(f => f.WordId == existWordForm.Value.Id && !f.IsDeleted).ToList();
 
@@ -280,7 +280,7 @@ namespace Soltenor.Terminology.WordForms.Services.Implementations
                             wordForm.IsNew = false;
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
                         // Retries are counted per word Id. A word whose save fails is requeued
                         // behind the others and dropped after its third failure, so one bad row
@@ -294,6 +294,10 @@ namespace Soltenor.Terminology.WordForms.Services.Implementations
                         if (retryCounts[offendingId] < 3)
                         {
                             changesQueue.Enqueue(modifiedWordForm);
+                        }
+                        else
+                        {
+                            CrashFileLogger.Log(ex, "CacheWordFormService.UpdateDatabaseCore dropped word '" + offendingId + "'");
                         }
                     }
                 }
@@ -396,10 +400,10 @@ namespace Soltenor.Terminology.WordForms.Services.Implementations
             var duplicateFormsFromRemote = new List<WordForm>();
             foreach (WordForm remote in remoteForms)
             {
-                // A remote word matches a cached word by Id or by base word and language; case
-                // sensitivity is not compared here, unlike in Merge.
+                // A remote word matches a cached word by Id or by base word, language and case
+                // sensitivity, as in Merge.
                 List<Word> localSameWords = _wordsCache.Values.Where(w =>
-                    w.Id == remote.WordModel.Id || (w.BaseWord == remote.Word && w.Lcid == remote.Lcid)).ToList();
+                    w.Id == remote.WordModel.Id || (w.BaseWord == remote.Word && w.Lcid == remote.Lcid && w.IsCaseSensitive == remote.IsCaseSensitive)).ToList();
 
                 List<WordFormModel> localWordForms = _wordFormsCache.Values.Where(wf => localSameWords.Select(w => w.Id).Contains(wf.WordId)).ToList();
 
@@ -411,14 +415,16 @@ namespace Soltenor.Terminology.WordForms.Services.Implementations
                     localWordForms.RemoveAll(f => sameFormIds.Contains(f.Id)); // remote always wins - remove local if same
                 }
 
-                // This copy keeps only identity and language fields, so it carries neither the
-                // remote deleted flag nor its modified time.
+                // This copy keeps the identity and language fields, the remote deleted flag and
+                // its modified time.
                 var word = new Word
                 {
                     Id = remote.WordModel.Id,
                     BaseWord = remote.WordModel.BaseWord,
                     IsCaseSensitive = remote.WordModel.IsCaseSensitive,
                     Lcid = remote.WordModel.Lcid,
+                    IsDeleted = remote.WordModel.IsDeleted,
+                    ModifiedDateTime = remote.WordModel.ModifiedDateTime,
                     IsNew = false
                 };
 
