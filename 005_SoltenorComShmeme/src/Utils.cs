@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Pipes;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Soltenor.Com.Shmeme
@@ -53,9 +54,24 @@ namespace Soltenor.Com.Shmeme
             }
         }
 
+        private sealed class ExceptionBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type != null && (typeof(Exception).IsAssignableFrom(type)
+                    || type.FullName == "System.Collections.ListDictionaryInternal"
+                    || type.FullName == "System.Collections.ListDictionaryInternal+DictionaryNode"
+                    || type.FullName == "System.Runtime.Serialization.SafeSerializationManager"))
+                    return type;
+                throw new SerializationException("Unexpected type in exception data: " + typeName);
+            }
+        }
+
         internal static Exception DeserializeException(byte[] bytes)
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new ExceptionBinder();
             using (var ms = new MemoryStream(bytes))
             {
                 return (Exception)bf.Deserialize(ms);
