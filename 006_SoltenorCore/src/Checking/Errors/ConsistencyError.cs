@@ -259,12 +259,21 @@ namespace Soltenor.Core.Checking.Errors
                 return false;
             }
 
-            // Both sides are sorted by source text so that the comparison does not depend on unit
-            // order.
-            var initialItems = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(InconsistencyUnits, u => u.SourceText));
-            var checkItems = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(other.InconsistencyUnits, u => u.SourceText));
+            // Each unit is matched against a remaining unit of the other side so that the
+            // comparison does not depend on unit order.
+            var checkItems = System.Linq.Enumerable.ToList(other.InconsistencyUnits);
+            foreach (var t in InconsistencyUnits)
+            {
+                var index = checkItems.FindIndex(c => t.Equals(c));
+                if (index < 0)
+                {
+                    return false;
+                }
 
-            return !System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(initialItems, (t, i) => !t.Equals(checkItems[i])));
+                checkItems.RemoveAt(index);
+            }
+
+            return true;
         }
 
         public override int GetHashCode()
