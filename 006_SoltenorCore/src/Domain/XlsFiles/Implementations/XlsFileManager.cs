@@ -16,7 +16,7 @@ namespace Soltenor.Core.Domain.XlsFiles.Implementations
         public IXlsFile Create(string path)
         {
             var workbook = new Workbook();
-            using (var fs = File.Open(path, System.IO.FileMode.Open))
+            using (var fs = File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
             {
                 var format = GetDocumentFormat(path);
                 workbook.LoadDocument(fs, format);
