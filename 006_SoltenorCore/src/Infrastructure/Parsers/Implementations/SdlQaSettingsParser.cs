@@ -41,7 +41,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
 
             // Pri.LongPath is used to open the file so that paths over the classic length limit
             // still work.
-            using (var stream = Pri.LongPath.File.Open(_importPath, FileMode.Open))
+            using (var stream = Pri.LongPath.File.Open(_importPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 doc = XDocument.Load(stream);
             }

@@ -38,7 +38,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
         {
             XDocument doc;
 
-            using (var stream = Pri.LongPath.File.Open(_importPath, System.IO.FileMode.Open))
+            using (var stream = Pri.LongPath.File.Open(_importPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
             {
                 doc = XDocument.Load(stream);
             }

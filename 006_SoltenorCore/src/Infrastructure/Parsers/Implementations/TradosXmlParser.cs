@@ -41,7 +41,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
         public override IEnumerable<string[]> Parse()
         {
             XDocument xdoc;
-            using (var stream = File.Open(_importPath, FileMode.Open))
+            using (var stream = File.Open(_importPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 xdoc = XDocument.Load(stream);
             var conceptGroups = xdoc.Descendants(ConceptGroupXName).ToList();
 
