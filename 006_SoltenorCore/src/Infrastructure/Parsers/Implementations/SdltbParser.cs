@@ -91,7 +91,7 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
             var codes = tables.Select(t => new { name = t, t = t.Remove(0, 2) }).Select(a => new
                                                                                                  {
                                                                                                      a,
-                                                                                                     locale = locales[a.name]
+                                                                                                     locale = locales[a.t]
                                                                                                  }).Select(a => a.locale);
 
             return codes.Select(a => _languageService.Get(a, true).EnglishName);
