@@ -28,9 +28,10 @@ namespace Soltenor.Core.Segments.Fixers
             // Every number becomes a marker, and the loop below swaps each one in turn for a kept
             // number.
             var text = RegexUtils.Numbers.FuzzyRealNumber.Replace(CreateUpdatedText(updated), _numberMarker);
-            // All original tags are placed first and the copied text comes after them in one
-            // element, so the tag positions of the updated unit are lost.
-            var fixedElements = originalTags.Select(t => t.Clone()).ToList<SegmentElement>();
+            // Original tags are placed in order where the updated unit has tags, between the
+            // copied text runs; any tags left over are added at the end.
+            var fixedElements = new List<SegmentElement>();
+            var tagIndex = 0;
 
             var index = 0;
             var i = 0;
@@ -42,6 +43,17 @@ namespace Soltenor.Core.Segments.Fixers
                 {
                     // The tags of the updated unit are dropped, because the original's tags are
                     // used instead.
+                    if (sb.Length != 0)
+                    {
+                        fixedElements.Add(new TextSegmentElement(sb.ToString()));
+                        sb.Clear();
+                    }
+
+                    if (tagIndex < originalTags.Count)
+                    {
+                        fixedElements.Add(originalTags[tagIndex++].Clone());
+                    }
+
                     i++;
                     continue;
                 }
@@ -62,6 +74,11 @@ namespace Soltenor.Core.Segments.Fixers
             if (sb.Length != 0)
             {
                 fixedElements.Add(new TextSegmentElement(sb.ToString()));
+            }
+
+            while (tagIndex < originalTags.Count)
+            {
+                fixedElements.Add(originalTags[tagIndex++].Clone());
             }
 
             original.Target.Update(fixedElements);
