@@ -87,7 +87,7 @@ namespace Soltenor.Core.Segments
                 // Mirrors Equals: with no file, position alone must decide the hash.
                 return Position.GetHashCode();
             }
-            return File.GetHashCode() ^ Position.GetHashCode();
+            return (File.FullName?.GetHashCode() ?? 0) ^ Position.GetHashCode();
         }
     }
 }
