@@ -31,7 +31,7 @@ namespace Soltenor.Core.Services
 
             foreach (string token in TextTokenizer.TokenizeWords(text))
             {
-                // Each search starts where the previous token was found, so a repeated word maps
+                // Each search starts after the previous token ends, so a repeated word maps
                 // to its next occurrence rather than the first one again.
                 searchFromIndex = text.IndexOf(token, searchFromIndex, System.StringComparison.Ordinal);
 
@@ -41,6 +41,7 @@ namespace Soltenor.Core.Services
                 finalToken = finalToken.RemoveMultipleSpaces();
 
                 tokens.Add(new TextToken(searchFromIndex, finalToken, token.Length));
+                searchFromIndex += token.Length;
             }
 
             return tokens;
