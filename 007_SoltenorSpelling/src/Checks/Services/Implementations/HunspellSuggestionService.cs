@@ -26,7 +26,7 @@ namespace Soltenor.Spelling.Checks.Services.Implementations
                 var suggestion = SuggestionsHelper.CalcSuggestions(word, helper, CalculateSuggestionTimeout, LevenshteinDistance, helper.Culture);
                 if (word.IsCaps())
                 {
-                    var suggestion2 = SuggestionsHelper.CalcSuggestions(word, helper, CalculateSuggestionTimeout, LevenshteinDistance, helper.Culture);
+                    var suggestion2 = SuggestionsHelper.CalcSuggestions(word.ToLower(), helper, CalculateSuggestionTimeout, LevenshteinDistance, helper.Culture);
                     suggestion.AddRange(suggestion2);
                 }
 
