@@ -38,7 +38,7 @@ namespace Soltenor.Presentation.CustomControls
                     DisplayValue = x.FullName,
                     EditValue = String.Format("[{0}] == '{1}'",
                         ColumnName,
-                        x.FullName)
+                        x.FullName.Replace("'", "''"))
                 }).ToArray();
 
             Items.Add(allItem);
