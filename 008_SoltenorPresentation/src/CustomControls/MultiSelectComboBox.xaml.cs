@@ -165,13 +165,14 @@ namespace Soltenor.Presentation.CustomControls
 
         private void SetSelectedItems()
         {
-            if (SelectedItems == null)
+            if (SelectedItems == null
+                || DependencyPropertyHelper.GetValueSource(this, SelectedItemsProperty).BaseValueSource == BaseValueSource.Default)
             {
                 SelectedItems = new Dictionary<string, object>();
             }
 
             // The bound dictionary is refilled in place, so no property change fires. UpdateSource
-            // below pushes it instead and requires SelectedItems to be bound.
+            // below pushes it instead when SelectedItems is bound.
             SelectedItems.Clear();
             foreach (var node in _nodeList)
             {
@@ -183,7 +184,7 @@ namespace Soltenor.Presentation.CustomControls
                 }
             }
 
-            GetBindingExpression(SelectedItemsProperty).UpdateSource();
+            GetBindingExpression(SelectedItemsProperty)?.UpdateSource();
         }
 
         private void DisplayInControl()
