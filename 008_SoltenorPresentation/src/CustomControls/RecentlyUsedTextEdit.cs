@@ -175,7 +175,7 @@ namespace Soltenor.Presentation.CustomControls
             {
                 // Closing the popup or pressing Enter on text equal to the pending item makes that
                 // item a kept entry, so a later selection change no longer removes it.
-                if ( RecentItems[0].Text == ((RecentItem) e.Value).Text )
+                if ( e.Value is RecentItem validatedItem && RecentItems[0].Text == validatedItem.Text )
                 {
                     RecentItems[0].IsNew = false;
                 }
