@@ -290,7 +290,7 @@ namespace Soltenor.Presentation.CustomControls
             var paragraph = GetParagraph();
 
             var isLast = false;
-            if (paragraph.Inlines.Any())
+            if (caretPosition != null && paragraph.Inlines.Any())
             {
                 var elementStart = paragraph.Inlines.Last().ElementStart;
                 var elementEnd = paragraph.Inlines.Last().ElementEnd;
