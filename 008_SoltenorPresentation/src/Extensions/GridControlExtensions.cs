@@ -31,7 +31,7 @@ namespace Soltenor.Presentation.Extensions
             var index = indexes.IndexOf(first);
 
             T target = indexes.Skip(index).Select(h => new { handle = h, index = grid.GetListIndexByRowHandle(h) })
-                .Where(a => a.index > 0 && a.index < list.Count && condition(list[a.index]))
+                .Where(a => a.index >= 0 && a.index < list.Count && condition(list[a.index]))
                 .Select(a => list[a.index])
                 .FirstOrDefault();
 
