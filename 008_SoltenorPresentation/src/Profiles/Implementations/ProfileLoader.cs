@@ -264,7 +264,7 @@ namespace Soltenor.Presentation.Profiles.Implementations
                 unitsSetting.Value = unitsSetting.Value
                     .Where(u => !string.IsNullOrWhiteSpace(u.Description)
                       || (u.DefaultValue != null && u.DefaultValue.Any(v => !string.IsNullOrWhiteSpace(v))))
-                    .GroupBy(u => u.Description ?? string.Empty)
+                    .GroupBy(u => string.IsNullOrWhiteSpace(u.Description) ? (object)u : u.Description)
                     .Select(g => g.First())
                     .ToList();
 
