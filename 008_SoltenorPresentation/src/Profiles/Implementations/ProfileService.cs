@@ -142,7 +142,14 @@ namespace Soltenor.Presentation.Profiles.Implementations
                 // publishes ProfileLoadedMessage itself. That is why this branch returns before
                 // the baseline reset and publish below, which would otherwise report the corrupt
                 // path as the loaded profile.
-                HandleCorruptedProfile();
+                if (IsDefaultProfilePath(path))
+                {
+                    HandleCorruptedProfile();
+                }
+                else
+                {
+                    LoadDefaultOrEmbedded();
+                }
                 // Import passes true so the caller learns the chosen file was rejected and skips
                 // adding it to history. Settings are already replaced by the default at this
                 // point.
@@ -157,7 +164,7 @@ namespace Soltenor.Presentation.Profiles.Implementations
                 // Any other non-user corruption: replace and continue with built-in default.
                 try
                 {
-                    if (_systemUtils.File.Exists(_settings.Paths.AppDataDefaultProfile))
+                    if (IsDefaultProfilePath(path) && _systemUtils.File.Exists(_settings.Paths.AppDataDefaultProfile))
                     {
                         _systemUtils.File.Delete(_settings.Paths.AppDataDefaultProfile);
                     }
@@ -174,7 +181,14 @@ namespace Soltenor.Presentation.Profiles.Implementations
                 // CreateDefaultProfile only writes when the file is absent, so it rewrites the
                 // default only when the delete above succeeded or the file was already gone.
                 CreateDefaultProfile();
-                LoadDefaultOrEmbedded();
+                if (IsDefaultProfilePath(path))
+                {
+                    LoadFromEmbeddedResource();
+                }
+                else
+                {
+                    LoadDefaultOrEmbedded();
+                }
                 throw;
             }
 
@@ -416,6 +430,9 @@ namespace Soltenor.Presentation.Profiles.Implementations
 
         public void RemoveInvalidProfileFromRecentList(string profilePath)
             => _profileHistoryService.RemoveProfileFromHistory(profilePath);
+
+        private bool IsDefaultProfilePath(string path)
+            => string.Equals(path, _settings.Paths.AppDataDefaultProfile, StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
         /// Handles profile corruption: deletes the corrupted default profile, recreates it from the
