@@ -84,18 +84,21 @@ namespace Soltenor.Presentation.Profiles {
         private void ImportProfile() {
             try {
                 var dialog = _dialogService.GetImportProfileDialog();
-                if (dialog.ShowDialog()) {
+                var imported = dialog.ShowDialog();
+                if (imported) {
                     _profileService.Import(dialog.FileName);
                 }
 
 
-                // Runs even when the dialog is cancelled, so the displayed name is reset to the
-                // first recent entry in that case too.
+                // Runs even when the dialog is cancelled; the displayed name is only reset to the
+                // first recent entry after an import.
                 ReloadRecentList();
 
                 var lastProfile = RecentProfiles.FirstOrDefault();
                 // An empty recent list falls back to the default profile name.
-                LoadedProfile = lastProfile != null ? lastProfile.Name : HeaderMenu.DefaultProfile;
+                if (imported) {
+                    LoadedProfile = lastProfile != null ? lastProfile.Name : HeaderMenu.DefaultProfile;
+                }
             } catch {
                 _messageService.ShowErrorMessage(UserMessages.CannotImportProfile);
             }
