@@ -167,9 +167,13 @@ namespace Soltenor.Presentation.Projects.Services.Implementations
 
             try
             {
+                if (!IsProjectLoaded)
+                {
+                    return;
+                }
+
                 await SaveAsync();
-                // Clears the unsaved flag even when SaveAsync skipped saving because no project
-                // was loaded.
+                // Clears the unsaved flag only after a loaded project has been saved.
                 _eventBus.Publish(new ProjectChangedMessage { NeedSave = false });
             }
             catch (System.Exception e)
