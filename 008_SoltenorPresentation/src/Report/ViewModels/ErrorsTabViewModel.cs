@@ -260,7 +260,10 @@ namespace Soltenor.Presentation.Report.ViewModels
         /// </summary>
         protected virtual List<T> GetIgnoredGroupErrors()
         {
-            return Errors.Where(x => x.Kind.Equals(SelectedError.Kind)).ToList();
+            lock (_errorsLock)
+            {
+                return Errors.Where(x => x.Kind.Equals(SelectedError.Kind)).ToList();
+            }
         }
 
         private void ExpandAllGroups()
