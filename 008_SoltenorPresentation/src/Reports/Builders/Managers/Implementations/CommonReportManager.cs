@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 using Soltenor.Core.Exceptions;
 using Soltenor.Core.Segments;
 using Soltenor.Core.Tasks;
@@ -254,13 +255,17 @@ namespace Soltenor.Presentation.Reports.Builders.Managers.Implementations
                 }
                 else
                 {
-                    // Saving runs off the UI thread so the progress window stays responsive. Wait
-                    // blocks the caller until the save ends.
+                    // Saving runs off the UI thread so the progress window stays responsive. A
+                    // nested dispatcher frame keeps messages pumping until the save ends.
                     var task = Task.Run(() => saveAct());
                     // ShouldRethrowExceptions makes a save failure come out of Wait, typically
                     // wrapped in an AggregateException. That exception is then unwrapped by the
                     // resolver.
-                    _progressService.RunProgressAsync(task, new TaskCriteria {ShouldRethrowExceptions = true}, new ProgressOptions(UserMessages.ExcelExport)).Wait();
+                    var progressTask = _progressService.RunProgressAsync(task, new TaskCriteria {ShouldRethrowExceptions = true}, new ProgressOptions(UserMessages.ExcelExport));
+                    var frame = new DispatcherFrame();
+                    progressTask.ContinueWith(_ => frame.Continue = false, TaskScheduler.Default);
+                    Dispatcher.PushFrame(frame);
+                    progressTask.Wait();
                 }
             }
             catch (Exception ex)

@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 using Soltenor.Core.AppSettings.Interfaces;
 using Soltenor.Core.Exceptions;
 using Soltenor.Core.Tasks;
@@ -307,8 +308,13 @@ namespace Soltenor.Presentation.Reports.Builders.Managers.Implementations
                     var shouldOpen = openAfterSaving && _optionsSettings.OpenReportAfterExport;
                     var task = Task.Run(() => report.Save(filePath, shouldOpen));
                     // Exceptions from the save task are rethrown through Wait and land in the
-                    // catch block below.
-                    _progressService.RunProgressAsync(task, new TaskCriteria { ShouldRethrowExceptions = true }, new ProgressOptions(UserMessages.ExcelExport)).Wait();
+                    // catch block below. A nested dispatcher frame keeps messages pumping until
+                    // the save ends.
+                    var progressTask = _progressService.RunProgressAsync(task, new TaskCriteria { ShouldRethrowExceptions = true }, new ProgressOptions(UserMessages.ExcelExport));
+                    var frame = new DispatcherFrame();
+                    progressTask.ContinueWith(_ => frame.Continue = false, TaskScheduler.Default);
+                    Dispatcher.PushFrame(frame);
+                    progressTask.Wait();
                 }
             }
             catch (Exception ex)
