@@ -284,7 +284,7 @@ namespace Soltenor.Presentation.Search.ViewModels
         private void EnterSearch(KeyEventArgs args)
         {
             // Only a plain Return starts a search; with Shift or Ctrl held the key is left alone.
-            if (args.Key == Key.Return && !Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.RightShift) && !Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
+            if (!IsBusy && args.Key == Key.Return && !Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.RightShift) && !Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
             {
                 Search();
             }
