@@ -23,8 +23,8 @@ public class CaseInsensitiveGroupingBehavior : Microsoft.Xaml.Behaviors.Behavior
     /// </summary>
     private static void CaseInsensitiveColumnGroup(object sender, CustomColumnSortEventArgs args)
     {
-        // Null group values throw here because ToString is called on them.
-        args.Result = string.Compare(strA: args.Value1.ToString(), strB: args.Value2.ToString(), comparisonType: StringComparison.InvariantCultureIgnoreCase);
+        // Null group values compare as null strings, so they sort before other values.
+        args.Result = string.Compare(strA: args.Value1?.ToString(), strB: args.Value2?.ToString(), comparisonType: StringComparison.InvariantCultureIgnoreCase);
         args.Handled = true;
     }
 }
