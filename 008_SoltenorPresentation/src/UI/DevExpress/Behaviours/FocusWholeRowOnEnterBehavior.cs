@@ -257,7 +257,7 @@ public class FocusWholeRowOnEnterBehavior : Behavior<GridControl>
 
         // The lookup walks up from the cell's content control, so the template may sit in any
         // enclosing resource dictionary.
-        var editorTemplate = contentControl.FindResource(editorTemplateKey) as DataTemplate;
+        var editorTemplate = contentControl.TryFindResource(editorTemplateKey) as DataTemplate;
 
         // A missing template leaves the cell in viewer mode, and no state has been changed yet.
         if (editorTemplate is null)
