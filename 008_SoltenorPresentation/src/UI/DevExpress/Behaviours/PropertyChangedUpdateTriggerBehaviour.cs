@@ -1,4 +1,6 @@
+using System;
 using System.Windows;
+using System.Windows.Threading;
 using DevExpress.Xpf.Grid;
 
 namespace Soltenor.Presentation.UI.DevExpress.Behaviours
@@ -24,11 +26,21 @@ namespace Soltenor.Presentation.UI.DevExpress.Behaviours
         private static void CommitOnValueChangedPropertyChanged(DependencyObject source,
             DependencyPropertyChangedEventArgs e)
         {
-            // Columns not yet attached to a view are skipped, and the setting is not applied
-            // later.
-            if (source is GridColumn gridColumn && gridColumn.View != null)
+            // Columns not yet attached to a view have the setting applied once loading has run.
+            if (source is GridColumn gridColumn)
             {
-                ToggleCellValueChanging(gridColumn, (bool)e.NewValue);
+                bool subscribe = (bool)e.NewValue;
+                if (gridColumn.View != null)
+                {
+                    ToggleCellValueChanging(gridColumn, subscribe);
+                }
+                else
+                {
+                    gridColumn.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                    {
+                        if (gridColumn.View != null) ToggleCellValueChanging(gridColumn, subscribe);
+                    }));
+                }
             }
         }
 
