@@ -44,16 +44,16 @@ public class ValidRegexValidationRule : CellValidationRule
         // Regex takes precedence: with both flags on, the power syntax parser is never run.
         if (settings.IsRegularExpression.Value)
         {
-            // The expression is read from the entry's settings, not from the value being
-            // validated.
-            return !settings.Expression.Value.IsValidRegexPattern()
+            // The expression is read from the value being validated, not from the entry's
+            // settings.
+            return !(value?.ToString()).IsValidRegexPattern()
                 ? new ValidationResult(false, errorContent: "Invalid regex")
                 : ValidationResult.ValidResult;
         }
 
         // The detailed parser message is only used as a pass/fail signal; the cell shows a fixed
         // text.
-        var error = Validate(pattern: settings.Expression.Value);
+        var error = Validate(pattern: value?.ToString());
         return string.IsNullOrEmpty(error)
             ? ValidationResult.ValidResult
             : new ValidationResult(isValid: false, errorContent: "Invalid power syntax");
