@@ -58,6 +58,10 @@ namespace Soltenor.DataStorage.DbMigrators
             // words1.sdf present gives words2.sdf.
             var count = _systemUtils.Directory.GetFiles(directory).Count(f => _systemUtils.Path.GetFileNameWithoutExtension(f).Contains(name));
             var newName = string.Format("{0}{1}{2}", name, count, ext);
+            while (_systemUtils.File.Exists(_systemUtils.Path.Combine(directory, newName)))
+            {
+                newName = string.Format("{0}{1}{2}", name, ++count, ext);
+            }
 
             return _systemUtils.Path.Combine(directory, newName);
         }
