@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Soltenor.DataStorage.Extensions
 {
@@ -32,9 +33,9 @@ namespace Soltenor.DataStorage.Extensions
                 return b ? "1" : "0";
             }
 
-            // Other types use the current culture's ToString, so a decimal may be written as 1,5
-            // under some cultures.
-            return o.ToString();
+            // Other types use the invariant culture, so a decimal is written as 1.5
+            // under every culture.
+            return Convert.ToString(o, CultureInfo.InvariantCulture);
         }
 
         public static object ToValidNetValue(this object o)
