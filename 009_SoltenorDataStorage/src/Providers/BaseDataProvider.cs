@@ -166,7 +166,9 @@ namespace Soltenor.DataStorage.Providers
 
         public IDbCommand GetCommand()
         {
-            return _connection.CreateCommand();
+            IDbCommand cmd = _connection.CreateCommand();
+            cmd.Transaction = _transaction;
+            return cmd;
         }
 
         protected abstract string CreateConnectionString(string databasePath);
