@@ -26,6 +26,7 @@ namespace Soltenor.DataStorage.Providers
             CheckConnectionString = CreateCheckConnectionString(databasePath);
 
             _connection = new SqlConnection(ConnectionString);
+            _connection.Open();
             _checkConnection = new SqlConnection(CheckConnectionString);
         }
 
