@@ -72,10 +72,16 @@ namespace Soltenor.DataStorage.Repositories
 
         public virtual IEnumerable<T> GetAll()
         {
-            var query = _helper.GetSelectQuery(TableName);
+            // Rows flagged as deleted are excluded, as in GetById; the flag is a parameter.
+            var command = _provider.GetCommand();
+            command.CommandText = $"{_helper.GetSelectQuery(TableName)} WHERE IsDeleted = @isDeleted";
+            var isDeleted = command.CreateParameter();
+            isDeleted.ParameterName = "@isDeleted";
+            isDeleted.Value = false;
+            command.Parameters.Add(isDeleted);
             // The reader is created and handed to ToModels inside ExecuteSafety, before its
             // closing step runs.
-            return _provider.ExecuteSafety(() => _provider.ExecuteReader(query).ToModels<T>());                        
+            return _provider.ExecuteSafety(() => command.ExecuteReader().ToModels<T>());                        
         }
 
         public virtual T GetById(object id)
