@@ -32,12 +32,11 @@ namespace Soltenor.Utilities.Algorithms.OrderValidation
         }
         else if (views[i].IsEnd)
         {
-          if (views[i].IsStart && views[i].IsEnd)
+          var view = _stack.Count != 0 ? _stack.Pop() : null;
+          if (views[i].IsStart && views[i].IsEnd && (view == null || view.Value == views[i].Value))
           {
             rootStack.Pop();
           }
-
-          var view = _stack.Count != 0 ? _stack.Pop() : null;
           if (view == null || view.Value != views[i].Value)
           {
             // On a mismatch with an opener present, the opener's index is reported and i is not
