@@ -41,7 +41,7 @@ namespace Soltenor.Utilities.Languages
         {
             // Codes are matched in upper case; the codes map first turns alias codes into the
             // stored code.
-            var convertedCode = GetLanguageCode(code.ToUpper());
+            var convertedCode = GetLanguageCode(code.ToUpperInvariant());
 
             return Get(_languages.Values.FirstOrDefault(x => x.Code == convertedCode)
                        ?? Language.Unresolved,
@@ -56,7 +56,7 @@ namespace Soltenor.Utilities.Languages
 
         public Language GetByThreeLeterCode(string code)
         {
-            return Get(_languages.Values.FirstOrDefault(x => x.ThreeLetterCode == code.ToUpper())
+            return Get(_languages.Values.FirstOrDefault(x => x.ThreeLetterCode == code.ToUpperInvariant())
                        ?? Language.Unresolved, true);
         }
 
@@ -120,7 +120,7 @@ namespace Soltenor.Utilities.Languages
 
             foreach (var lang in _languages.Values)
             {
-                var code = lang.Culture.Parent.Name.ToUpper();
+                var code = lang.Culture.Parent.Name.ToUpperInvariant();
                 var parent = Get(code);
 
                 // A language whose culture parent does not resolve to a known language hangs
