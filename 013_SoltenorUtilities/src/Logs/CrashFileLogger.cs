@@ -61,7 +61,7 @@ namespace Soltenor.Utilities.Logs
                     // same call.
                     CleanupOldEntries(path);
 
-                    var entry = string.Format("=== {0:yyyy-MM-dd HH:mm:ss.fff} ==={1}INFO: {2}{1}{1}",
+                    var entry = string.Format(CultureInfo.InvariantCulture, "=== {0:yyyy-MM-dd HH:mm:ss.fff} ==={1}INFO: {2}{1}{1}",
                         DateTime.Now, Environment.NewLine, message);
                     File.AppendAllText(path, entry, Encoding.UTF8);
                 }
@@ -112,7 +112,7 @@ namespace Soltenor.Utilities.Logs
         private static string FormatEntry(Exception exception, string context)
         {
             var sb = new StringBuilder();
-            sb.AppendFormat("=== {0:yyyy-MM-dd HH:mm:ss.fff} ===", DateTime.Now);
+            sb.AppendFormat(CultureInfo.InvariantCulture, "=== {0:yyyy-MM-dd HH:mm:ss.fff} ===", DateTime.Now);
             sb.AppendLine();
 
             if (!string.IsNullOrEmpty(context))
