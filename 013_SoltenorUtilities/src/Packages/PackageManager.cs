@@ -88,9 +88,20 @@ namespace Soltenor.Utilities.Packages
             using (var stream = part.GetStream())
             {
                 var data = new byte[stream.Length];
-                // A single Read is assumed to fill the buffer, and parts larger than int.MaxValue
+                // Reads repeat until the buffer is filled, and parts larger than int.MaxValue
                 // bytes cannot be read.
-                stream.Read(data, 0, (int)stream.Length);
+                var offset = 0;
+                while (offset < data.Length)
+                {
+                    var read = stream.Read(data, offset, data.Length - offset);
+                    if (read == 0)
+                    {
+                        break;
+                    }
+
+                    offset += read;
+                }
+
                 return data;
             }
         }
