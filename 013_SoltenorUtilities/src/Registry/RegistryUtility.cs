@@ -24,7 +24,8 @@ namespace Soltenor.Utilities.Registry
             {
                 using (var key = GetKey(registryHive, name, false))
                 {
-                    return key == null ? default(T) : (T)key.GetValue(value);
+                    var stored = key?.GetValue(value);
+                    return stored == null ? default(T) : (T)stored;
                 }
             }
             catch (SecurityException exception)
