@@ -217,6 +217,11 @@ namespace Soltenor.Utilities.Xml
 						yield break;
 					}
 
+					if	(start+name.Length+2 > endpos)
+					{
+						yield break;
+					}
+
 					item.Index = start;
 					// Index after "<" is in range because the room check above guarantees at least
 					// name length + 2 characters.
