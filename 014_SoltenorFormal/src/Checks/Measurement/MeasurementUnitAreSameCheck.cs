@@ -144,6 +144,9 @@ namespace Soltenor.Formal.Checks.Measurement
             // The list is refilled below with only the target numbers that survive the ignore
             // rules, and the fixer works on those.
             targetWrongUnits.Clear();
+            // For each surviving target number, the source number it was paired with, or the first
+            // source number of equal value when it has no pair.
+            List<NumberInUnits> pairedSources = new List<NumberInUnits>();
 
             // The loop runs over a copy because ignored pairs are removed from the list.
             foreach (Tuple<NumberInUnits, NumberInUnits> pair in pairs.ToList())
@@ -164,6 +167,7 @@ namespace Soltenor.Formal.Checks.Measurement
                     if (pair.Item2 != null)
                     {
                         targetWrongUnits.Add(pair.Item2);
+                        pairedSources.Add((pair.Item1 ?? sourceNumbers.FirstOrDefault(sn => sn.Digits == pair.Item2.Digits))!);
                         analysis.TargetRanges.Add(pair.Item2.Range);
                     }
                 }
@@ -182,7 +186,7 @@ namespace Soltenor.Formal.Checks.Measurement
 
             // The fix needs an editable target, source numbers, at least one unignored target
             // number and at least one replacement.
-            IFixer fixer = CreateFixer(unit.Target, targetWrongUnits, sourceNumbers);
+            IFixer fixer = CreateFixer(unit.Target, targetWrongUnits, pairedSources);
             analysis.Fixer = unit.Target.IsEditable && sourceNumbers.Any() && targetWrongUnits.Any() && !_doNotReportNewTargetUnits && fixer.FixedValues.Count != 0 ? fixer : null;
             return analysis;
         }
@@ -192,11 +196,12 @@ namespace Soltenor.Formal.Checks.Measurement
             List<SegmentRange> fixedRanges = new List<SegmentRange>();
             List<string> fixedValues = new List<string>();
 
-            foreach (NumberInUnits targetError in targetErrors)
+            for (int i = 0; i < targetErrors.Count; i++)
             {
-                // The replacement unit comes from the first source number with the same value, and
+                NumberInUnits targetError = targetErrors[i];
+                // The replacement unit comes from the source number at the same position, and
                 // is looked up by Id in the target language's unit list.
-                NumberInUnits? possibleUnit = sourceNumbers.FirstOrDefault(sn => sn.Digits == targetError.Digits);
+                NumberInUnits? possibleUnit = sourceNumbers[i];
                 if (possibleUnit == null)
                     continue;
 
