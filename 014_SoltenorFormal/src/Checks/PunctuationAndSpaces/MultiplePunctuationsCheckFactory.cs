@@ -77,6 +77,7 @@ namespace Soltenor.Formal.Checks.PunctuationAndSpaces
             }
 
             bool markAsNoError = false;
+            bool hasUnmarkedRun = false;
             string matchedRuleName = null;
 
             // The filter is applied eagerly with ToList so markAsNoError and matchedRuleName are
@@ -90,6 +91,10 @@ namespace Soltenor.Formal.Checks.PunctuationAndSpaces
                         // With several matching rules only the first rule name is kept for the
                         // single error.
                         matchedRuleName = matchedRuleName ?? ignore.MatchedRuleName;
+                    }
+                    else if (!ignore.IsIgnored)
+                    {
+                        hasUnmarkedRun = true;
                     }
                     return !ignore.IsIgnored;
                 })
@@ -105,7 +110,7 @@ namespace Soltenor.Formal.Checks.PunctuationAndSpaces
                 CommonError error = unit.Target.IsEditable
                     ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Punctuations.MultiplePunctuations, unit, null, ranges, fixer)
                     : CheckErrorFactory.CreateCommon(ErrorKind.Formal.Punctuations.MultiplePunctuations, unit, null, ranges);
-                if (markAsNoError)
+                if (markAsNoError && !hasUnmarkedRun)
                 {
                     error.SetAutoIgnored(matchedRuleName);
                 }
