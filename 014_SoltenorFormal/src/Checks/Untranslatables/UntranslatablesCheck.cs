@@ -327,7 +327,7 @@ namespace Soltenor.Formal.Checks.Untranslatables
         private const string UpperCaseLatin = "[A-Z]{2,}";
         private const string DigitsHyphenLetters = @"[0-9]+-[a-zA-Z]+";
         private const string MeasurementUnits = @"(k(V|Hz|Wh))|(m(L|Ah|M))|hPa";
-        private const string EnglishOrdinal = @"(1st|2nd|3rd|[4-9]th)[\w-]*";
+        private const string EnglishOrdinal = @"([0-9]*1[1-3]th|([0-9]*[02-9])?(1st|2nd|3rd)|[0-9]*[04-9]th)[\w-]*";
 
         /// <summary>
         /// Source tokens that contain both letters and digits, after hyphen or underscore pieces
