@@ -728,7 +728,8 @@ namespace Xceed.Wpf.DataGrid
       }
 
       if( string.IsNullOrEmpty( propertyName )
-          || ( propertyName == ColumnFilterContext.AllowAdvancedFilterProperty.Name ) )
+          || ( propertyName == ColumnFilterContext.AllowAdvancedFilterProperty.Name )
+          || ( propertyName == ColumnFilterContext.AllowAutoFilterProperty.Name ) )
       {
         this.UpdateAllowAdvancedFilter();
       }
