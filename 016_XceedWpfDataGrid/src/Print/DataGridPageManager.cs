@@ -619,7 +619,20 @@ namespace Xceed.Wpf.DataGrid.Print
       // Only references are cleared.
       if( disposing )
       {
-        this.RestorePage();
+        if( !( this.IsInError ) && ( this.m_printDataGridControl != null ) )
+        {
+          try
+          {
+            foreach( IPrintPageInit printComponent in DataGridPageManager.GetPrintComponents( this.m_printDataGridControl ) )
+            {
+              printComponent.RestorePage();
+            }
+          }
+          catch( Exception ex )
+          {
+            this.m_error = ex;
+          }
+        }
 
         if( this.m_printDataGridControl != null )
         {
