@@ -131,7 +131,7 @@ namespace Xceed.Wpf.DataGrid.Print
       {
         paginator.InitializeSettings( printDialog );
 
-        if( printDialog.UserPageRangeEnabled )
+        if( printDialog.UserPageRangeEnabled && printDialog.PageRangeSelection == PageRangeSelection.UserPages )
           paginator.PageRange = printDialog.PageRange;
 
         paginator.DocumentTitle = documentTitle;
