@@ -144,8 +144,8 @@ namespace Xceed.Wpf.DataGrid.Views
 
         ContainerInfo containerInfo = null;
         // Negative indexes mark entries that were carried over without a realized position, and
-        // they are left in the collection.
-        if( m_layoutedContainers.TryGetValue( element, out containerInfo ) && containerInfo.Index >= 0 )
+        // they are removed from the collection as well.
+        if( m_layoutedContainers.TryGetValue( element, out containerInfo ) )
           m_layoutedContainers.Remove( containerInfo );
       }
     }
@@ -430,7 +430,7 @@ namespace Xceed.Wpf.DataGrid.Views
       bool generate = forceMeasure
                    || m_lastGeneratedPage == TableViewPage.Empty
                    || m_lastGeneratedPage.InnerPage.Start != startAt
-                   || Math.Abs( m_lastGeneratedPage.ViewportHeight - availableHeight ) < 1;
+                   || Math.Abs( m_lastGeneratedPage.ViewportHeight - availableHeight ) >= 1;
 
       if( !generate )
         return m_lastGeneratedPage;
@@ -983,7 +983,7 @@ namespace Xceed.Wpf.DataGrid.Views
 
     /// <summary>
     /// Each printable element proposes how far right the next page may start without splitting a
-    /// column. The smallest proposal per detail context is kept, and then the smallest across all
+    /// column. The smallest proposal per detail context is kept, and then the largest across all
     /// contexts becomes the new offset.
     /// </summary>
     void IScrollInfo.PageRight()
@@ -1009,7 +1009,7 @@ namespace Xceed.Wpf.DataGrid.Views
           maxHorizontalOffsets[ infoContextName ] = Math.Min( oldMaxWidth, newMaxWidth );
       }
 
-      double newHorizontalOffset = ( maxHorizontalOffsets.Count > 0 ) ? maxHorizontalOffsets.Values.Min() : maxWidth;
+      double newHorizontalOffset = ( maxHorizontalOffsets.Count > 0 ) ? maxHorizontalOffsets.Values.Max() : maxWidth;
 
       // An infinite proposal means no element limited the move, so the page advances by one full
       // viewport width.
