@@ -25,8 +25,8 @@ namespace Soltenor.Grammar.Checks.Checkers
 
         public IGrammarChecker CreateChecker(GrammarEngineType engineType, CheckCriteria criteria)
         {
-            // Getting the engine restarts its host, so the supported-language list below reflects
-            // the host just started.
+            // Getting the engine starts its host when it is not running, so the supported-language
+            // list below reflects a started host.
             var engine = _grammarEngineFactory.GetEngine(engineType);
             if (engine.IsLanguageSupported(criteria.Languages.Target))
             {

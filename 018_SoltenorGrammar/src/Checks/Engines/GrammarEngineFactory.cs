@@ -26,9 +26,8 @@ namespace Soltenor.Grammar.Checks.Engines
             switch (engineType)
             {
                 case GrammarEngineType.Word:
-                    // Every call stops and restarts the shared engine's host. This also affects
-                    // checks that already hold this instance.
-                    _wordEngine.Stop();
+                    // The shared engine's host is started when it is not running; a running host
+                    // is reused, so checks that already hold this instance are not interrupted.
                     _wordEngine.Start();
                     return _wordEngine;
             }
