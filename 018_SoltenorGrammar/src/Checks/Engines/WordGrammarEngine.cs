@@ -258,34 +258,42 @@ namespace Soltenor.Grammar.Checks.Engines
         }
 
         /// <summary>
-        /// The service is published and marked started only after its language list has been read.
-        /// On failure the new instance is closed and disposed, and the error is logged, not
+        /// An engine already started is left as it is. The service is published and marked started
+        /// only after its language list has been read. On failure the new instance is closed and disposed, and the error is logged, not
         /// rethrown. _languages is never cleared, so languages accumulate across restarts.
         /// </summary>
         public void Start()
         {
-            try
+            lock (_restartLock)
             {
-                var service = ComClient.GreateGrammarAutomation();
+                if (_isStarted)
+                {
+                    return;
+                }
+
                 try
                 {
-                    foreach (var code in service.Start(None.DefaultInstance).LanguageIdList)
+                    var service = ComClient.GreateGrammarAutomation();
+                    try
                     {
-                        AddLanguage(code);
+                        foreach (var code in service.Start(None.DefaultInstance).LanguageIdList)
+                        {
+                            AddLanguage(code);
+                        }
+                        _wordGrammarService = service;
+                        _isStarted = true;
                     }
-                    _wordGrammarService = service;
-                    _isStarted = true;
+                    catch
+                    {
+                        try { service.Close(None.DefaultInstance); } catch { }
+                        try { service.Dispose(); } catch { }
+                        throw;
+                    }
                 }
-                catch
+                catch (Exception e)
                 {
-                    try { service.Close(None.DefaultInstance); } catch { }
-                    try { service.Dispose(); } catch { }
-                    throw;
+                    CrashFileLogger.LogToFile(e, "WordGrammarEngine.Start");
                 }
-            }
-            catch (Exception e)
-            {
-                CrashFileLogger.LogToFile(e, "WordGrammarEngine.Start");
             }
         }
 
