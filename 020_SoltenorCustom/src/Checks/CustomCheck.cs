@@ -63,7 +63,7 @@ namespace Soltenor.Custom.Checks
 
         /// <summary>
         /// Collects entries for the language and all its parents; an entry listed under two of
-        /// these codes is returned once for each.
+        /// these codes is returned only once.
         /// </summary>
         private List<CustomCheckEntry> GetEntries(Language language)
         {
@@ -79,7 +79,7 @@ namespace Soltenor.Custom.Checks
                 }
             }
 
-            return entries;
+            return entries.Distinct().ToList();
         }
     }
 }
