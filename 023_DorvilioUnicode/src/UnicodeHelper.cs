@@ -33,7 +33,7 @@ namespace Dorvilio.Unicode
 
 		static UnicodeHelper()
 		{
-			var asm = Assembly.GetCallingAssembly();
+			var asm = typeof(UnicodeHelper).Assembly;
 
 			var strm = asm.GetManifestResourceStream(StringResName);
 			if (strm == null)
