@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -88,7 +89,7 @@ namespace Dorvilio.Utils
 			protected void PresentMessage(StringBuilder sb)
 			{
 				sb.Append("<h2>").Append(Name).Append("</h2>")
-					.Append("<h3>Message</h3>").Append("<pre>").Append(Exception.Message).Append("</pre>");
+					.Append("<h3>Message</h3>").Append("<pre>").Append(WebUtility.HtmlEncode(Exception.Message)).Append("</pre>");
 			}
 
 			protected void PresentInnerExceptions(StringBuilder sb)
