@@ -107,6 +107,22 @@ namespace Soltenor.Tests.Consistency
             Assert.Empty(Consistency.Errors<ConsistencyError>());
         }
 
+        [Fact]
+        public void FixIgnoringNumbersPutsTheUnitsOwnTagsWhereTheChosenTargetHasTags()
+        {
+            var file = Consistency.Check(typeof(ConsistencyPart), s =>
+            {
+                s.Inconsistency.TargetInconsistency.Value = true;
+                ((InconsistencySubSettings)s.Inconsistency.TargetSettings).IgnoreNumbers.Value = true;
+            }, ("Open file 1", "Datei <b>1</b> öffnen"), ("Open file 1", "<i>Öffnen</i> Sie Datei 1"));
+            var error = Assert.Single(Consistency.Errors<ConsistencyError>());
+
+            var chosen = error.InconsistencyUnits.Single(u => u.Tu == file.TranslationUnits[0]);
+            chosen.Error.Fix(chosen);
+
+            Assert.Equal("Datei <i>1</i> öffnen", file.TranslationUnits[1].Target.Views.Original.Text);
+        }
+
         internal static void Edit(ITranslationUnit tu, string target) =>
             tu.Target.Update(TagElementFactory.CreateElements(target).ToList());
     }

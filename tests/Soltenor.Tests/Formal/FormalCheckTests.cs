@@ -71,7 +71,8 @@ namespace Soltenor.Tests.Formal
         /// untranslatable ends no sentence, an unmatched quote is the mark highlighted (not an
         /// apostrophe before it), math signs in another order are reported as such, a number
         /// written in another format than the target's is reported, source words left in the
-        /// target make a partially translated segment.
+        /// target make a partially translated segment, ordinals written with digits (21st, 12th) are
+        /// no untranslatables.
         /// </summary>
         [Theory]
         [InlineData("degree", "It is 20 °C.", "Es sind 20°С.", 1, "°С")]
@@ -80,6 +81,7 @@ namespace Soltenor.Tests.Formal
         [InlineData("math signs", "If 5 > 3 and 2 = 2", "Wenn 2 = 2 und 5 > 3", 1, "=")]
         [InlineData("number formatting", "It costs 1,234.5 dollars.", "Es kostet 1.234,5 Dollar.", 1, "1.234,5")]
         [InlineData("partially translated", "Open the settings window now.", "Öffnen Sie the settings window jetzt.", 1, "the")]
+        [InlineData("ordinals", "Take the 21st or 12th exit.", "Nehmen Sie die einundzwanzigste oder zwölfte Ausfahrt.", 0, null)]
         public void RuleGivesTheExpectedErrors(string rule, string source, string target, int count, string highlight)
         {
             var (set, kind) = Rules[rule];
@@ -100,7 +102,24 @@ namespace Soltenor.Tests.Formal
             ["math signs"] = (s => s.Formal.Numbers.InconsistentMathSign.Value = true, ErrorKind.Formal.Numbers.WrongSignsOrder),
             ["number formatting"] = (s => s.Formal.Numbers.IsFormattingEnabled.Value = true, ErrorKind.Formal.Numbers.InvalidNumberFormatting),
             ["partially translated"] = (s => s.Formal.Omissions.PartiallyTranslatedSegments.Value = true, ErrorKind.Formal.Omissions.PartiallyTranslatedSegment),
+            ["ordinals"] = (s => { s.Formal.Untranslatables.IsUntranslatablesEnabled.Value = true; s.Formal.Untranslatables.IncludeMixedLettersDigits.Value = true; },
+                ErrorKind.Formal.Untranslatables.ForwardUntranslatableNotFound),
         };
+
+        /// <summary>
+        /// The unit a wrong target unit is fixed to is the one of the source number it was paired
+        /// with, not the first source number of the same value.
+        /// </summary>
+        [Fact]
+        public void MeasurementFixTakesTheUnitOfThePairedSourceNumber()
+        {
+            var (_, errors) = FormalCheckTests.Check(s => s.Formal.Measurements.AreSameUnits.Value = true,
+                ("It weighs 5 kg and is 5 m long.", "Sie wiegt 5 kg und ist 5 g lang."));
+            var error = Assert.IsAssignableFrom<FixableError>(Assert.Single(errors, e => e.Kind.Id == ErrorKind.Formal.Measurement.InconsistentMeasurementUnits.Id));
+
+            error.Fix();
+            Assert.Equal("Sie wiegt 5 kg und ist 5m lang.", error.Tu.Target.Views.OmitTags.Text);
+        }
 
         [Fact]
         public void EditingTheTargetRechecksTheUnitAndClearsItsError()
