@@ -50,6 +50,36 @@ namespace Soltenor.Tests.Core
             Assert.False(ignores.ShouldBeIgnored(unit, rule.ErrorKind.Value, null, null).ShouldMarkAsNoError);
         }
 
+        /// <summary>
+        /// A rule that marks one run of repeated punctuation as no error marks the unit's error only
+        /// when it marks every run the error covers.
+        /// </summary>
+        [Theory]
+        [InlineData("Ja!!", true)]
+        [InlineData("Wirklich?? Ja!!", false)]
+        public void MarkedRunsMarkTheErrorOnlyWhenNoOtherRunIsLeft(string target, bool marked)
+        {
+            var errors = Formal.FormalCheckTests.Check(s =>
+            {
+                s.Formal.Punctuations.DoublePunctuation.Value = true;
+                s.CustomIgnore.IsCustomIgnoreEnabled.Value = true;
+                s.CustomIgnore.IgnoreMode.Value = CustomIgnoreMode.MarkAsNoError;
+                var rule = new CustomIgnoreRule();
+                rule.Name.Value = "emphasis";
+                rule.ErrorKind.Value = ErrorKind.Formal.Punctuations.MultiplePunctuations;
+                rule.Expression.Value = "bang";
+                s.CustomIgnore.IgnoreRules.Value.Add(rule);
+                var entry = new CustomIgnoreEntry(rule.Id.Value);
+                entry.EntryName.Value = "bang";
+                entry.Position.Value = CustomIgnorePosition.IgnoreHighlighting;
+                entry.TargetEntrySettings.Expression.Value = "!!";
+                s.CustomIgnore.IgnoreEntries.Value.Add(entry);
+            }, ("Really? Yes!", target)).Errors;
+
+            var error = Assert.Single(errors, e => e.Kind.Id == ErrorKind.Formal.Punctuations.MultiplePunctuations.Id);
+            Assert.Equal(marked, error.IsIgnored);
+        }
+
         [Theory]
         [InlineData("A AND B OR C AND D", true)]
         [InlineData("C AND D OR A AND B", true)]
