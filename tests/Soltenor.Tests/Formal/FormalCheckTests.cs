@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Soltenor.Core.AppSettings.Implementations;
+using Soltenor.Core.AppSettings.Models;
 using Soltenor.Core.Checking.Errors;
 using Soltenor.Core.Segments;
 using Xunit;
@@ -71,7 +72,8 @@ namespace Soltenor.Tests.Formal
         /// untranslatable ends no sentence, an unmatched quote is the mark highlighted (not an
         /// apostrophe before it), math signs in another order are reported as such, a number
         /// written in another format than the target's is reported, source words left in the
-        /// target make a partially translated segment, ordinals written with digits (21st, 12th) are
+        /// target make a partially translated segment, an opening „ left unclosed between a pair of
+        /// straight quotes is the mark highlighted (not the straight quotes around it), ordinals written with digits (21st, 12th) are
         /// no untranslatables.
         /// </summary>
         [Theory]
@@ -81,6 +83,7 @@ namespace Soltenor.Tests.Formal
         [InlineData("math signs", "If 5 > 3 and 2 = 2", "Wenn 2 = 2 und 5 > 3", 1, "=")]
         [InlineData("number formatting", "It costs 1,234.5 dollars.", "Es kostet 1.234,5 Dollar.", 1, "1.234,5")]
         [InlineData("partially translated", "Open the settings window now.", "Öffnen Sie the settings window jetzt.", 1, "the")]
+        [InlineData("german quotes", "Click \"Save\".", "Klicken Sie auf \"„Speichern\".", 1, "„")]
         [InlineData("ordinals", "Take the 21st or 12th exit.", "Nehmen Sie die einundzwanzigste oder zwölfte Ausfahrt.", 0, null)]
         public void RuleGivesTheExpectedErrors(string rule, string source, string target, int count, string highlight)
         {
@@ -102,6 +105,14 @@ namespace Soltenor.Tests.Formal
             ["math signs"] = (s => s.Formal.Numbers.InconsistentMathSign.Value = true, ErrorKind.Formal.Numbers.WrongSignsOrder),
             ["number formatting"] = (s => s.Formal.Numbers.IsFormattingEnabled.Value = true, ErrorKind.Formal.Numbers.InvalidNumberFormatting),
             ["partially translated"] = (s => s.Formal.Omissions.PartiallyTranslatedSegments.Value = true, ErrorKind.Formal.Omissions.PartiallyTranslatedSegment),
+            ["german quotes"] = (s =>
+            {
+                s.Formal.QuotesApostrophes.Quotes.Value = true;
+                foreach (var culture in s.CultureSettingsByCode.Values)
+                {
+                    culture.QuotesApostrophes.Quotes.Value.Add(new Quotes('„', '“'));
+                }
+            }, ErrorKind.Formal.QuotesAndApostrophes.UnmatchedQuotationMark),
             ["ordinals"] = (s => { s.Formal.Untranslatables.IsUntranslatablesEnabled.Value = true; s.Formal.Untranslatables.IncludeMixedLettersDigits.Value = true; },
                 ErrorKind.Formal.Untranslatables.ForwardUntranslatableNotFound),
         };
