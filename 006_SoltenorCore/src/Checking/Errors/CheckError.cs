@@ -104,15 +104,15 @@ namespace Soltenor.Core.Checking.Errors
                 return false;
             }
 
-            var temp = (CheckError)obj;
+            var other = (CheckError)obj;
 
-            var temp1 = this as FixableError;
-            var temp2 = temp as FixableError;
+            var thisFixable = this as FixableError;
+            var otherFixable = other as FixableError;
 
             // Fixer previews are compared only when both errors are fixable.
-            bool areErrorsSame = temp1 == null || temp2 == null || AreFixesSame(temp1, temp2);
+            bool areErrorsSame = thisFixable == null || otherFixable == null || AreFixesSame(thisFixable, otherFixable);
 
-            return temp.Kind.Id == Kind.Id  &&  base.Equals(obj) && areErrorsSame;
+            return other.Kind.Id == Kind.Id  &&  base.Equals(obj) && areErrorsSame;
         }
 
         public override int GetHashCode()

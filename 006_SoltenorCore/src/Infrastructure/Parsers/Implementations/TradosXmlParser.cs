@@ -88,31 +88,30 @@ namespace Soltenor.Core.Infrastructure.Parsers.Implementations
                     // Placeholder for this concept; a term without a status description overwrites
                     // it below, and if several do, the last one wins.
                     columns[lang].Add(String.Empty);
-                    var sprws = terms
+                    var statuses = terms
                         .Descendants(DescriptionXName)
                         .Select(d => new { d, attribute = d.Attribute(TypeXAttributeName) })
                         .Where(a => a.attribute != null && a.attribute.Value == StatusXAttributeValue)
                         .Select(a => a.d.Value)
                         .ToList();
-                    foreach (var sprw in sprws)
+                    foreach (var status in statuses)
                     {
                         // A status value opens an extra column such as "German (Approved)". A
                         // column created late is back-filled with i + 1 empty cells so that it
                         // lines up with the others.
-                        var newLanguage = GetFictionLanguageName(languages[lang].EnglishName, sprw);
+                        var newLanguage = GetFictionLanguageName(languages[lang].EnglishName, status);
                         if (!columns.ContainsKey(newLanguage))
                             columns.Add(newLanguage, Enumerable.Repeat(String.Empty, i + 1).ToList());
                     }
                     foreach (var term in terms)
                     {
                         var termValue = term.Element(TermXName).Value;
-                        var sprwValue = term
+                        var description = term
                             .Descendants(DescriptionXName)
                             .Select(d => new { d, attribute = d.Attribute(TypeXAttributeName) })
                             .Where(a => a.attribute != null && a.attribute.Value == StatusXAttributeValue)
                             .Select(a => a.d.Value)
                             .FirstOrDefault();
-                        var description = sprwValue;
                         if (description == null)
                             columns[lang][columns[lang].Count - 1] = termValue;
                         else

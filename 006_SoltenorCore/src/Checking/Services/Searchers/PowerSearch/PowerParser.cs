@@ -53,7 +53,7 @@ namespace Soltenor.Core.Checking.Services.Searchers.PowerSearch
 						throw new PowerParseException(Resources.Search.PowerParseUnknownLexeme);
 
 					case PowerLexemeType.Plain:
-						arguments.Push((PowerNodeBase)_predicateFactory.Create(lexeme.Value));
+						arguments.Push(_predicateFactory.Create(lexeme.Value));
 						break;
 
 					case PowerLexemeType.Not:
