@@ -55,9 +55,9 @@ namespace Soltenor.Presentation.CustomControls.UiBuilders
 
             // Keep these three parts in this order; UpdateTagBrushes reads children 0, 1 and 2 as
             // left, body and right.
-            var leftPart = new Border { Width = 5 };
+            var leftPart = new Border { Width = TagArrowBrushes.ArrowWidthValue };
             var textPart = new Border { Padding = new Thickness(2, 0, 2, 0), Child = textBlock };
-            var rightPart = new Border { Width = 5 };
+            var rightPart = new Border { Width = TagArrowBrushes.ArrowWidthValue };
 
             // The content panel is fixed left-to-right so child order matches visual order; RTL
             // placement is read from the label's own FlowDirection.
@@ -101,11 +101,11 @@ namespace Soltenor.Presentation.CustomControls.UiBuilders
         {
             _childrenPanel = new WrapPanel();
 
-            var leftPart = new Border { Width = 5 };
+            var leftPart = new Border { Width = TagArrowBrushes.ArrowWidthValue };
             var textPart = new Border { Padding = new Thickness(2, 0, 2, 0) };
             textPart.Child = _childrenPanel;
 
-            var rightPart = new Border { Width = 5 };
+            var rightPart = new Border { Width = TagArrowBrushes.ArrowWidthValue };
 
             var labelContentPanel = new StackPanel { Orientation = Orientation.Horizontal, FlowDirection = FlowDirection.LeftToRight };
             labelContentPanel.Children.Add(leftPart);
@@ -174,15 +174,15 @@ namespace Soltenor.Presentation.CustomControls.UiBuilders
                 textPart.Padding = new Thickness(0);
             }
 
-            leftPart.Background = (Brush)(leftIsStartArrow
+            leftPart.Background = leftIsStartArrow
                 ? TagArrowBrushes.GetLeftArrow(isInvalid, isHighlighted, fontSize)
-                : TagArrowBrushes.GetLeftCap(isInvalid, isHighlighted, fontSize));
+                : TagArrowBrushes.GetLeftCap(isInvalid, isHighlighted, fontSize);
 
-            textPart.Background = (Brush)TagArrowBrushes.GetBody(isInvalid, isHighlighted, fontSize);
+            textPart.Background = TagArrowBrushes.GetBody(isInvalid, isHighlighted, fontSize);
 
-            rightPart.Background = (Brush)(rightIsEndArrow
+            rightPart.Background = rightIsEndArrow
                 ? TagArrowBrushes.GetRightArrow(isInvalid, isHighlighted, fontSize)
-                : TagArrowBrushes.GetRightCap(isInvalid, isHighlighted, fontSize));
+                : TagArrowBrushes.GetRightCap(isInvalid, isHighlighted, fontSize);
         }
 
         public override void Clear()

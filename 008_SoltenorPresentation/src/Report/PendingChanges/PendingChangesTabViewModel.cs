@@ -127,7 +127,7 @@ namespace Soltenor.Presentation.Report.PendingChanges
             // Subscriptions are added only after the initial list is built.
             _eventBus.Subscribe<TranslationUnitTargetChanged>(this, x => TuStateChanged(x.TranslationUnit));
             _eventBus.Subscribe<FilesClearMessage>(this, x => Changes.Clear());
-            _eventBus.Subscribe<FileRemovedMessage>(this, x => FileRemoved(((FileMessage)x).File));
+            _eventBus.Subscribe<FileRemovedMessage>(this, x => FileRemoved(x.File));
             _eventBus.Subscribe<FileSavedMessage>(this, FileSaved);
         }
 
