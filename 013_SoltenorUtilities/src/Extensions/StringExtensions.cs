@@ -311,10 +311,10 @@ namespace Soltenor.Utilities.Extensions
                 return string.Empty;
             }
 
-            char[] seps = value.ToCharArray();
+            char[] chars = value.ToCharArray();
             // Only the first character changes, by the current culture; the rest is left as is.
-            seps[0] = char.ToUpper(seps[0]);
-            return new string(seps);
+            chars[0] = char.ToUpper(chars[0]);
+            return new string(chars);
         }
 
         public static string Truncate(this string value, int maxLength)

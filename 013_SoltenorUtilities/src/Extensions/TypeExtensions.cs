@@ -10,9 +10,7 @@ namespace Soltenor.Utilities.Extensions
         {
             // Inherited attributes are included; SingleOrDefault throws when more than one
             // matches.
-            var attributes = type.GetCustomAttributes(typeof(TAttribute), true);
-
-            return attributes.SingleOrDefault() as TAttribute;
+            return type.GetCustomAttributes(typeof(TAttribute), true).SingleOrDefault() as TAttribute;
         }
 
         public static TAttribute GetAttribute<TAttribute>(this PropertyInfo property) where TAttribute : Attribute

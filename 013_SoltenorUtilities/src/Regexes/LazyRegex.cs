@@ -19,11 +19,11 @@ namespace Soltenor.Utilities.Regexes
         {
             // The key is the options and the pattern themselves, so different patterns never share
             // an entry.
-            var magic = (int)regexOptions + ":" + pattern;
+            var key = (int)regexOptions + ":" + pattern;
 
             // Under a race the factory may run more than once, but only one Regex is stored and
             // returned.
-            return _regexes.GetOrAdd(magic, x =>
+            return _regexes.GetOrAdd(key, x =>
             {
                 return new Regex(pattern, regexOptions);
             });

@@ -19,14 +19,14 @@ namespace Soltenor.Utilities.Texts
 			// Rewinds because the reader buffered bytes beyond the first line.
 			stream.Position = 0;
 
-			var fileBuffer = stream.Position;
+			var startPosition = stream.Position;
 			var data = Enumerable.Repeat(1, 4).Select(i => stream.ReadByte()).Where(i => i >= 0)
 				.Select(i => (byte) i).ToArray();
 			// Fewer than four bytes cannot be classified, so the fallback is returned and the
 			// position restored.
 			if (data.Length < 4)
 			{
-				stream.Position = fileBuffer;
+				stream.Position = startPosition;
 				return fallbackEncoding;
 			}
 
@@ -35,7 +35,7 @@ namespace Soltenor.Utilities.Texts
 			int sig2 = data[2] << 8 | data[3];
 
 			// restore reader
-			stream.Position = fileBuffer;
+			stream.Position = startPosition;
 
 			switch (sig)
 			{

@@ -16,8 +16,7 @@ namespace Soltenor.Server.Contracts.Utilities
 
         public static string SerializedToString<T>(T obj)
         {
-            var serialized = Serialized(obj);
-            return Encoding.UTF8.GetString(serialized);
+            return Encoding.UTF8.GetString(Serialized(obj));
         }
 
         public static void Serialized<T>(T obj, Stream stream)

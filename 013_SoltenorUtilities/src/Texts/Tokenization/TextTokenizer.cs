@@ -42,7 +42,6 @@ namespace Soltenor.Utilities.Texts.Tokenization
 		}
 
 		///<summary>
-		/// RIM 108 1-SEP-09
 		/// Adjustment: Source final text parsing correction: [un]balanced quotes & length of final source text is not updated
 		/// </summary>
 		public static List<string> Tokenize(string text)
