@@ -12,10 +12,10 @@ namespace Soltenor.Consistency
         {
             var result = new ConsistencyReconcileResult();
             // Null findings are dropped from both inputs, so neither list can hold a null.
-            var stored2 = stored.Where(e => e != null).ToList();
+            var nonNullStored = stored.Where(e => e != null).ToList();
             var byKey = new Dictionary<string, ConsistencyError>(StringComparer.Ordinal);
 
-            foreach (var error in stored2)
+            foreach (var error in nonNullStored)
             {
                 // With duplicate stored keys only the first is matched; the later ones never reach
                 // Updated and so end up in ToRemove.
@@ -57,7 +57,7 @@ namespace Soltenor.Consistency
                 }
             }
 
-            foreach (var error in stored2)
+            foreach (var error in nonNullStored)
             {
                 // Reference comparison: a stored finding that was not matched, even one equal by
                 // key, is removed.

@@ -113,11 +113,9 @@ namespace Soltenor.Terminology.Checks
 
             // The case flags are passed swapped because a reverse term's "source" is target-side
             // text. Its target-case setting therefore governs the text being searched.
-            var reverseTermViews = allTerms
+            return allTerms
                 .Select(t => new TermView(t, _terminologyCheckCriteria.Settings.TargetSettings.IsCaseSensitive.Value, _terminologyCheckCriteria.Settings.SourceSettings.IsCaseSensitive.Value))
                 .ToList();
-
-            return reverseTermViews;
         }
 
         public override IEnumerable<CheckError> CheckUnits(List<ITranslationUnit> units, TaskCriteria criteria)
@@ -334,12 +332,11 @@ namespace Soltenor.Terminology.Checks
 
         private List<CheckError> CheckView(TranslationUnitView view)
         {
-            var errors = _checkers.SelectMany(x => x.Check(view)).ToList();
-            return errors;
+            return _checkers.SelectMany(x => x.Check(view)).ToList();
         }
         private TranslationUnitViewCriteria GetTranslationUnitViewCriteria()
         {
-            var viewCriteria = new TranslationUnitViewCriteria
+            return new TranslationUnitViewCriteria
             {
                 SourceByWholeWords = _terminologyCheckCriteria.Settings.SourceSettings.WholeWords.Value,
                 TargetByWholeWords = _terminologyCheckCriteria.Settings.TargetSettings.WholeWords.Value,
@@ -348,8 +345,6 @@ namespace Soltenor.Terminology.Checks
                 SourceByWholeWordsThreshold = _terminologyCheckCriteria.Settings.SourceSettings.WholeWordsThreshold.Value,
                 TermsShouldBeInSameTags = _terminologyCheckCriteria.Settings.TermShouldBeInSameTags.Value,
             };
-
-            return viewCriteria;
         }
 
         private static bool TermContainsWordForm(TermView termView, WordForm word)

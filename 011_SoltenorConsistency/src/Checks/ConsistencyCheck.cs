@@ -90,10 +90,10 @@ namespace Soltenor.Consistency.Checks
         {
             // Elements are cloned because filters change or remove elements in place. Filtering
             // the clones leaves the unit's own segments untouched.
-            var sourceWalkthrough = ApplyFilters(_sourceFilters, tu.Source.GetAllElements().Select(x => x.Clone()).ToList());
-            var targetWalkthrough = ApplyFilters(_targetFilters, tu.Target.GetAllElements().Select(x => x.Clone()).ToList());
+            var sourceText = ApplyFilters(_sourceFilters, tu.Source.GetAllElements().Select(x => x.Clone()).ToList());
+            var targetText = ApplyFilters(_targetFilters, tu.Target.GetAllElements().Select(x => x.Clone()).ToList());
             var isProtected = _protectionService.IsProtected(tu);
-            var view = new ConsistencyTuView(tu, sourceWalkthrough, targetWalkthrough, GetErrorKind(), isProtected);
+            var view = new ConsistencyTuView(tu, sourceText, targetText, GetErrorKind(), isProtected);
 
             // Adds the unit's view the first time and replaces it later, so the cache keeps the
             // most recent filtered text.

@@ -76,8 +76,8 @@ namespace Soltenor.Terminology.Glossaries.Implementations
 				// The key joins the source term and the import path with no separator between
 				// them, then adds both language ids. For example, "cat" from "a.csv" with ids 1
 				// and 2 gives "cata.csv_1_2". Terms from different files therefore never merge.
-				var index = $"{addedTerm.SourceTerm}{addedTerm.ReferenceGlossary}_{addedTerm.SourceLanguageId}_{addedTerm.TargetLanguageId}";
-				if (combinedWordsDictionary.TryGetValue(index, out mergedTerm))
+				var key = $"{addedTerm.SourceTerm}{addedTerm.ReferenceGlossary}_{addedTerm.SourceLanguageId}_{addedTerm.TargetLanguageId}";
+				if (combinedWordsDictionary.TryGetValue(key, out mergedTerm))
 				{
 					// The first term seen for a key is changed in place, so the caller's Term
 					// objects get the union of translations.
@@ -86,7 +86,7 @@ namespace Soltenor.Terminology.Glossaries.Implementations
 				}
 				else
 				{
-					combinedWordsDictionary.Add(index, addedTerm);
+					combinedWordsDictionary.Add(key, addedTerm);
 				}
 			}
 

@@ -128,8 +128,8 @@ namespace Soltenor.Terminology.Glossaries.Implementations
 			var headers = parsed.Headers ?? parsed.Lines[0].ToList();
 			var mappedColumns = mappings.Select(map => new MappedColumns
 			{
-				SourceLanguageId = ((Language)map.SourceLanguage.Language).Id,
-				TargetLanguageId = ((Language)map.TargetLanguage.Language).Id,
+				SourceLanguageId = map.SourceLanguage.Language.Id,
+				TargetLanguageId = map.TargetLanguage.Language.Id,
 				TermIndex = IndexOf(headers, map.TermColumnHeader),
 				CorrectIndex = IndexOf(headers, map.CorrectColumnHeader),
 				ForbiddenIndex = IndexOf(headers, map.ForbiddenColumnHeader),

@@ -157,14 +157,14 @@ namespace Soltenor.Consistency.Reports.Builders
         /// Returns an empty header when the count is zero. Otherwise it returns "Ignored
         /// Inconsistency in Source (3)" for a source count of 3.
         /// </summary>
-        private string GetIgnoredHeader(int sourceIgnoredCount, bool isSourceHeader)
+        private string GetIgnoredHeader(int ignoredCount, bool isSourceHeader)
         {
             string field = isSourceHeader ? "Source" : "Target";
-            if (sourceIgnoredCount == 0)
+            if (ignoredCount == 0)
             {
                 return string.Empty;
             }
-            return string.Format("Ignored {0} in {1} ({2})", UniqueName, field, sourceIgnoredCount);
+            return string.Format("Ignored {0} in {1} ({2})", UniqueName, field, ignoredCount);
         }
         #endregion
     }

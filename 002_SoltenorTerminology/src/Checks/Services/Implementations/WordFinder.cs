@@ -25,12 +25,10 @@ namespace Soltenor.Terminology.Checks.Services.Implementations
         {
             // Group 1 of the regex must capture the tag name; a regex without that group yields an
             // empty tag.
-            var result = regex.Matches(view.Text)
+            return regex.Matches(view.Text)
                 .OfType<Match>()
                 .Select(m => new { match = m, tag = m.Groups[1].Value })
                 .Select(e => new WordInTagsRange(e.tag, view.GetRange(e.match.Index, e.match.Length)));
-
-            return result;
         }
     }
 }

@@ -183,10 +183,10 @@ namespace Soltenor.Spelling.Checks.Services.Implementations
             return dictionaryName;
         }
 
-        protected Language GetLanguage(string glossaryFileName)
+        protected Language GetLanguage(string dictionaryFileName)
         {
             // Undoes the underscore form before lookup: "en_gb" becomes "en-gb".
-            return _languageService.Get(glossaryFileName.Replace("_", "-"), true);
+            return _languageService.Get(dictionaryFileName.Replace("_", "-"), true);
         }
 
         private async Task Download(string dictionaryName)

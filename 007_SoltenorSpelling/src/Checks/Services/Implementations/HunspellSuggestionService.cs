@@ -26,8 +26,8 @@ namespace Soltenor.Spelling.Checks.Services.Implementations
                 var suggestion = SuggestionsHelper.CalcSuggestions(word, helper, CalculateSuggestionTimeout, LevenshteinDistance, helper.Culture);
                 if (word.IsCaps())
                 {
-                    var suggestion2 = SuggestionsHelper.CalcSuggestions(word.ToLower(), helper, CalculateSuggestionTimeout, LevenshteinDistance, helper.Culture);
-                    suggestion.AddRange(suggestion2);
+                    var lowerCaseSuggestions = SuggestionsHelper.CalcSuggestions(word.ToLower(), helper, CalculateSuggestionTimeout, LevenshteinDistance, helper.Culture);
+                    suggestion.AddRange(lowerCaseSuggestions);
                 }
 
                 // Ranked against the original word before trimming, so the kept suggestions stay

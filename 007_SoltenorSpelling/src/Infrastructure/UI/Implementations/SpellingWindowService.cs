@@ -19,8 +19,7 @@ namespace Soltenor.Spelling.Infrastructure.UI.Implementations
         {
             var viewModel = ServiceLocator.Current.GetInstance<UserDictionaryEditorViewModel>();
             viewModel.Language = language;
-            var window = new UserDictionaryEditorView() { ViewModel = viewModel };
-            return window;
+            return new UserDictionaryEditorView() { ViewModel = viewModel };
         }
     }
 }
