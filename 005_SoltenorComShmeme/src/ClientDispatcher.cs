@@ -15,7 +15,7 @@ namespace Soltenor.Com.Shmeme {
         /// <summary>
         /// Total retry budget of 15000 ms, which allows about five 3000 ms attempts.
         /// </summary>
-        private const int ConnectTotalTimeout = 3000 * 5;
+        private const int ConnectTotalTimeout = ConnectAttemptTimeout * 5;
         /// <summary>
         /// IOExceptions carrying this HResult (pipe busy) and timeouts (pipe not created yet) are
         /// retried. Any other connect failure propagates at once.

@@ -60,7 +60,7 @@ namespace Soltenor.Com.Shmeme {
     /// client goes away.
     /// </summary>
     public class ServerDispatcher : BaseDispatcher {
-        private delegate Google.ProtocolBuffers.IMessageLite Processor(Google.ProtocolBuffers.ByteString a);
+        private delegate Google.ProtocolBuffers.IMessageLite Processor(Google.ProtocolBuffers.ByteString data);
 
         private static readonly Type[] ParserParams = { typeof(Google.ProtocolBuffers.ByteString) };
 

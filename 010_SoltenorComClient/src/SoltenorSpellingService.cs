@@ -97,17 +97,16 @@ namespace Soltenor.Com.Client {
         switch(methodName){
           case "CheckWord":
              // The request cast throws InvalidCastException if the caller sends a message of the
-             // wrong type. The cast to TMessage holds only when the caller's builder matches the
-             // method's response type.
-             return (TMessage) response.MergeFrom(implementation.CheckWord((CheckRequest)request)).Build();
+             // wrong type.
+             return response.MergeFrom(implementation.CheckWord((CheckRequest)request)).Build();
           case "GetSuggestions":
-             return (TMessage) response.MergeFrom(implementation.GetSuggestions((CheckRequest)request)).Build();
+             return response.MergeFrom(implementation.GetSuggestions((CheckRequest)request)).Build();
           case "Start":
-             return (TMessage) response.MergeFrom(implementation.Start((None)request)).Build();
+             return response.MergeFrom(implementation.Start((None)request)).Build();
           case "Stop":
-             return (TMessage) response.MergeFrom(implementation.Stop((None)request)).Build();
+             return response.MergeFrom(implementation.Stop((None)request)).Build();
           case "Close":
-             return (TMessage) response.MergeFrom(implementation.Close((None)request)).Build();
+             return response.MergeFrom(implementation.Close((None)request)).Build();
           default:
             // Method names are matched exactly, including case. Any name not listed here, even one
             // the interface gains later, ends up at this throw.

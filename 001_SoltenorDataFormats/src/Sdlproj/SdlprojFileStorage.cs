@@ -41,9 +41,7 @@ namespace Soltenor.Data.Formats.Sdlproj
             var folderPath = _systemUtils.Path.GetDirectory(containerPath);
             // Paths in the project are relative, so they are resolved against the folder that
             // holds the .sdlproj file.
-            var result = sdlxliffFilesPaths.Select(f => _systemUtils.Path.Combine(folderPath, f)).ToList();
-
-            return result;
+            return sdlxliffFilesPaths.Select(f => _systemUtils.Path.Combine(folderPath, f)).ToList();
         }
 
         private static Tuple<string, List<string>> GetLanguagesData(XDocument fileContent)

@@ -32,10 +32,8 @@ namespace Soltenor.Data.Formats.Ttx
 
 			// A unit is protected if it is a full match with IgnoreMatch100 set, or is marked IsXu
 			// with IgnorePretranslated set.
-			var result = (tu.MatchPercent == 100 && this.Settings.TtxFilterSettings.IgnoreMatch100.Value)
+			return (tu.MatchPercent == 100 && this.Settings.TtxFilterSettings.IgnoreMatch100.Value)
 				|| (tu.IsXu && this.Settings.TtxFilterSettings.IgnorePretranslated.Value);
-
-			return result;
 		}
 	}
 }

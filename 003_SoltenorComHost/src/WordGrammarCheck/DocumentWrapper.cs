@@ -86,10 +86,10 @@ namespace Soltenor.Com.Host.WordGrammarCheck
                 {
                     var index = shift;
                     var new_words = 0;
-                    var tmp = new StringBuilder();
+                    var windowText = new StringBuilder();
                     while (new_words < windowSize && index < content_split.Length)
                     {
-                        tmp.Append(content_split[index] + " ");
+                        windowText.Append(content_split[index] + " ");
                         new_words++;
                         index++;
                     }
@@ -97,7 +97,7 @@ namespace Soltenor.Com.Host.WordGrammarCheck
                     // Each window is checked alone in the same document, so the original text is
                     // overwritten here and not put back afterwards.
                     ClearContent();
-                    string current_string = tmp.ToString().TrimEnd();
+                    string current_string = windowText.ToString().TrimEnd();
                     SetContent(current_string, languageId);
                     SetUpGrammarCheck();
 
@@ -181,9 +181,7 @@ namespace Soltenor.Com.Host.WordGrammarCheck
 
             var suggestions = GetSuggestions(error, errorStart);
             // Create and return new ErrorData
-            var result = new ErrorData(error.Start + errorStart, error.Start + errorLength, suggestions);
-            
-            return result;
+            return new ErrorData(error.Start + errorStart, error.Start + errorLength, suggestions);
         }
 
         bool HasSuggestions(dynamic grammarBar)

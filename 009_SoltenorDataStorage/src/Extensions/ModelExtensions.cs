@@ -31,13 +31,11 @@ namespace Soltenor.DataStorage.Extensions
         {
             try
             {
-                var attributesDictionary = type
+                return type
                    .GetProperties()
                    .Select(p => new { p, a = p.GetAttribute<ColumnAttribute>() })
                    .Where(pa => pa.a != null)
                    .ToDictionary(pa => pa.p, pa => pa.a);
-
-                return attributesDictionary;
             }
             catch
             {

@@ -115,10 +115,9 @@ namespace Soltenor.DataStorage.Providers
         {
             var exclusive = _isExclusiveAccess ? "File Mode=Exclusive;" : string.Empty;
             // Size is in megabytes, buffer in kilobytes, retry timeout in seconds.
-            var connectionString = string.Format(
+            return string.Format(
                 "Data Source={0}; Max Database Size=4091; Max Buffer Size={1}; File Access Retry Timeout=10; {2}",
                 databasePath, 256, exclusive);
-            return connectionString;
         }
 
         protected override string CreateCheckConnectionString(string databasePath)
@@ -126,8 +125,7 @@ namespace Soltenor.DataStorage.Providers
             // Keeps the same file mode as the main connection, so the probe meets the same lock
             // conflicts.
             var exclusive = _isExclusiveAccess ? "File Mode=Exclusive;" : string.Empty;
-            var checkConnectionString = string.Format("Data Source={0}; {1}", databasePath, exclusive);
-            return checkConnectionString;
+            return string.Format("Data Source={0}; {1}", databasePath, exclusive);
         }
 
         private StorageLocationType CreateDatabase(string defaultPath)

@@ -84,8 +84,7 @@ namespace Soltenor.Data.Formats.Xliff.Sdl {
                         var elements = ParseNodes(sourceXml.Nodes(), originalFileName).ToList();
                         var shortText = GetLockedContentText(elements, TagMode.Medium);
                         var longText = GetLockedContentText(elements, TagMode.Long);
-                        var tuId = id;
-                        _lockedTuTags.Add(tuId, new TagSegmentElement(id, shortText, longText, string.Empty, TagKind.TranslatorNote));
+                        _lockedTuTags.Add(id, new TagSegmentElement(id, shortText, longText, string.Empty, TagKind.TranslatorNote));
                     }
                     else
                     {

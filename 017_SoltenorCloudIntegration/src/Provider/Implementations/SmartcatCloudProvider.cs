@@ -202,11 +202,11 @@ namespace Soltenor.CloudIntegration.Provider.Implementations
 
             await WaitForExportTaskCompletionAsync(result.Id, ct);
 
-            var url1 = Urls.SmartcatCloud.DownloadFile(result.Id, _region);
+            var downloadUrl = Urls.SmartcatCloud.DownloadFile(result.Id, _region);
 
             // ResponseHeadersRead lets the body stream to disk instead of being buffered in memory
             // first.
-            using (var downloadResponse = await _httpClient.GetAsync(url1, HttpCompletionOption.ResponseHeadersRead, ct).ConfigureAwait(false))
+            using (var downloadResponse = await _httpClient.GetAsync(downloadUrl, HttpCompletionOption.ResponseHeadersRead, ct).ConfigureAwait(false))
             {
                 downloadResponse.EnsureSuccessStatusCode();
                 await HttpRetryHelper.SaveContentToFileAsync(downloadResponse, filePath, ct).ConfigureAwait(false);
