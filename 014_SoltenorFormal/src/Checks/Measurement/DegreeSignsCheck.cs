@@ -34,8 +34,6 @@ internal class DegreeSignsCheck : BaseCheck
     {
         // ToList forces the lazy checkers to run once here, so that callers do not enumerate them
         // again.
-        var result = _checkers.SelectMany(x => x.Check(unit)).ToList();
-
-        return result;
+        return _checkers.SelectMany(x => x.Check(unit)).ToList();
     }
 }

@@ -30,11 +30,11 @@ namespace Soltenor.Formal.Checks.Measurement
                 // Each replacement is the matched text with its spaces removed, so the fix only
                 // closes the gap and keeps every other character.
                 var newTexts = matches.Select(x => x.Value.RemoveSpaces()).ToList();
-                var fixerReplacementList = new ReplaceTextFixer(tu.Target, ranges, newTexts);
+                var fixer = new ReplaceTextFixer(tu.Target, ranges, newTexts);
 
                 // Only an editable target gets a fixer; a read-only one reports the same ranges.
                 yield return tu.Target.IsEditable ?
-                    CheckErrorFactory.CreateFixable(ErrorKind.Formal.Measurement.IncorrectSpaceBetweenDegreeAndThermalScale, tu, null, ranges, fixerReplacementList) :
+                    CheckErrorFactory.CreateFixable(ErrorKind.Formal.Measurement.IncorrectSpaceBetweenDegreeAndThermalScale, tu, null, ranges, fixer) :
                     CheckErrorFactory.CreateCommon(ErrorKind.Formal.Measurement.IncorrectSpaceBetweenDegreeAndThermalScale, tu, null, ranges);
             }
         }

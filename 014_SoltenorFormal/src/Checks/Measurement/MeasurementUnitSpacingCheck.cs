@@ -87,10 +87,8 @@ internal class MeasurementUnitSpacingCheck : BaseCheck
         }
 
         // Else we create a fixable error
-        var errors = matches
+        return matches
             .Select(r => CheckErrorFactory.CreateFixable(ErrorKind.Formal.Measurement.IncorrectSpaceBeforeMeasurementUnit, unit, new List<SegmentRange>(), new List<SegmentRange> { r }, GetFixer(unit.Target, r)));
-
-        return errors;
     }
 
     private bool IsIncorrect(string realSpaces)

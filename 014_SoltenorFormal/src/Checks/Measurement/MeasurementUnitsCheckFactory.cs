@@ -70,11 +70,11 @@ namespace Soltenor.Formal.Checks.Measurement
         private static Regex CreateNumbersRegex(NumberFormatInfo numberFormat)
         {
             string separatedGroups = GetSeparatedGroups(numberFormat);
-            string groupAfterSeparator = PrepareRegex(numberFormat.NumberDecimalSeparator);
+            string decimalSeparator = PrepareRegex(numberFormat.NumberDecimalSeparator);
             // This matches a grouped number, a plain number of up to four digits, or a fraction
             // that starts with the separator, like ".5", when no digit or word character comes
             // before it. The (?!\d) keeps it from stopping partway through a longer run of digits.
-            string pattern = $@"((\d{{1,3}}{separatedGroups})|\d{{1,4}}|((?<![\.,\d\w]))(?=[\.,]))(({groupAfterSeparator}|\.|,)\d+)?(?!\d)";
+            string pattern = $@"((\d{{1,3}}{separatedGroups})|\d{{1,4}}|((?<![\.,\d\w]))(?=[\.,]))(({decimalSeparator}|\.|,)\d+)?(?!\d)";
             return new Regex(pattern, RegexOptions.ExplicitCapture | RegexOptions.Compiled);
         }
 

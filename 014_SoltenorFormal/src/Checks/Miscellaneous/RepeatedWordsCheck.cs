@@ -39,11 +39,11 @@ namespace Soltenor.Formal.Checks.Miscellaneous
                 // relies on the regex capturing the word once.
                 var newWords = repeatedWordsMatches.Select(x => x.Groups[1].Value).ToList();
 
-                var fixerReplacementList = new ReplaceTextFixer(unit.Target, ranges, newWords);
+                var fixer = new ReplaceTextFixer(unit.Target, ranges, newWords);
 
                 // Only an editable target gets a fixer; a read-only one still reports the same
                 // ranges.
-                yield return unit.Target.IsEditable ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Miscellaneous.RepeatedWords, unit, null, ranges, fixerReplacementList) :
+                yield return unit.Target.IsEditable ? CheckErrorFactory.CreateFixable(ErrorKind.Formal.Miscellaneous.RepeatedWords, unit, null, ranges, fixer) :
                     CheckErrorFactory.CreateCommon(ErrorKind.Formal.Miscellaneous.RepeatedWords, unit, null, ranges);
             }
         }

@@ -225,9 +225,7 @@ namespace Soltenor.Formal.Checks.Numbers
             // the same list that is then turned into issues.
             FilterMathes(targetSegmentView, matches);
 
-            var result = matches.Select(x => new NumberFormattingIssue(targetSegmentView.GetRange(x.Item1.Index, x.Item1.Length), x.Item1.Value, x.Item2));
-
-            return result.ToList();
+            return matches.Select(x => new NumberFormattingIssue(targetSegmentView.GetRange(x.Item1.Index, x.Item1.Length), x.Item1.Value, x.Item2)).ToList();
         }
 
 
@@ -236,8 +234,7 @@ namespace Soltenor.Formal.Checks.Numbers
             var segmentView = segment.Views.PreserveTags;
             var matches = ExtractNumberMatches(segmentView);
 
-            var result = matches.Select(m => new SegmentRangeMatch(segmentView.GetRange(m.Index, m.Length), m.Value));
-            return result.ToList();
+            return matches.Select(m => new SegmentRangeMatch(segmentView.GetRange(m.Index, m.Length), m.Value)).ToList();
         }
 
         private List<Match> ExtractNumberMatches(ISegmentView view)
@@ -270,9 +267,7 @@ namespace Soltenor.Formal.Checks.Numbers
             // empty matches are dropped. A match also counts only if it does not lie inside any
             // exclusion match. The exclusion matches come from the original view, so their indices
             // must still line up with the working text.
-            var matches = RegexUtils.Numbers.FuzzyRealNumber.Matches(workingText).OfType<Match>().Where(m => !string.IsNullOrEmpty(m.Value)).Where(m => exclusionMatches.All(r => !m.IsSubMatch(r))).ToList();
-
-            return matches;
+            return RegexUtils.Numbers.FuzzyRealNumber.Matches(workingText).OfType<Match>().Where(m => !string.IsNullOrEmpty(m.Value)).Where(m => exclusionMatches.All(r => !m.IsSubMatch(r))).ToList();
         }
 
         private Dictionary<decimal, SourceNumberCategory> CategorizeSourceNumbers(List<Match> sourceMatches)

@@ -243,7 +243,7 @@ namespace Soltenor.Formal.Checks.Tags
                 var rangesValue = new List<SegmentRange>
                 {
                     new SegmentRange(new ElementRange(element, 0,
-                        ((TagSegmentElement)valueElement).LongText.Length - 1))
+                        valueElement.LongText.Length - 1))
                 };
 
                 return CheckErrorFactory.CreateCommon(kind, unit, null, rangesValue);

@@ -31,7 +31,7 @@ namespace Soltenor.Formal.Checks.Tags
             }
 
             var sourceTagsKinds = s.Select(st => Tuple.Create(st.Kind, st.LongText)).ToList();
-            var targetTagsKinds = t.Select(st => Tuple.Create(st.Kind, st.LongText)).ToList().ToList();
+            var targetTagsKinds = t.Select(st => Tuple.Create(st.Kind, st.LongText)).ToList();
 
             // Each target tag removes one equal source tuple, so duplicates are counted; any
             // leftover means the sets differ and the order is not judged.

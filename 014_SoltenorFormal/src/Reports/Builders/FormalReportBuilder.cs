@@ -55,14 +55,13 @@ namespace Soltenor.Formal.Reports.Builders
             foreach (var item in itemsWithTqa)
             {
                 var errorExcel = new ExcelHighlighter(item.error);
-                // Holds the full file name despite the variable name.
-                string filenameOnly = item.error.Tu.FullFileName;
+                string fullFileName = item.error.Tu.FullFileName;
 
                 commonErrorsTable.AddCommonErrorsRow(
                     item.error.Kind.Message,
                     errorExcel.SourceText,
                     errorExcel.TargetText,
-                    filenameOnly,
+                    fullFileName,
                     item.error.Tu.Position,
                     item.error.Tu.Languages.Target.EnglishName,
                     item.error.Comment,
