@@ -193,9 +193,9 @@ namespace Xceed.Wpf.DataGrid
 
     private void OnColumnPropertyChanged(ColumnBase column, PropertyChangedEventArgs e)
     {
-      var pardName = e.PropertyName;
+      var propertyName = e.PropertyName;
       // An empty name means any property, including FieldName, may have changed.
-      if(string.IsNullOrEmpty(pardName) || pardName == ColumnBase.FieldNameProperty.Name)
+      if(string.IsNullOrEmpty(propertyName) || propertyName == ColumnBase.FieldNameProperty.Name)
       {
         var fieldName = column.FieldName;
         if (!string.IsNullOrEmpty(fieldName))
@@ -218,7 +218,7 @@ namespace Xceed.Wpf.DataGrid
     {
       if(managerType == typeof(System.ComponentModel.PropertyChangedEventManager))
       {
-        var args = (PropertyChangedEventArgs)(object)e;
+        var args = (PropertyChangedEventArgs)e;
         var column = sender as ColumnBase;
         if(column != null)
         {

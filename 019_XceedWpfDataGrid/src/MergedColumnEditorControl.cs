@@ -1744,7 +1744,7 @@ namespace Xceed.Wpf.DataGrid
         return null;
 
       // Add a column and placeholders for the missing table flow views.
-      MergedColumnEditorDataItem mwitems = null;
+      MergedColumnEditorDataItem newItem = null;
 
       IBinaryTree<MergedColumnEditorDataItem> current = tree;
       IMergedColumnEditorTreeNode currentNode = null;
@@ -1768,8 +1768,8 @@ namespace Xceed.Wpf.DataGrid
 
           MergedColumnEditorDataItem item = MergedColumnEditorDataItem.CreateForMergedColumn( fieldName, group, allowColumnReorder );
 
-          if( mwitems == null )
-            mwitems = item;
+          if( newItem == null )
+            newItem = item;
 
           // Only the top item is placed relative to the target. Each deeper item goes into the
           // children of the item made just before it.
@@ -1807,7 +1807,7 @@ namespace Xceed.Wpf.DataGrid
       }
 
       // Return the newly created item at the original depth.
-      return mwitems;
+      return newItem;
     }
 
     /// <summary>

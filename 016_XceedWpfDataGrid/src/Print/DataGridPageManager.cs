@@ -130,14 +130,14 @@ namespace Xceed.Wpf.DataGrid.Print
       if( !( this.IsInError ) && !( this.IsDisposed ) )
       {
         //We do not care about the GroupLevelDescriptions state in the print.
-        SaveRestoreGlobalStateVisitor savextoreVisitor = new SaveRestoreGlobalStateVisitor( true );
+        SaveRestoreGlobalStateVisitor saveRestoreVisitor = new SaveRestoreGlobalStateVisitor( true );
 
         //We must save the state before the source data grid is unloaded and the print data grid is loaded.
         //The order between RestoreState, Unload and Load is important, otherwise we will get out of sync issues.
-        savextoreVisitor.SaveState( this.m_sourceDataGridControl.DataGridContext );
+        saveRestoreVisitor.SaveState( this.m_sourceDataGridControl.DataGridContext );
         // The save must be paired with this restore into the print grid before the grids load and
         // unload. Another order desynchronizes them.
-        savextoreVisitor.RestoreState( this.m_printDataGridControl.DataGridContext );
+        saveRestoreVisitor.RestoreState( this.m_printDataGridControl.DataGridContext );
 
         this.UpdatePage();
       }
