@@ -21,7 +21,8 @@ namespace Soltenor.Utilities.Texts
 			var firstToken = sublist.First();
 			// IndexOf returns the first token equal to t, so a repeated token object or an equal
 			// one can report an earlier index.
-			var indexes = fullList.FindAll(t => t.Text == firstToken.Text).Select(t => fullList.IndexOf(t)).Where(i => i + sublist.Count - 1 < fullList.Count).ToList();
+			var indexes = fullList.FindAll(t => t.Text == firstToken.Text).Select(t => fullList.IndexOf(t)).Where(i => i + sublist.Count - 1 < fullList.Count)
+				.Where(i => AreListSame(fullList.GetRange(i, sublist.Count), sublist)).ToList();
 
 			if (!indexes.Any())
 			{
@@ -31,7 +32,7 @@ namespace Soltenor.Utilities.Texts
 
 			// remove indexes that are near one to another
 			var toRemove = new List<int>();
-			// When two candidates lie closer together than the sublist length, the earlier one is
+			// When two matches lie closer together than the sublist length, the earlier one is
 			// dropped, so matches that overlap are not all reported.
 			for (var i = 1; i < indexes.Count; i++)
 			{

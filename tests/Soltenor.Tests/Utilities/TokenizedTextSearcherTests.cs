@@ -17,6 +17,8 @@ namespace Soltenor.Tests.Utilities
             var found = TokenizedTextSearcher.FindSublistOccurrences(Words("q a b a a b"), Words("a b"));
 
             Assert.Equal(new[] { 1, 4 }, found.Select(o => o.Index));
+            // A candidate next to an earlier one that matches, but not matching itself, leaves that match found.
+            Assert.Equal(new[] { 0 }, TokenizedTextSearcher.FindSublistOccurrences(Words("a a b"), Words("a a")).Select(o => o.Index));
         }
     }
 }
