@@ -285,11 +285,10 @@ namespace Soltenor.Terminology.Checks
 
         private void FindTargetRanges(TranslationUnitView view, TermView termView)
         {
-            var sourceLanguage = view.TranslationUnit.Languages.Source;
             var targetLanguage = view.TranslationUnit.Languages.Target;
 
             var ranges = _terminologyCheckCriteria.Settings.TargetSettings.WholeWords.Value
-                ? _tokenizedSearchService.FindText(view.TargetView.Text, targetLanguage, termView.Normalized.SourceTerm, sourceLanguage)
+                ? _tokenizedSearchService.FindText(view.TargetView.Text, targetLanguage, termView.Normalized.SourceTerm, targetLanguage)
                     .Select(t => view.TargetView.GetRange(t.Index, t.Length))
                     .ToList()
                 : view.TargetView.GetRanges(termView.Normalized.SourceTerm, false, true, true);
