@@ -268,12 +268,15 @@ namespace Soltenor.Terminology.ViewModels.Report
                 // The item is replaced at the same index so the entry keeps its position in the
                 // list.
                 var existedWordIndex = TerminologyWords.IndexOf(existedWord);
+                existedWord.FormChanged -= UpdateWordForm;
                 TerminologyWords[existedWordIndex] = new WordFormViewModel(newWordForm, existedWord.IsCorrectWord);
+                TerminologyWords[existedWordIndex].FormChanged += UpdateWordForm;
                 OnPropertyChanged(nameof(TerminologyWords));
             }
             else
             {
                 TerminologyWords.Add(new WordFormViewModel(newWordForm, isCorrectWord: true));
+                TerminologyWords.Last().FormChanged += UpdateWordForm;
             }
     
             // The form is saved before the message is sent, so other views that reload on it read
