@@ -48,11 +48,11 @@ namespace Soltenor.Formal.Common
 
         /// <summary>
         /// Hashes the digits only, so equal objects still hash alike even though units compare by
-        /// any shared candidate.
+        /// any shared candidate; numbers with no unit, which are all equal, share one hash.
         /// </summary>
         public override int GetHashCode()
         {
-            return Digits.GetHashCode();
+            return MeasurementUnit == null ? 0 : Digits.GetHashCode();
         }
     }
 }
