@@ -85,6 +85,7 @@ namespace Soltenor.Tests.Core
         [InlineData("C AND D OR A AND B", true)]
         [InlineData("A OR C AND D", true)]
         [InlineData("C OR A AND D", false)]
+        [InlineData("C OR A AND D OR B", true)]
         [InlineData("(A) AND B", true)]
         [InlineData("(C OR A) AND (B OR D)", true)]
         [InlineData("((C OR D)) OR C", false)]
